@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using System;
+
+public class Bullet2 : MonoBehaviour
+{
+    public SkillEffectLayer EffectLayers;//作用层级
+    public BattleAgent CastorBattleAgent;//释放著
+    public GameObject Effect;//发射物
+
+    private float distance;//距离计时器
+    private float testDistance;//测试距离
+    private BaseSkillAOE skillAOE;
+    private Transform initTransform;//初始点
+    private ImpactModel im;
+    private RaycastHit hitInfo;
+
+    private bool isFirstFrame = false;
+    public Skill skill;
+
+    public float Speed = 1;
+    private bool destroyedNextFrame = false;
+
+    public void Init(Skill skill, BattleAgent castorBattleAgent)
+    {
+        this.skill = skill;
+        im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+
+        destroyedNextFrame = false;
+        var castorBindPoint = typeof(BattleAgent).GetField(skill.skillModel.castor_bind_point).GetValue(castorBattleAgent) as Transform;
+        initTransform = castorBindPoint;
+        transform.position = castorBindPoint.position;
+        transform.rotation = castorBindPoint.rotation;
+
+        //在自己的特效绑点生成
+        GameObject effect = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
+        effect.transform.parent = transform;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localRotation = Quaternion.identity;
+
+        Speed = 1;
+        distance = InfoModelHelper.GetWeaponCurrentLevelDistance(skill.weaponModel);
+        testDistance = distance + 2.5f;
+        CastorBattleAgent = castorBattleAgent;
+        EffectLayers = GameInfo.GetSkillEffectLayer(skill.skillModel.target_layer);
+        Effect = effect;
+        isFirstFrame = true;
+
+        //默认是卡片的颜色，将卡片的颜色设置为颜色字段值
+        Effect.GetComponentInChildren<MeshRenderer>().sharedMaterial.color = GetColor(skill.weaponModel.color);
+
+    }
+
+    //黄色，红色，蓝色，绿色，粉色
+    Color GetColor(string tag)
+    {
+        if (tag == "Default") return Color.white;
+        if (tag == "Green") return Color.green;
+        if (tag == "Yellow") return Color.yellow;
+        if (tag == "Blue") return Color.blue;
+        if (tag == "Red") return Color.red;
+        if (tag == "Pink") return new Color(1, 0, 1, 1);
+
+        return Color.white;
+    }
+
+    private void Test()
+    {
+        Physics.CapsuleCast(transform.position - transform.forward, transform.position - transform.forward, 1.1f,
+                transform.forward, out hitInfo, testDistance, (int)EffectLayers);
+        if (hitInfo.transform)
+        {
+            distance = (transform.position - hitInfo.transform.position).magnitude - 2.5f;
+        }
+    }
+
+    void Update()
+    {
+        if (Time.timeScale == 0) return;
+        if (isFirstFrame)
+        {
+            Test();
+            isFirstFrame = false;
+        }
+        if (destroyedNextFrame)
+        {
+            if (hitInfo.transform)
+            {
+                if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.EnemyLayer)
+                {
+                    findBattleAgents(hitInfo.transform);
+                    makeEffects(hitInfo.transform);
+                }
+                else if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.BarrierLayer)
+                {
+                    if (AIContext.Instance.runLevel == RunLevel.High)
+                    {
+                        GameObject effect = _Spawner.Spawn(skill.skillModel.Point_Effect_ID, Vector3.zero, Quaternion.identity);
+                        effect.transform.position = hitInfo.point + Vector3.down * UnityEngine.Random.Range(0.1f, 0.5f);
+                        effect.transform.eulerAngles = transform.eulerAngles;
+                        effect.transform.Rotate(new Vector3(0, 180, 0));
+
+                        SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_hitmetal);
+                    }
+                }
+                else if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.ObstacleLayer && AIContext.Instance.runLevel == RunLevel.High)
+                {
+                    GameObject effect = _Spawner.Spawn(skill.skillModel.Point_Effect_ID, Vector3.zero, Quaternion.identity);
+                    effect.transform.position = hitInfo.point + Vector3.down * UnityEngine.Random.Range(0.1f, 0.5f);
+                    effect.transform.eulerAngles = transform.eulerAngles;
+                    effect.transform.Rotate(new Vector3(0, 180, 0));
+
+                    findBattleAgents(hitInfo.transform);
+                    SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_hitmetal);
+                }
+            }
+
+            if (Effect)
+            {
+                Effect.transform.parent = null;
+                _Spawner.Recovery(Effect);
+            }
+
+            Skill.Recovery("Bullet2", gameObject);
+        }
+
+        transform.position += transform.forward * Speed;
+        distance -= Speed;
+        if (distance <= 0)
+        {
+            destroyedNextFrame = true;
+        }
+    }
+
+    //将卡片buff传递到敌人身上
+    private void findBattleAgents(Transform t)
+    {
+        BattleAgent battleAgent = t.GetComponent<BattleAgent>();
+        Impact impact = new Impact(im, skill);
+        impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
+
+
+        battleAgent.AttackedForward = AIContext.Instance.Hero.transform.forward;
+        battleAgent.AttackedEulerAngles = AIContext.Instance.Hero.transform.eulerAngles;
+    }
+
+    //打击特效
+    private void makeEffects(Transform t)
+    {
+        if (AIContext.Instance.runLevel == RunLevel.Low) return;
+        if (UnityEngine.Random.value < 0.6) return;
+
+        var ai = t.GetComponent<BattleAgent>();
+        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(ai) as Transform;
+
+        string effectIDs = skill.skillModel.Target_Effect_ID;
+        List<string> ids = StringHelper.GetSplitList(effectIDs, ",");
+        for (int i = 0; i < ids.Count; i++)
+        {
+            string effect_id = ids[i];
+            GameObject effect = _Spawner.Spawn(effect_id, Vector3.zero, Quaternion.identity);
+            effect.transform.position = bindPoint.position;
+            effect.transform.rotation = gameObject.transform.rotation;
+            effect.transform.position -= effect.transform.forward * 0.1f;
+            effect.transform.eulerAngles += Vector3.one * UnityEngine.Random.Range(-0.8f, 0.8f) * 30;
+        }
+    }
+}

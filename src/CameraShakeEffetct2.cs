@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class CameraShakeEffetct2 : MainCameraHandler
+{
+    public float shake;
+
+    public float shakeAmount = 0.7f;
+
+    public float timeLength;
+
+    public AnimationCurve acsa;
+
+    public override Vector3 GetPosition()
+    {
+        if (shake > 0)
+        {
+            var value = acsa.Evaluate(shake);
+            var pos = Vector3.right * value *shakeAmount;
+            shake -= Time.deltaTime;
+            return pos;
+        }
+        else
+        {
+            shake = 0f;
+            return Vector3.zero;
+        }
+    }
+}

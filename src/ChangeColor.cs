@@ -1,0 +1,91 @@
+using UnityEngine;
+
+
+public class ChangeColor : MonoBehaviour
+{
+	public float TimeLimit = 1.0f;
+	SkinnedMeshRenderer smr;
+	Color initColor;
+	public Color TargetColor;
+
+	public bool IsShow;
+
+
+	float timeSum1;
+	float timeSum2;
+	public void Start()    //初始化
+	{
+		if(gameObject) //找到人物模型并赋值给 skinnedMeshRender
+		{
+			smr = gameObject.GetComponentInChildren<SkinnedMeshRenderer>();
+			if(smr && smr.material)    //得到初始颜色
+			{
+				smr.material.SetColor("_CoverColor", Color.black);
+				initColor = smr.material.GetColor("_CoverColor");
+				timeSum1 = TimeLimit;
+				timeSum2 = TimeLimit;
+			}		
+		}		
+	}
+
+
+	private void OnAttacked()
+	{
+		IsShow = true;
+	}
+
+
+	void Update()
+	{
+		if(IsShow)
+		{
+
+
+			if(timeSum1 > 0)      //先慢慢变为目标颜色
+			{
+				timeSum1 -= Time.deltaTime;
+
+		
+				if(smr && smr.material)
+				{
+					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, 1 - timeSum1/TimeLimit));
+				}
+			}
+			else                 //再慢慢变回初始颜色
+			{
+				timeSum2 -= Time.deltaTime;
+						
+			
+				if(smr && smr.material)
+				{
+					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, timeSum2/TimeLimit));
+				}
+
+				if(timeSum2 < 0)
+				{
+					IsShow = false;
+				}
+			}
+		}
+		else
+		{
+			timeSum1 = timeSum2 = TimeLimit;
+		}
+	}
+
+
+	public void SetInitColor(Color c)
+	{
+		initColor = c;
+	}
+	
+
+	public void SetMainColor(Color c)
+	{
+		if(smr && smr.material)
+		{
+			smr.material.SetColor("_Color", c);
+		}
+	}
+
+}

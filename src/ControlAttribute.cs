@@ -1,0 +1,97 @@
+/*
+ * Fills fields of a MonoBehaviour that carry ControlAttribute with objects found under its
+ * GameObject. Process reads the attribute on each instance field and resolves it either by child
+ * name through GetControl or by a relative path through GetControlByFullPath. The field type
+ * decides whether the GameObject itself or a component of that type is stored.
+ */
+using System;
+using System.Reflection;
+using UnityEngine;
+/// <summary>
+/// 绑定属性增强
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+public class ControlAttribute : Attribute
+{
+    #region 属性
+    public string Name;
+    public string FullPath;
+    #endregion
+
+    #region 构造
+    public ControlAttribute()
+    {
+    }
+    #endregion
+
+    #region 公共方法
+    /// <summary>
+    /// 处理
+    /// </summary>
+    /// <param name="obj"></param>
+    public static void Process(MonoBehaviour obj)
+    {
+        Type t = obj.GetType();
+
+        // Private fields declared in base classes are not returned here, so they are never bound.
+        FieldInfo[] infos = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+        foreach (FieldInfo info in infos)
+        {
+            object[] objects = info.GetCustomAttributes(typeof(ControlAttribute), true);
+            if (objects.Length == 0) continue;
+
+            ControlAttribute attribute = objects[0] as ControlAttribute;
+            if (attribute == null) continue;
+
+            // Name wins when both are set. A field whose attribute has neither is left untouched,
+            // and a failed lookup stores null.
+            if (!string.IsNullOrEmpty(attribute.Name))
+            {
+                UnityEngine.Object control = GetControl(obj.gameObject, attribute.Name, info.FieldType);
+                info.SetValue(obj, control);
+            }
+            else if (!string.IsNullOrEmpty(attribute.FullPath))
+            {
+                UnityEngine.Object control = GetControlByFullPath(obj.gameObject, attribute.FullPath, info.FieldType);
+                info.SetValue(obj, control);
+            }
+        }
+    }
+    #endregion
+
+    #region 辅助方法
+    /// <summary>
+    /// 获取控制器
+    /// </summary>
+    /// <param name="gameObject"></param>
+    /// <param name="name"></param>
+    /// <param name="type"></param>
+    /// <returns></returns>
+    public static UnityEngine.Object GetControl(GameObject gameObject, string name, Type type)
+    {
+        GameObject childGameObject = Util.GetChildByName(gameObject, name);
+        if (childGameObject == null) return null;
+
+        // Asking for GameObject returns the child itself, since GameObject is not a component.
+        if (type == typeof(GameObject)) return childGameObject;
+        return childGameObject.GetComponent(type);
+    }
+    /// <summary>
+    /// 通过完整路经获取控制器
+    /// </summary>
+    /// <param name="gameObject"></param>
+    /// <param name="name"></param>
+    /// <param name="type"></param>
+    /// <returns></returns>
+    public static UnityEngine.Object GetControlByFullPath(GameObject gameObject, string name, Type type)
+    {
+        // Unity's Transform lookup takes a slash-separated path relative to this transform, such
+        // as Panel/OkButton.
+        Transform target = gameObject.transform.FindChild(name);
+        if (target == null) return null;
+
+        if (type == typeof(GameObject)) return target.gameObject;
+        return target.GetComponent(type);
+    }
+    #endregion
+}

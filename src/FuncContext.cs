@@ -1,0 +1,8 @@
+public class FuncContext
+{
+	public int a;
+	public FuncContext (int a)
+	{
+		this.a = a;
+	}
+}

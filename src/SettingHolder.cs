@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SettingHolder : UFUIHolder<SettingHolder>
+{
+  private GameObject root;
+  private GameObject back;
+  private GameObject musicoption;
+  private GameObject notificationoption;
+  private GameObject soundoption;
+  private GameObject credit;
+
+  public SettingHolder ()
+	{
+	}
+
+  public override void Init() {
+    root = GameObject.Find("UIRoot").FindChild("UI_setting01");
+    back = GetRoot().FindChild("close_button");
+    musicoption = GetRoot().FindChild("musicoption");
+    notificationoption = GetRoot().FindChild("notificationoption");
+    soundoption   = GetRoot().FindChild("soundoption");
+    credit         = GetRoot().FindChild("credit");
+
+    UIEventListener.Get(back).onClick = delegate {
+      var action = new UFAction("Action_ShowWindow");
+      action.AddProp("currentShow", "UI_main01").Dispatch();
+    };
+
+    UIEventListener.Get(musicoption).onClick = delegate {
+      UFAction action = new UFAction("Action_ChangeMusicOption");
+      action.Dispatch();
+    };
+
+    UIEventListener.Get(notificationoption).onClick = delegate {
+      UFAction action = new UFAction("Action_ChangeNotificationOption");
+      action.Dispatch();
+    };
+
+    UIEventListener.Get(soundoption).onClick = delegate {
+      UFAction action = new UFAction("Action_ChangeSoundOption");
+      action.Dispatch();
+    };
+
+    UIEventListener.Get(credit).onClick = delegate {
+      UFAction action = new UFAction("Action_ShowDialogWithAnim");
+      action.AddProp("currentShow", "UI_credit").Dispatch();
+    };
+
+    UFStore<SettingStore>.Instance.AddChangeListener (OnUpdate);
+
+  }
+
+  System.Collections.IEnumerator OnUpdate(Dictionary<string,object> state)
+  {
+    if (GameContextModel.Instance.music_option)
+      musicoption.UISprite().spriteName = "onjmp";
+    else
+      musicoption.UISprite().spriteName = "offjmp";
+
+    if (GameContextModel.Instance.sound_option)
+      soundoption.UISprite().spriteName = "onjmp";
+    else
+      soundoption.UISprite().spriteName = "offjmp";
+
+
+    if (GameContextModel.Instance.notification_option)
+      notificationoption.UISprite().spriteName = "onjmp";
+    else
+      notificationoption.UISprite().spriteName = "offjmp";
+
+    yield return 0;
+  }
+
+  public override GameObject GetRoot ()
+  {
+    return root;
+  }
+}

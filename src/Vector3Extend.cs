@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class Vector3Extend {
+	public static void SetX(this Vector3 v, float x){
+		v.x = x;
+	}
+}
