@@ -11,7 +11,8 @@ public class ReactManager
 	GameObject goTree;
 	VirualDom root;
 
-	public ReactManager(){
+	public ReactManager(GameObject goTree){
+		this.goTree = goTree;
 		root = parseGameObjectTree (goTree);
 	}
 

@@ -1,0 +1,7 @@
+/*
+ * Marks the demo models of the test scripts.
+ */
+public interface ITest
+{
+	string Name { get; set; }
+}

@@ -1,0 +1,4 @@
+// Stand-in for NGUI's UILabel: a widget showing text.
+public class UILabel : UIWidget
+{
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine's Time, on a fixed simulated frame of 1/30 s.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float scale = 1f;
+        static float levelStart;
+
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
+        public static float time { get; private set; }
+        public static float fixedTime { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time - levelStart; } }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
+
+        internal static void Reset()
+        {
+            scale = 1f; deltaTime = 0f; time = 0f; fixedTime = 0f; realtimeSinceStartup = 0f; frameCount = 0; levelStart = 0f;
+        }
+
+        internal static void Advance()
+        {
+            frameCount++;
+            realtimeSinceStartup += Engine.FrameStep;
+            deltaTime = Engine.FrameStep * scale;
+            time += deltaTime;
+        }
+
+        internal static void LevelLoaded() { levelStart = time; }
+    }
+}

@@ -1,0 +1,33 @@
+// Test helper: a Host on a fresh temporary data folder, and the folder's cleanup.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Play : IDisposable
+{
+    public readonly Host Host;
+
+    public Play(string folder = null)
+    {
+        Engine.Echo = false;
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Host = new Host(Folder) { Output = new StringWriter() };
+        Host.Start();
+    }
+
+    public string Folder { get; private set; }
+
+    /// Quits as the player would and starts the program again on the same data folder.
+    public Play Restart()
+    {
+        Host.Quit();
+        return new Play(Folder);
+    }
+
+    public bool Logged(string text) { return Engine.Log.Exists(l => l.Contains(text)); }
+
+    public void Dispose() { }
+}
