@@ -4,7 +4,6 @@
  * dispatches the first actions. The static run flag makes any later Awake return at once.
  */
 using UnityEngine;
-using Uniflux;
 using System;
 
 public class FluxMenu : MonoBehaviour

@@ -7,7 +7,6 @@
  * props and runs each listener in turn. A separate history stack drives the back action, and the
  * loading action swaps scenes while listeners redraw progress.
  */
-using Uniflux;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

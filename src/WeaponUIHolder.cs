@@ -1,10 +1,3 @@
-using App.Store;
-using GameContext.Model;
-using GameHelper;
-using Sense.Framework.Net;
-using Sense.Framework.Store;
-using Sense.Model;
-using Sense.StoreAction;
 using System;
 using System.Collections;
 using System.Collections.Generic;

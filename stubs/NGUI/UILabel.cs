@@ -1,4 +1,7 @@
 // Stand-in for NGUI's UILabel: a widget showing text.
 public class UILabel : UIWidget
 {
+    string mText = "";
+
+    public string text { get { return mText; } set { mText = value ?? ""; } }
 }

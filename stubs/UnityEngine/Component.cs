@@ -16,6 +16,10 @@ namespace UnityEngine
 
         public Transform transform { get { return owner.transform; } }
 
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
@@ -57,7 +61,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool enabledFlag = true;
+        internal bool enabledFlag = true;
 
         public bool enabled
         {

@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<Component> pendingStart = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly List<Action> posted = new List<Action>();
         static string loadingScene;
         static AsyncOperation loadingOp;
 
@@ -48,6 +49,12 @@ namespace UnityEngine
         /// Drops every object and pending work without messages, as a process exit would.
         public static void Shutdown()
         {
+            foreach (var go in SceneObjects().ToList())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
+            posted.Clear();
             roots.Clear(); pendingDestroy.Clear(); invokes.Clear(); timedDestroy.Clear();
             lives.Clear(); pendingStart.Clear(); coroutines.Clear();
             Resources.Clear();
@@ -61,6 +68,9 @@ namespace UnityEngine
             PlayerPrefs.Save();
             QuitRequested = true;
         }
+
+        /// Runs an action at the start of the next frame, as a message from outside the engine arrives.
+        public static void Post(Action action) { posted.Add(action); }
 
         public static void LoadScene(string name) { RequestLoad(name, null); }
 
@@ -99,6 +109,9 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
+            var arrived = posted.ToList();
+            posted.Clear();
+            foreach (var a in arrived) Protect(a);
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
@@ -303,7 +316,7 @@ namespace UnityEngine
         public static Type FindType(string name)
         {
             if (types.TryGetValue(name, out var found)) return found;
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly).Assemblies)
             {
                 Type[] all;
                 try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(x => x != null).ToArray(); }

@@ -36,6 +36,10 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this; } }
 
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }

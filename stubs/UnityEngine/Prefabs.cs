@@ -188,6 +188,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.destroyed) continue;
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour b) ((Behaviour)copy).enabledFlag = b.enabledFlag;
                 copy.Attach(go);
                 go.components.Add(copy);
                 map[c] = copy;

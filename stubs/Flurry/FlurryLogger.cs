@@ -1,0 +1,43 @@
+// Stand-in for the game's Flurry analytics logger: each event goes to the log.
+using UnityEngine;
+
+public class FlurryLogger
+{
+    static readonly FlurryLogger instance = new FlurryLogger();
+
+    public static FlurryLogger Instance { get { return instance; } }
+
+    static void Event(string name, params object[] values) { Debug.Log("Flurry " + name + ": " + string.Join(", ", values)); }
+
+    public void Bucks_Out(string type, int count) { Event("Bucks_Out", type, count); }
+
+    public void Golds_Out(string type, int count) { Event("Golds_Out", type, count); }
+
+    public void Bucks_Purchased(string type, int setupDays, int missionsDone, string sku) { Event("Bucks_Purchased", type, setupDays, missionsDone, sku); }
+
+    public void First_Bucks_Purchased(string type, int setupDays, int missionsDone, string sku) { Event("First_Bucks_Purchased", type, setupDays, missionsDone, sku); }
+
+    public void Golds_Purchased(string type, int setupDays, int missionsDone, string sku) { Event("Golds_Purchased", type, setupDays, missionsDone, sku); }
+
+    public void First_Golds_Purchased(string type, int setupDays, int missionsDone, string sku) { Event("First_Golds_Purchased", type, setupDays, missionsDone, sku); }
+
+    public void Pay_Purchased(string sku) { Event("Pay_Purchased", sku); }
+
+    public void Booster_Use(string id, int setupDays, int missionsDone) { Event("Booster_Use", id, setupDays, missionsDone); }
+
+    public void Level_Complete_First(string missionId, int setupDays) { Event("Level_Complete_First", missionId, setupDays); }
+
+    public void Level_Failed(string missionId, int setupDays) { Event("Level_Failed", missionId, setupDays); }
+
+    public void Level_Play_First(string missionId, int setupDays) { Event("Level_Play_First", missionId, setupDays); }
+
+    public void Level_Replay(string missionId, int setupDays) { Event("Level_Replay", missionId, setupDays); }
+
+    public void LimitedOffer_Open(int hoursLeft) { Event("LimitedOffer_Open", hoursLeft); }
+
+    public void LimitedOffer_Purchase(int golds, int hoursLeft) { Event("LimitedOffer_Purchase", golds, hoursLeft); }
+
+    public void Tutorial_start(string step) { Event("Tutorial_start", step); }
+
+    public void Tutorial_Complete(string step) { Event("Tutorial_Complete", step); }
+}

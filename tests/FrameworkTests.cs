@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class FrameworkTests
+{
+    static void Chain(Game game, params object[] middlewares)
+    {
+        var chain = Array.CreateInstance(game.Type("UF.UFMiddleware"), middlewares.Length);
+        for (int i = 0; i < middlewares.Length; i++) chain.SetValue(middlewares[i], i);
+        game.Type("UF.UFDispatcher").GetMethod("ApplyMiddleware").Invoke(null, new object[] { chain });
+    }
+
+    static List<string> Passed(Game game, string tag)
+    {
+        return ((List<string>)game.Static("UnityEngine.Engine", "Log")).Where(l => l.StartsWith(tag + ":action:")).Select(l => l.Substring(tag.Length + 8)).ToList();
+    }
+
+    [Fact]
+    public void ActionsWaitTheirTurnHighPriorityFirst()
+    {
+        var game = new Game();
+        Chain(game, game.New("LogMiddleware", "chain"));
+        game.New("UF.UFAction", "First").Dispatch();
+        game.New("UF.UFAction", "Second").Dispatch();
+        game.New("UF.UFAction", "Urgent").PriorityHigh().Dispatch();
+        game.New("UF.UFAction", "Urgent2").PriorityHigh().Dispatch();
+        Assert.Empty(Passed(game, "chain"));
+        game.Host.Wait(0.1f);
+        Assert.Equal(new[] { "Urgent", "Urgent2", "First", "Second" }, Passed(game, "chain"));
+    }
+
+    [Fact]
+    public void ContextChangesAreSavedAndReadBackAfterARestart()
+    {
+        var game = new Game();
+        game.Add("saver", "GameContextSaver");
+        var context = game.Static("GameContextModel", "Instance");
+        Assert.Equal(1, (int)context.player_level);
+        context.golds = 321;
+        context.hero_gun2_ID = "shotgun_01";
+        context.tut_box = false;
+        game.Host.Wait(0.1f);
+        Assert.False((bool)game.Static("GameContextModel", "CanSave"));
+
+        var again = game.Restart().Static("GameContextModel", "Instance");
+        Assert.Equal(321, (int)again.golds);
+        Assert.Equal("shotgun_01", (string)again.hero_gun2_ID);
+        Assert.False((bool)again.tut_box);
+        Assert.Equal("MissionInfo_01", (string)again.current_mission_ID);
+    }
+}
