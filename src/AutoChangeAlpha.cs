@@ -11,7 +11,7 @@ public class AutoChangeAlpha:MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        this.mat = this.GetCachedComponent<MeshRenderer>().sharedMaterial;
+        this.mat = gameObject.GetCachedComponent<MeshRenderer>().sharedMaterial;
 
         this.timeSum1 = this.timeSum2 = this.TimeLimit;
     }

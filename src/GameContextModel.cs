@@ -114,6 +114,7 @@ public class GameContextModel : ASModel<GameContextModel>
 	string _weapons_day_buy_count = "0,0,0"; public string weapons_day_buy_count { get { return _weapons_day_buy_count; } set { _weapons_day_buy_count = value; CanSave = true; } }
 	string _limited_offer_finish_time = ""; public string limited_offer_finish_time { get { return _limited_offer_finish_time; } set { _limited_offer_finish_time = value; CanSave = true; } }
 	string _list_ach_completes = ""; public string list_ach_completes { get { return _list_ach_completes; } set { _list_ach_completes = value; CanSave = true; } }
+	string _list_skill_points = ""; public string list_skill_points { get { return _list_skill_points; } set { _list_skill_points = value; CanSave = true; } }
 	string _game_setup_time = ""; public string game_setup_time { get { return _game_setup_time; } set { _game_setup_time = value; CanSave = true; } }
 	bool _tut_main_is_finish; public bool tut_main_is_finish { get { return _tut_main_is_finish; } set { _tut_main_is_finish = value; CanSave = true; } }
 	bool _tut_start_shop_is_finish; public bool tut_start_shop_is_finish { get { return _tut_start_shop_is_finish; } set { _tut_start_shop_is_finish = value; CanSave = true; } }

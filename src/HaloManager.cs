@@ -14,6 +14,6 @@ public static class HaloManager
         haloGo.transform.eulerAngles = new Vector3(270, 90.0f, 0.0f);
         haloGo.GetCachedComponent<UnscaledTimeParticle>().PlayOnce();
         SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_effect);
-        haloGo.Attach(2);
+        Autodestruction.Attach(haloGo, 2);
     }
 }

@@ -156,7 +156,7 @@ public class Mine : MonoBehaviour
             explode.transform.rotation = transform.rotation;
 
 
-            Camera.main.GetCachedComponent<CameraShakeEffect>().shake = 1f;
+            Camera.main.gameObject.GetCachedComponent<CameraShakeEffect>().shake = 1f;
 
             findBattleAgents();
             destroyedNextFrame = true;

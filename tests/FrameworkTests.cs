@@ -33,6 +33,47 @@ public class FrameworkTests
     }
 
     [Fact]
+    public void FilterDropsASecondScreenActionWithinATenthOfASecond()
+    {
+        var game = new Game();
+        game.Add("timing", "UIRouterFilterTiming");
+        Chain(game, game.New("UIRouterFilterMiddleware"), game.New("LogMiddleware", "passed"));
+        game.New("UF.UFAction", "Action_ShowWindow").Dispatch();
+        game.New("UF.UFAction", "Action_ShowDialog").Dispatch();
+        game.New("UF.UFAction", "Action_StartGame").Dispatch();
+        game.New("UF.UFAction", "Action_ShowDialog").NotFilter().Dispatch();
+        game.Host.Wait(0.05f);
+        Assert.Equal(new[] { "Action_ShowWindow", "Action_StartGame", "Action_ShowDialog" }, Passed(game, "passed"));
+        game.Host.Wait(0.1f);
+        game.New("UF.UFAction", "Action_HistroyBack").Dispatch();
+        game.Host.Wait(0.05f);
+        Assert.Equal("Action_HistroyBack", Passed(game, "passed").Last());
+    }
+
+    [Fact]
+    public void StoreStateBindsIntoItsListenersOnce()
+    {
+        var game = new Game();
+        var states = new List<Dictionary<string, object>>();
+        Func<Dictionary<string, object>, IEnumerator> listener = s => { states.Add(new Dictionary<string, object>(s)); return Enumerable.Empty<object>().GetEnumerator(); };
+        var store = game.Static("ShopInfoStore", "Instance");
+        store.Registered();
+        store.Registered();
+        string token = store.AddChangeListener(listener);
+        Assert.Equal(token, (string)store.AddChangeListener(listener));
+        game.New("UF.UFAction", "Action_HandleViewInside_UI_shopinfo01").AddProp("ShopItem", "20~60,1,1,2,3,1").Dispatch();
+        game.Host.Wait(0.1f);
+        var state = Assert.Single(states);
+        Assert.Equal("20~60", state["bucks"]);
+        Assert.Equal(3, state["part2rank"]);
+        store.RemoveChangeListener(null);
+        store.RemoveChangeListener(token);
+        game.New("UF.UFAction", "Action_HandleViewInside_UI_shopinfo01").AddProp("ShopItem", "1,1,1,1,1,1").Dispatch();
+        game.Host.Wait(0.1f);
+        Assert.Single(states);
+    }
+
+    [Fact]
     public void ContextChangesAreSavedAndReadBackAfterARestart()
     {
         var game = new Game();

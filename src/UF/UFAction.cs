@@ -1,7 +1,7 @@
 /*
  * One thing that happened, by name, with its props. Dispatch queues it on UFDispatcher; the
- * chainable calls mark it high priority, exempt from the screen filter, or a dialog that keeps
- * time running.
+ * chainable calls mark it high priority, exempt from the screen filter, a dialog that keeps time
+ * running, or a screen the router leaves out of its back history (by default it records it).
  */
 using System.Collections.Generic;
 
@@ -21,6 +21,7 @@ namespace UF
 		{
 			Type = type;
 			Props = new Dictionary<string, object> ();
+			Props ["isRecordHistroy"] = true;
 		}
 
 		public UFAction AddProp (string key, object value)
@@ -52,6 +53,11 @@ namespace UF
 		public UFAction NotTimeScaleZore ()
 		{
 			return AddProp ("isNotTimeScaleZore", true);
+		}
+
+		public UFAction NotRecordHistroy ()
+		{
+			return AddProp ("isRecordHistroy", false);
 		}
 
 		public void Dispatch ()

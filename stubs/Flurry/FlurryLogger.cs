@@ -40,4 +40,28 @@ public class FlurryLogger
     public void Tutorial_start(string step) { Event("Tutorial_start", step); }
 
     public void Tutorial_Complete(string step) { Event("Tutorial_Complete", step); }
+
+    public void Achievement_Complete(int setupDays, string id) { Event("Achievement_Complete", setupDays, id); }
+
+    public void Bucks_Consume(string type, int setupDays, int missionsDone, int count) { Event("Bucks_Consume", type, setupDays, missionsDone, count); }
+
+    public void First_Bucks_Consume(string type, int setupDays, int missionsDone, int count) { Event("First_Bucks_Consume", type, setupDays, missionsDone, count); }
+
+    public void Golds_Consume(string type, int setupDays, int missionsDone, int count) { Event("Golds_Consume", type, setupDays, missionsDone, count); }
+
+    public void First_Golds_Consume(string type, int setupDays, int missionsDone, int count) { Event("First_Golds_Consume", type, setupDays, missionsDone, count); }
+
+    public void Bucks_Open(string type) { Event("Bucks_Open", type); }
+
+    public void Golds_Open(string type) { Event("Golds_Open", type); }
+
+    public void Chest_Consume(string id) { Event("Chest_Consume", id); }
+
+    public void DailyBonus_Open(int days) { Event("DailyBonus_Open", days); }
+
+    public void Item_Purchase(string id) { Event("Item_Purchase", id); }
+
+    public void Weapon_Purchase(string id, int setupDays, int missionsDone) { Event("Weapon_Purchase", id, setupDays, missionsDone); }
+
+    public void Weapon_Upgrade(string id, int missionsDone) { Event("Weapon_Upgrade", id, missionsDone); }
 }

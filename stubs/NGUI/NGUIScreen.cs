@@ -1,6 +1,6 @@
 // Part of the NGUI stand-in: maps between screen pixels and world space through the camera that shows an object,
-// or, for a UI object when no UICamera is there, through its UIRoot seen as NGUI's orthographic UI camera would see it.
-using System;
+// or, for a UI object when no UICamera is there, through its UIRoot seen as NGUI's orthographic UI camera would see it;
+// either way by the engine's Camera projection.
 using UnityEngine;
 
 internal struct NGUIView
@@ -20,22 +20,15 @@ internal struct NGUIView
         };
     }
 
-    float HalfHeight(float depth) { return orthographic ? size : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
-
     /// Screen pixels (x, y) and the depth in front of the view (z).
     public Vector3 WorldToScreen(Vector3 world)
     {
-        var v = Quaternion.Inverse(rotation) * (world - position);
-        float h = HalfHeight(v.z), w = h * Screen.width / Screen.height;
-        if (h == 0f) return new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, v.z);
-        return new Vector3((0.5f + 0.5f * v.x / w) * Screen.width, (0.5f + 0.5f * v.y / h) * Screen.height, v.z);
+        return Camera.ViewportToScreen(Camera.ToViewport(position, rotation, orthographic, size, fieldOfView, world));
     }
 
     public Vector3 ScreenToWorld(Vector3 screen)
     {
-        float h = HalfHeight(screen.z), w = h * Screen.width / Screen.height;
-        var v = new Vector3((screen.x / Screen.width - 0.5f) * 2f * w, (screen.y / Screen.height - 0.5f) * 2f * h, screen.z);
-        return position + rotation * v;
+        return Camera.FromViewport(position, rotation, orthographic, size, fieldOfView, Camera.ScreenToViewport(screen));
     }
 }
 

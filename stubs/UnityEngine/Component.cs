@@ -20,6 +20,18 @@ namespace UnityEngine
 
         public Camera camera { get { return GetComponent<Camera>(); } }
 
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        public Light light { get { return GetComponent<Light>(); } }
+
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
@@ -83,6 +95,8 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine, null);
         }
+
+        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 

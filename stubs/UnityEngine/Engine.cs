@@ -42,6 +42,7 @@ namespace UnityEngine
             Time.Reset();
             Random.InitState(Environment.TickCount);
             PlayerPrefs.Load();
+            Physics.Reset();
             Application.loadedLevelName = "";
             QuitRequested = false;
         }
@@ -109,6 +110,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
+            Input.NextFrame();
             var arrived = posted.ToList();
             posted.Clear();
             foreach (var a in arrived) Protect(a);
@@ -126,6 +128,7 @@ namespace UnityEngine
             Resume(c => c.wait == Wait.Frame && c.resumeFrame <= Time.frameCount
                 || c.wait == Wait.Time && Time.time >= c.resumeTime
                 || c.wait == Wait.Async && c.async.isDone);
+            Playback.Advance();
             ForLive("LateUpdate");
             Resume(c => c.wait == Wait.EndOfFrame);
             foreach (var d in timedDestroy.Where(d => Time.time >= d.Value).ToList())

@@ -40,6 +40,18 @@ namespace UnityEngine
 
         public Camera camera { get { return GetComponent<Camera>(); } }
 
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        public Light light { get { return GetComponent<Light>(); } }
+
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
@@ -81,6 +93,8 @@ namespace UnityEngine
             Engine.Refresh(c);
             return c;
         }
+
+        public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 
@@ -156,6 +170,16 @@ namespace UnityEngine
                 if (match && (!rooted || t.parent == null)) return go;
             }
             return null;
+        }
+
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
+            else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) go.AddComponent<CapsuleCollider>();
+            else go.AddComponent<BoxCollider>();
+            return go;
         }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's RaycastHit: where a ray met a collider.
+// Stand-in for the Unity engine's RaycastHit: where a ray or a swept shape met a collider.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -12,5 +12,7 @@ namespace UnityEngine
         public Collider collider { get; set; }
 
         public Transform transform { get { return collider == null ? null : collider.transform; } }
+
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 }

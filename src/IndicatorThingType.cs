@@ -1,0 +1,9 @@
+/*
+ * What an off-screen indicator points at.
+ */
+public enum IndicatorThingType
+{
+	None,
+	Trash,
+	Door
+}

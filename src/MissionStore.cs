@@ -1,0 +1,44 @@
+/*
+ * The mission map's state: whether the map pages are to be drawn anew, and the mission whose
+ * details are shown.
+ */
+using System.Collections;
+using System.Collections.Generic;
+
+public class MissionStore : UFStore<MissionStore>
+{
+	[Binding]
+	bool isFlashMissionMaps;
+	[Binding]
+	bool isShowDetail;
+	[Binding]
+	MissionInfoModel currentMission;
+
+	public override IEnumerator Execute (UFAction action)
+	{
+		switch (action.Type) {
+		case "Action_FlashMissionMaps":
+			isFlashMissionMaps = true;
+			break;
+		case "Action_HandleViewInside_UI_mission01":
+			isShowDetail = false;
+			yield return EmitChange ();
+			isFlashMissionMaps = false;
+			break;
+		case "Action_ShowMissionDetailInfo":
+			currentMission = action.Props ["currentMission"] as MissionInfoModel;
+			isShowDetail = true;
+			yield return EmitChange ();
+			break;
+		case "Action_HideMissionDetailInfo":
+			isShowDetail = false;
+			yield return EmitChange ();
+			break;
+		}
+	}
+
+	public override Dictionary<string, object> GetInitState ()
+	{
+		return BindingUtils.CreateBindingDict (this);
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * The shape a skill covers; skill rows name it.
+ */
+public enum SkillAOE
+{
+	Point,
+	Line,
+	Sector,
+	Sphere
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine's Collision: what an OnCollisionEnter/Stay/Exit message tells about the other collider.
+namespace UnityEngine
+{
+    public class Collision
+    {
+        internal Collision(Collider other, Vector3 relativeVelocity)
+        {
+            collider = other;
+            this.relativeVelocity = relativeVelocity;
+        }
+
+        public Collider collider { get; private set; }
+
+        public Vector3 relativeVelocity { get; private set; }
+
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+
+        public GameObject gameObject { get { return collider.gameObject; } }
+
+        public Transform transform { get { return collider.transform; } }
+    }
+}
