@@ -55,63 +55,63 @@ public class Host
         return true;
     }
 
-    public void Press(string path) { Send(path, "OnPress", true); }
+    /// The player's finger goes down on an object: NGUI delivers it if the object can be touched.
+    public void Press(string path) { Deliver(path, UICamera.Press); Engine.Frame(); }
 
-    public void Release(string path) { Send(path, "OnPress", false); }
+    public void Release(string path) { Deliver(path, UICamera.Release); Engine.Frame(); }
 
     public void Tap(string path)
     {
-        var go = Target(path);
-        if (go == null) return;
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        if (!Deliver(path, UICamera.Press)) return;
         Engine.Frame();
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        UICamera.Release(Find(path));
         Engine.Frame();
     }
 
+    /// Drags the finger from an object by (dx, dy) screen pixels over a third of a second.
     public void Drag(string path, float dx, float dy)
     {
-        var go = Target(path);
-        if (go == null) return;
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        for (int i = 0; i < 10; i++)
+        if (!Deliver(path, UICamera.Press)) return;
+        var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Input.BeginTouch(start);
+        Engine.Frame();
+        for (int i = 1; i <= 10; i++)
         {
-            go.SendMessage("OnDrag", new Vector2(dx / 10f, dy / 10f), SendMessageOptions.DontRequireReceiver);
+            UICamera.Drag(Find(path), new Vector2(dx / 10f, dy / 10f));
+            Input.MoveTouch(start + new Vector2(dx * i / 10f, dy * i / 10f));
             Engine.Frame();
         }
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        UICamera.Release(Find(path));
+        Input.EndTouch();
         Engine.Frame();
     }
 
-    void Send(string path, string message, object arg)
-    {
-        var go = Target(path);
-        if (go == null) return;
-        go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-        Engine.Frame();
-    }
-
-    GameObject Target(string path)
+    bool Deliver(string path, Func<GameObject, bool> touch)
     {
         var go = Find(path);
-        if (go == null) Output.WriteLine("no object " + path);
-        return go;
+        if (go == null) { Output.WriteLine("no object " + path); return false; }
+        if (!touch(go)) { Output.WriteLine(path + " can't be touched"); return false; }
+        return true;
     }
 
+    /// A key of the device, e.g. Escape for the Android back key.
     public void Key(string name)
     {
-        Output.WriteLine("key " + name + " has no receiver yet");
-        Engine.Frame();
+        Input.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+        Engine.RunFrames(2);
     }
 
-    /// Prints every active object under the roots with its path, or the one named by path.
+    /// Prints the screens shown and each active label under the UI roots with its text, or only under path.
     public void Show(string path = null)
     {
-        var roots = path == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject)
-            : new[] { Find(path) }.Where(g => g != null);
+        var roots = path != null ? new[] { Find(path) }.Where(g => g != null).ToList()
+            : UnityEngine.Object.FindObjectsOfType<UIRoot>().Select(r => r.gameObject).ToList();
         foreach (var root in roots)
-            foreach (var t in root.GetComponentsInChildren<Transform>()) Output.WriteLine(PathOf(t));
+        {
+            var screens = root.GetComponentsInChildren<UIPanel>().Where(p => p.transform.parent == root.transform).Select(p => p.name);
+            Output.WriteLine("screens " + string.Join(" ", screens));
+            foreach (var label in root.GetComponentsInChildren<UILabel>()) Output.WriteLine(PathOf(label.transform) + " \"" + label.text + "\"");
+        }
     }
 
     public void Describe(string name)

@@ -52,9 +52,10 @@ namespace UnityEngine
             if (el.TryGetProperty("components", out v))
                 foreach (var comp in v.EnumerateObject())
                 {
-                    var type = Engine.FindType(comp.Name);
+                    // "AudioSource#2" adds a second component of a type the object already has.
+                    var type = Engine.FindType(comp.Name.Split('#')[0]);
                     if (type == null) throw new InvalidDataException("Unknown component " + comp.Name + " in prefab " + go.name);
-                    var c = type == typeof(Transform) ? t : go.GetComponent(type) ?? go.AddComponent(type);
+                    var c = type == typeof(Transform) ? t : (comp.Name.Contains('#') ? null : go.GetComponent(type)) ?? go.AddComponent(type);
                     SetMembers(c, comp.Value, later);
                 }
             if (el.TryGetProperty("children", out v))
