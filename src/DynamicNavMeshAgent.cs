@@ -43,7 +43,8 @@ public class DynamicNavMeshAgent : MonoBehaviour
 			if (portals == null) {
 				return;
 			}
-			path.AddRange (portals);
+			// A portal the agent already stands on is passed.
+			path.AddRange (portals.SkipWhile (p => (new Vector2 (p.x, p.z) - new Vector2 (transform.position.x, transform.position.z)).magnitude < 0.01f));
 		}
 		if (from >= 0 && to < 0) {
 			return;

@@ -6,14 +6,14 @@ using Xunit;
 
 public class FrameworkTests
 {
-    static void Chain(Game game, params object[] middlewares)
+    static void Chain(Launch game, params object[] middlewares)
     {
         var chain = Array.CreateInstance(game.Type("UF.UFMiddleware"), middlewares.Length);
         for (int i = 0; i < middlewares.Length; i++) chain.SetValue(middlewares[i], i);
         game.Type("UF.UFDispatcher").GetMethod("ApplyMiddleware").Invoke(null, new object[] { chain });
     }
 
-    static List<string> Passed(Game game, string tag)
+    static List<string> Passed(Launch game, string tag)
     {
         return ((List<string>)game.Static("UnityEngine.Engine", "Log")).Where(l => l.StartsWith(tag + ":action:")).Select(l => l.Substring(tag.Length + 8)).ToList();
     }
@@ -21,7 +21,7 @@ public class FrameworkTests
     [Fact]
     public void ActionsWaitTheirTurnHighPriorityFirst()
     {
-        var game = new Game();
+        var game = new Launch();
         Chain(game, game.New("LogMiddleware", "chain"));
         game.New("UF.UFAction", "First").Dispatch();
         game.New("UF.UFAction", "Second").Dispatch();
@@ -35,7 +35,7 @@ public class FrameworkTests
     [Fact]
     public void FilterDropsASecondScreenActionWithinATenthOfASecond()
     {
-        var game = new Game();
+        var game = new Launch();
         game.Add("timing", "UIRouterFilterTiming");
         Chain(game, game.New("UIRouterFilterMiddleware"), game.New("LogMiddleware", "passed"));
         game.New("UF.UFAction", "Action_ShowWindow").Dispatch();
@@ -53,7 +53,7 @@ public class FrameworkTests
     [Fact]
     public void StoreStateBindsIntoItsListenersOnce()
     {
-        var game = new Game();
+        var game = new Launch();
         var states = new List<Dictionary<string, object>>();
         Func<Dictionary<string, object>, IEnumerator> listener = s => { states.Add(new Dictionary<string, object>(s)); return Enumerable.Empty<object>().GetEnumerator(); };
         var store = game.Static("ShopInfoStore", "Instance");
@@ -76,7 +76,7 @@ public class FrameworkTests
     [Fact]
     public void ContextChangesAreSavedAndReadBackAfterARestart()
     {
-        var game = new Game();
+        var game = new Launch();
         game.Add("saver", "GameContextSaver");
         var context = game.Static("GameContextModel", "Instance");
         Assert.Equal(1, (int)context.player_level);

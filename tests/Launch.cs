@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 
-public sealed class Game
+public sealed class Launch
 {
     sealed class Context : AssemblyLoadContext
     {
@@ -26,7 +26,7 @@ public sealed class Game
 
     public string Folder { get; private set; }
 
-    public Game(string folder = null)
+    public Launch(string folder = null)
     {
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Type("UnityEngine.Engine").GetField("Echo").SetValue(null, false);
@@ -66,9 +66,9 @@ public sealed class Game
     public bool Logged(string text) { return ((System.Collections.Generic.List<string>)Static("UnityEngine.Engine", "Log")).Exists(l => l.Contains(text)); }
 
     /// Quits as the player would and starts the program again on the same data folder.
-    public Game Restart()
+    public Launch Restart()
     {
         Host.Quit();
-        return new Game(Folder);
+        return new Launch(Folder);
     }
 }
