@@ -60,11 +60,17 @@ public class Host
 
     public void Release(string path) { Deliver(path, UICamera.Release); Engine.Frame(); }
 
+    /// A short touch: NGUI's press and click, and for a 3D object the mouse down on its collider.
     public void Tap(string path)
     {
         if (!Deliver(path, UICamera.Press)) return;
+        var go = Find(path);
+        var cam = Camera.main;
+        if (cam != null) Input.BeginTouch(cam.WorldToScreenPoint(go.transform.position));
         Engine.Frame();
-        UICamera.Release(Find(path));
+        if (go.collider != null && go.collider.enabled) go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+        UICamera.Release(go);
+        Input.EndTouch();
         Engine.Frame();
     }
 

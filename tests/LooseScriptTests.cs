@@ -160,4 +160,161 @@ public class LooseScriptTests
         Assert.Equal(Color.yellow, sky.light.color);
         Assert.Equal(1.5f, sky.light.intensity);
     }
+
+    static T With<T>(T target, string property, object value)
+    {
+        target.GetType().GetProperty(property).SetValue(target, value);
+        return target;
+    }
+
+    static AnimationClip Clip(string name, float length)
+    {
+        return With(new AnimationClip { name = name }, "length", length);
+    }
+
+    [Fact]
+    public void TestScriptsDoWhatTheySay()
+    {
+        var play = new Play();
+        var anim = Make("soldier");
+        anim.AddComponent<Animation>();
+        var testAnim = anim.AddComponent<TestAnim>();
+        testAnim.attack = Clip("attack", 1f);
+        testAnim.idle = Clip("idle", 2f);
+        var camera = Make("camera");
+        var testCamera = camera.AddComponent<TestCamera>();
+        testCamera.Positions = new List<Vector3> { new Vector3(0, 1, 0), new Vector3(0, 2, 0), new Vector3(0, 3, 0) };
+        testCamera.EulerAngles = new List<Vector3> { Vector3.zero, new Vector3(0, 90, 0), new Vector3(0, 180, 0) };
+        testCamera.UI = Make("next");
+        testCamera.UI.AddComponent<BoxCollider>();
+        testCamera.UI.AddComponent<UIEventListener>();
+        var label = Make("fps").AddComponent<UILabel>();
+        Make("counter").AddComponent<TestFPS>().Label = label.gameObject;
+        var water = Make("water");
+        water.AddComponent<MeshRenderer>();
+        water.AddComponent<TestWater>().t = 0.1f;
+        var flash = Make("flash");
+        flash.AddComponent<MeshRenderer>().enabled = false;
+        flash.AddComponent<TestFlash>();
+        play.Host.Wait(0.1f);
+
+        Assert.True(anim.animation.IsPlaying("idle"));
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        anim.SendMessage("Attack");
+        play.Host.Wait(1f);
+        Assert.True(anim.animation.IsPlaying("attack"));
+        play.Host.Wait(10f);
+        Assert.True(anim.animation.IsPlaying("idle"));
+        Time.timeScale = 1f;
+
+        Assert.Equal(new Vector3(0, 2, 0), camera.transform.position);
+        play.Host.Tap("next");
+        Assert.Equal(new Vector3(0, 3, 0), camera.transform.position);
+        Assert.Equal(180f, camera.transform.eulerAngles.y, 2);
+
+        play.Host.Wait(1f);
+        Assert.Equal("30.00 FPS", label.text);
+        Assert.Equal(Color.green, label.color);
+        Assert.True(water.renderer.material.mainTextureOffset.y > 1f);
+        flash.SendMessage("OnStartFiring");
+        Assert.True(flash.renderer.enabled);
+        flash.SendMessage("OnStopFiring");
+        Assert.False(flash.renderer.enabled);
+
+        var caster = Make("caster");
+        caster.AddComponent<TestCast>();
+        var wall = Make("wall");
+        wall.transform.position = new Vector3(0, 0, 5);
+        wall.AddComponent<BoxCollider>();
+        wall.AddComponent<MeshRenderer>();
+        play.Host.Wait(0.1f);
+        Assert.Equal(Color.blue, wall.renderer.material.color);
+        Assert.Equal("Transparent/Diffuse", wall.renderer.material.shader.name);
+
+        var ball = Make("ball");
+        ball.transform.position = new Vector3(0, 4.9f, 0);
+        var from = Make("from");
+        var to = Make("to");
+        to.transform.position = new Vector3(10, 0, 0);
+        var parabola = ball.AddComponent<TestParabola>();
+        parabola.effectInitPosition = from.transform;
+        parabola.effectTargetPosition = to.transform;
+        parabola.t = 0.5f;
+        play.Host.Wait(0.1f);
+        Assert.Equal(new Vector3(5, 4.9f - 1.225f, 0), ball.transform.position);
+    }
+
+    [Fact]
+    public void TestMenuStartsTheChosenMission()
+    {
+        var play = new Play();
+        Engine.Scenes["Main"] = new string[0];
+        Make("data").AddComponent<TestDataManager>();
+        var panel = Make("panel");
+        var menu = panel.AddComponent<TestMenu>();
+        menu.panel = panel;
+        var label5 = Make("label5", panel);
+        label5.AddComponent<BoxCollider>();
+        menu.label5 = label5.AddComponent<UIEventListener>();
+        play.Host.Wait(0.1f);
+        play.Host.Tap("panel/label5");
+        Assert.Equal("MissionInfo_02", TestDataManager.Instance.MissionID);
+        Assert.False(TestDataManager.Instance.IsAuto);
+        Assert.False(panel.activeSelf);
+        play.Host.Wait(0.3f);
+        Assert.Equal("Main", Application.loadedLevelName);
+        Assert.True(TestDataManager.Instance != null);
+    }
+
+    [Fact]
+    public void WarFxScriptsRunTheirEffects()
+    {
+        var play = new Play();
+        var shuriken = Make("shuriken");
+        var system = shuriken.AddComponent<ParticleSystem>();
+        system.loop = false;
+        system.startLifetime = 0.2f;
+        With(system, "duration", 0.5f);
+        shuriken.AddComponent<WFX_AutoDestructShuriken>().OnlyDeactivate = true;
+        system.Play();
+        var smoke = Make("smoke");
+        smoke.AddComponent<WFX_Demo_DeleteAfterDelay>().delay = 0.5f;
+        var spin = Make("spin");
+        spin.AddComponent<WFX_Demo_RandomDir>().max = new Vector3(0, 0, 0);
+        var lamp = Make("lamp");
+        lamp.AddComponent<WFX_LightFlicker>().time = 0.1f;
+        var flicker = new List<bool>();
+        play.Host.Wait(0.2f);
+        for (int i = 0; i < 12; i++) { flicker.Add(lamp.light.enabled); play.Host.Wait(1f / 30f); }
+        Assert.Contains(true, flicker);
+        Assert.Contains(false, flicker);
+        play.Host.Wait(1.2f);
+        Assert.False(shuriken.activeSelf);
+        Assert.True(smoke == null);
+
+        var cam = Make("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.transform.position = new Vector3(0, 0, -10);
+        var board = Make("board");
+        var quad = new Mesh { vertices = new[] { new Vector3(0, 1, 0) } };
+        board.AddComponent<ParticleSystemRenderer>().mesh = quad;
+        board.AddComponent<WFX_ParticleMeshBillboard>();
+        cam.transform.eulerAngles = new Vector3(90, 0, 0);
+        play.Host.Wait(0.1f);
+        var turned = board.GetComponent<ParticleSystemRenderer>().mesh.vertices[0];
+        Assert.True(new Vector3(0, 0, 1) == turned, turned.ToString());
+
+        var wall = Make("wall");
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+        cam.transform.eulerAngles = Vector3.zero;
+        var demo = Make("demo").AddComponent<WFX_Demo>();
+        var spark = Make("spark");
+        spark.SetActive(false);
+        demo.ParticleExamples = new[] { spark };
+        wall.AddComponent<WFX_Demo_Wall>().demo = demo;
+        play.Host.Tap("wall");
+        var spawned = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Single(g => g.name == "spark(Clone)");
+        Assert.True(new Vector3(0, 0, -0.5f) == spawned.transform.position, spawned.transform.position.ToString());
+    }
 }

@@ -130,6 +130,7 @@ namespace UnityEngine
                 || c.wait == Wait.Async && c.async.isDone);
             Playback.Advance();
             ForLive("LateUpdate");
+            Render();
             Resume(c => c.wait == Wait.EndOfFrame);
             foreach (var d in timedDestroy.Where(d => Time.time >= d.Value).ToList())
             {
@@ -144,6 +145,19 @@ namespace UnityEngine
             }
             lives.RemoveAll(c => !c.live);
             if (loadingScene != null && (loadingOp == null || loadingOp.Tick())) FinishLoad();
+        }
+
+        /// No picture is drawn, but each camera tells the renderers it sees that they are about to be drawn.
+        static void Render()
+        {
+            var renderers = lives.OfType<Renderer>().Where(r => r.live && !r.destroyed && r.enabled).ToList();
+            foreach (var cam in lives.OfType<Camera>().Where(c => c.live && !c.destroyed).OrderBy(c => c.depth).ToList())
+            {
+                Camera.current = cam;
+                foreach (var r in renderers)
+                    if ((cam.cullingMask & (1 << r.gameObject.layer)) != 0) SendMessage(r.gameObject, "OnWillRenderObject", null);
+            }
+            Camera.current = null;
         }
 
         static void RunStarts()
