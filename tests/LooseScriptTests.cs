@@ -317,4 +317,35 @@ public class LooseScriptTests
         var spawned = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Single(g => g.name == "spark(Clone)");
         Assert.True(new Vector3(0, 0, -0.5f) == spawned.transform.position, spawned.transform.position.ToString());
     }
+
+    [Fact]
+    public void ChatParticipantGetsABubbleThatFollowsIt()
+    {
+        var play = new Play();
+        Make("chat").AddComponent<ChatManager>();
+        var hud = Make("HUD");
+        hud.AddComponent<HUDRoot>();
+        var bubble = Make("bubble");
+        Make("text", bubble).AddComponent<HUDText>();
+        var soldier = Make("soldier");
+        var participant = soldier.AddComponent<ChatParticipant>();
+        participant.prefab = bubble;
+        play.Host.Wait(0.1f);
+        Assert.NotNull(participant.hudText);
+        Assert.Same(hud.transform, participant.hudText.transform.parent.parent);
+        Assert.Same(soldier.transform, participant.hudText.transform.parent.GetComponent<UIFollowTarget>().target);
+        Assert.Contains(participant, ChatManager.instance.participants);
+        participant.hudText.Add("Hello", Color.white, 1f);
+        Assert.Equal("Hello", participant.hudText.entries.Single().text);
+        play.Host.Wait(3f);
+        Assert.Empty(participant.hudText.entries);
+
+        var orphan = Make("alone");
+        UnityEngine.Object.Destroy(hud);
+        play.Host.Wait(0.1f);
+        var lonely = orphan.AddComponent<ChatParticipant>();
+        HUDRoot.go = null;
+        play.Host.Wait(0.1f);
+        Assert.True(lonely == null);
+    }
 }
