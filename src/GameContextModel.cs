@@ -35,10 +35,10 @@ public class GameContextModel : ASModel<GameContextModel>
 	public static bool IsShowingDailyBonus;
 
 	// Crate contents shown in the crate info: bucks, weapons, then rank and count of two kinds of parts.
-	public const string crate1_info = "20~60,1,1,2,2,1";
-	public const string crate2_info = "60~150,1,2,2,3,1";
+	public const string crate1_info = "20~60,2,1,2,2,1";
+	public const string crate2_info = "60~150,2,2,2,3,1";
 	public const string crate3_info = "150~300,2,2,3,3,2";
-	public const string crate_limit_info = "300~500,2,3,3,3,3";
+	public const string crate_limit_info = "300~500,2,2,5,3,3";
 	public const string weapon_ranks_func = "";
 
 	public const string txt_offense = "Kill all the enemies";
