@@ -8,8 +8,27 @@ using UnityEngine;
 
 public class Host
 {
+    /// The menu's roots, in the order their Awakes need: the data and the services first, then the UI
+    /// (whose mission map reads the data), the 3D menu, and FluxMenu, whose Awake runs every screen's Init.
+    static readonly string[] MenuRoots =
+    {
+        "Scenes/Menu/StaticDataManager", "Scenes/Menu/SoundManager", "Scenes/Menu/ColorHelper",
+        "Scenes/Menu/UIRouterFilterTiming", "Scenes/Menu/_Spawner", "Scenes/Menu/Back",
+        "Scenes/Menu/UIRoot", "Scenes/Menu/Menu3D", "Scenes/Menu/FluxMenu", "Scenes/Menu/UnityHandler",
+        "Scenes/Menu/ShopCrateTimeClock", "Scenes/Menu/ShopWeaponClock", "Scenes/Menu/LimitedTimeClock",
+        "Scenes/Menu/RedPointManager", "Scenes/Menu/AchManager",
+    };
+
     /// Scene name -> the root prefabs (paths under src/Resources) that make up the scene.
-    public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>();
+    public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
+    {
+        // The first scene: the device level, and what lives on through every scene.
+        { "Loading", new[] { "Scenes/Loading/GameLevel", "Scenes/Loading/UIRootLoading", "Scenes/Loading/GameContextSaver", "Scenes/Loading/AchTimer" } },
+        { "Menu", MenuRoots },
+        { "Menu_Low", MenuRoots },
+        // Passed through while loading: nothing of its own.
+        { "Over", new string[0] },
+    };
 
     public const string FirstScene = "Loading";
 

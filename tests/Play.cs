@@ -1,4 +1,5 @@
-// Test helper: a Host on a fresh temporary data folder, and the folder's cleanup.
+// Test helper: an engine with no scene on a fresh temporary data folder, driven through a Host, for the
+// parts that are tried on objects a test builds itself.
 using System;
 using System.IO;
 using UnityEngine;
@@ -15,7 +16,8 @@ public sealed class Play : IDisposable
         Engine.Echo = false;
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Host = new Host(Folder) { Output = new StringWriter() };
-        Host.Start();
+        Engine.Start(Folder);
+        Engine.Frame();
     }
 
     public string Folder { get; private set; }

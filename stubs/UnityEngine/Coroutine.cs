@@ -14,7 +14,11 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly List<Coroutine> waiters = new List<Coroutine>();
         internal bool done;
-        internal Engine.Wait wait;
+        // Each new wait takes its place after the waits begun before it: ready routines resume in that order, as in Unity.
+        static long nextOrder;
+        internal long order;
+        Engine.Wait waiting;
+        internal Engine.Wait wait { get { return waiting; } set { waiting = value; order = ++nextOrder; } }
         internal int resumeFrame;
         internal float resumeTime;
         internal AsyncOperation async;

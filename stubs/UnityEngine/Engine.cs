@@ -333,10 +333,14 @@ namespace UnityEngine
         public static Type FindType(string name)
         {
             if (types.TryGetValue(name, out var found)) return found;
-            foreach (var asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly).Assemblies)
+            var context = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly);
+            // The game's scripts are there from the start, as Unity loads its script assembly before any scene.
+            if (!context.Assemblies.Any(a => a.GetName().Name == "Game")) try { context.LoadFromAssemblyName(new AssemblyName("Game")); } catch (IOException) { }
+            foreach (var asm in context.Assemblies)
             {
                 Type[] all;
                 try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(x => x != null).ToArray(); }
+                all = all.Where(x => typeof(Object).IsAssignableFrom(x)).ToArray(); // components and assets only: System.Xml has a StaticDataManager too
                 found = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name && !x.IsNested);
                 if (found != null) break;
             }
@@ -363,7 +367,7 @@ namespace UnityEngine
 
         static void Resume(Func<Coroutine, bool> ready)
         {
-            foreach (var co in coroutines.ToList())
+            foreach (var co in coroutines.Where(c => !c.done && ready(c)).OrderBy(c => c.order).ToList())
                 if (!co.done && ready(co)) Advance(co);
         }
 
