@@ -93,20 +93,23 @@ public class Host
         Engine.Frame();
     }
 
-    /// Drags the finger from an object by (dx, dy) screen pixels over a third of a second.
+    /// Drags the finger from an object by (dx, dy) screen pixels over a third of a second; what is
+    /// behind the UI (the 3D menu) feels the finger even where no UI object takes it.
     public void Drag(string path, float dx, float dy)
     {
-        if (!Deliver(path, UICamera.Press)) return;
+        var go = Find(path);
+        if (go == null) { Output.WriteLine("no object " + path); return; }
+        var touched = UICamera.Press(go);
         var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
         Input.BeginTouch(start);
         Engine.Frame();
         for (int i = 1; i <= 10; i++)
         {
-            UICamera.Drag(Find(path), new Vector2(dx / 10f, dy / 10f));
+            if (touched) UICamera.Drag(go, new Vector2(dx / 10f, dy / 10f));
             Input.MoveTouch(start + new Vector2(dx * i / 10f, dy * i / 10f));
             Engine.Frame();
         }
-        UICamera.Release(Find(path));
+        if (touched) UICamera.Release(go);
         Input.EndTouch();
         Engine.Frame();
     }

@@ -63,6 +63,14 @@ public sealed class Launch
         return go.AddComponent(Type(component));
     }
 
+    /// Runs typed commands as the player would, one a line, and returns what the program printed.
+    public string Do(params string[] lines)
+    {
+        Output.GetStringBuilder().Clear();
+        foreach (var line in lines) Host.Command(line);
+        return Output.ToString();
+    }
+
     public bool Logged(string text) { return ((System.Collections.Generic.List<string>)Static("UnityEngine.Engine", "Log")).Exists(l => l.Contains(text)); }
 
     /// Quits as the player would and starts the program again on the same data folder.

@@ -70,10 +70,13 @@ namespace UF
 			running = false;
 		}
 
+		/// Every registered store takes the action in registration order, each running at once until
+		/// it first waits; the action is done when all of them are.
 		public static IEnumerator RunStores (UFAction action)
 		{
-			foreach (var store in stores.ToList ()) {
-				yield return RunCoroutine (store.Execute (action));
+			var running = stores.ToList ().Select (store => RunCoroutine (store.Execute (action))).ToList ();
+			foreach (var handle in running) {
+				yield return handle;
 			}
 		}
 
