@@ -77,7 +77,6 @@ public class FrameworkTests
     public void ContextChangesAreSavedAndReadBackAfterARestart()
     {
         var game = new Launch();
-        game.Add("saver", "GameContextSaver");
         var context = game.Static("GameContextModel", "Instance");
         Assert.Equal(1, (int)context.player_level);
         context.golds = 321;

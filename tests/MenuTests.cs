@@ -63,12 +63,19 @@ public class MenuTests
         context.golds = 12;
         context.bucks = 340;
         context.exp_current = 50;
+        context.st_enemy_killed_total = 1000;
         game.Do("tap UI_main01/shopbtn", "wait 2", "key Escape", "wait 2");
         var shown = game.Do("show UIRoot/UI_main01");
         Assert.Contains("txtgolds \"12\"", shown);
         Assert.Contains("txtbucks \"340\"", shown);
         Assert.Equal(0.5f, (float)game.Host.Find("UI_main01/exp").GetComponent(game.Type("UISprite")).fillAmount);
         Assert.Matches("txtlimited \"4[78]:[0-5][0-9]:[0-5][0-9]\"", shown);
+        Assert.True(game.Host.Find("achredpoint").activeSelf);
+        var redPoints = game.Host.Find("UIRoot/Other").GetComponentsInChildren(game.Type("UIAnchor"));
+        Assert.Equal(2, redPoints.Length);
+        context.is_moregame_clicked = true;
+        game.Do("wait 0.1");
+        Assert.Single(game.Host.Find("UIRoot/Other").GetComponentsInChildren(game.Type("UIAnchor")));
     }
 
     [Fact]
