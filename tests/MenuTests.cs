@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests
 {
     /// A first start past its tutorial, with today's bonus claimed: the menu's own taps are taken.
-    static Launch Veteran()
+    internal static Launch Veteran()
     {
         var game = new Launch();
         var context = game.Static("GameContextModel", "Instance");

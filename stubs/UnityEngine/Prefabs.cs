@@ -224,7 +224,14 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
-            return t.IsSerializable || t.Namespace == "UnityEngine";
+            return UserSerializable(t) || t.Namespace == "UnityEngine";
+        }
+
+        /// A class or struct of the game's own marked [Serializable]: Unity serializes those, but not generic
+        /// or system collections such as Dictionary, which keep the value their initializer gives.
+        static bool UserSerializable(Type t)
+        {
+            return t.IsSerializable && !t.IsGenericType && !(t.Namespace ?? "").StartsWith("System");
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, bool all, int depth)
@@ -254,7 +261,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (depth > 7 || !(t.IsSerializable || t.IsValueType)) return all ? v : Skip;
+            if (depth > 7 || !(all ? t.IsSerializable || t.IsValueType : UserSerializable(t))) return all ? v : Skip;
             var obj = t.GetConstructor(Type.EmptyTypes) != null || t.IsValueType ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
             CopyFields(v, obj, map, all, depth + 1);
             return obj;
