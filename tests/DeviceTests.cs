@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class DeviceTests
+{
+    static bool MenuMusicPlays(Launch game)
+    {
+        var sound = game.Static("SoundManager", "Instance");
+        foreach (var source in sound.AS)
+            if (source.isPlaying && source.clip == sound.m_startmenu) return true;
+        return false;
+    }
+
+    static List<string> AndroidCalls(Launch game)
+    {
+        return (List<string>)game.Type("UnityEngine.AndroidActivity").GetField("Calls").GetValue(null);
+    }
+
+    [Fact]
+    public void SettingsSwitchAndStaySwitched()
+    {
+        var game = MenuTests.Veteran();
+        Assert.True(MenuMusicPlays(game));
+        game.Do("tap UI_main01/setting_button", "wait 2", "tap UI_setting01/musicoption", "wait 1", "tap UI_setting01/soundoption", "wait 1", "tap UI_setting01/notificationoption", "wait 1");
+        foreach (var option in new[] { "musicoption", "soundoption", "notificationoption" })
+            Assert.Equal("offjmp", (string)game.Host.Find("UI_setting01/" + option).GetComponent(game.Type("UISprite")).spriteName);
+        Assert.False(MenuMusicPlays(game));
+        Assert.Contains("ShowFeatureView", AndroidCalls(game));
+        Assert.Contains("screens UI_main01 UI_setting01 UI_credit", game.Do("tap UI_setting01/credit", "wait 2", "show UIRoot"));
+        Assert.Contains("screens UI_main01 UI_setting01\n", game.Do("tap UI_credit/close_button", "wait 2", "show UIRoot").Replace("\r", ""));
+
+        var again = game.Restart();
+        var context = again.Static("GameContextModel", "Instance");
+        Assert.False((bool)context.music_option);
+        Assert.False((bool)context.sound_option);
+        Assert.False((bool)context.notification_option);
+        again.Do("wait 7");
+        Assert.False(MenuMusicPlays(again));
+    }
+
+    [Fact]
+    public void QuitAsksFirstAndYesSavesAndEnds()
+    {
+        var game = MenuTests.Veteran();
+        Assert.Contains("UI_exit2", game.Do("key Escape", "wait 2", "show UIRoot"));
+        Assert.Contains("screens UI_main01\n", game.Do("tap UI_exit2/no", "wait 2", "show UIRoot").Replace("\r", ""));
+        game.Type("UnityEngine.AndroidActivity").GetField("InterstitialReady").SetValue(null, true);
+        Assert.Contains("UI_exit1", game.Do("key Escape", "wait 2", "show UIRoot"));
+        game.Static("GameContextModel", "Instance").golds = 77;
+        game.Do("tap UI_exit1/yes");
+        Assert.True((bool)game.Host.Quitting);
+        Assert.Contains("CallOnQuit", AndroidCalls(game));
+        Assert.Equal(77, (int)new Launch(game.Folder).Static("GameContextModel", "Instance").golds);
+    }
+
+    [Fact]
+    public void BackKeyGoesBackPerScreen()
+    {
+        var game = MenuTests.Veteran();
+        Assert.Contains("screens UI_main01\n", game.Do("tap UI_main01/shopbtn", "wait 2", "key Escape", "wait 2", "show UIRoot").Replace("\r", ""));
+        Assert.Contains("screens UI_main01\n", game.Do("tap CombinedMenu/Touch_Map", "wait 3", "key Escape", "wait 3", "show UIRoot").Replace("\r", ""));
+        Assert.Contains("screens UI_main01\n", game.Do("tap UI_main01/limited", "wait 3", "key Escape", "wait 3", "show UIRoot").Replace("\r", ""));
+        game.Do("tap CombinedMenu/Touch_Skill", "wait 3");
+        Assert.Contains("screens UI_skill01\n", game.Do("key Escape", "wait 2", "show UIRoot").Replace("\r", ""));
+        game.Static("GameContextModel", "Instance").tut_skill_is_finish = true;
+        Assert.Contains("screens UI_main01\n", game.Do("key Escape", "wait 3", "show UIRoot").Replace("\r", ""));
+    }
+
+    [Fact]
+    public void MoreGamesReachesTheStorePageAndClearsItsRedPoint()
+    {
+        var game = MenuTests.Veteran();
+        Assert.Equal(2, game.Host.Find("UIRoot/Other").GetComponentsInChildren(game.Type("UIAnchor")).Length);
+        game.Do("tap CombinedMenu/Touch_MoreGame", "wait 2");
+        Assert.Contains("MoreGames", AndroidCalls(game));
+        Assert.True((bool)game.Static("GameContextModel", "Instance").is_moregame_clicked);
+        Assert.Single(game.Host.Find("UIRoot/Other").GetComponentsInChildren(game.Type("UIAnchor")));
+        AndroidCalls(game).Clear();
+        game.Do("key Escape", "wait 2", "tap UI_exit2/moregames", "wait 2");
+        Assert.Contains("MoreGames", AndroidCalls(game));
+    }
+
+    [Fact]
+    public void DesktopKeepsItsLevelAndALowDeviceLoadsTheLowScenes()
+    {
+        var game = MenuTests.Veteran();
+        var level = game.Static("GameLevel", "Instance");
+        Assert.Equal("Medium", level.gameLevelType.ToString());
+        Assert.Equal(0, (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "GameLevelType", -1 }));
+        ((object)level).GetType().GetField("gameLevelType").SetValue(level, Enum.Parse(game.Type("GameLevelType"), "Low"));
+        game.New("UF.UFAction", "Action_Loading").AddProp("sceneName", "Menu").AddProp("showAfterLoading", "UI_main01").AddProp("useTap", false).PriorityHigh().Dispatch();
+        game.Do("wait 3");
+        Assert.Equal("Menu_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        var shown = game.Do("show UIRoot");
+        Assert.Contains("screens UI_main01\n", shown.Replace("\r", ""));
+        Assert.True(game.Host.Find("UI_main01/lowpart").activeSelf);
+    }
+}
