@@ -97,4 +97,26 @@ public class DeviceTests
         Assert.Contains("screens UI_main01\n", shown.Replace("\r", ""));
         Assert.True(game.Host.Find("UI_main01/lowpart").activeSelf);
     }
+
+    [Fact]
+    public void MoneyPopUpsHaloAndDebugSenderWorkOnTheMenu()
+    {
+        var game = MenuTests.Veteran();
+        var button = game.Host.Find("UI_main01/addgolds");
+        game.Type("MoneyIconBoxManager").GetMethod("Play").Invoke(null, new object[] { button, "golds", 5 });
+        game.Type("MoneyIconBoxManager").GetMethod("PlayLabel").Invoke(null, new object[] { "support_01", "Heal +3" });
+        var shown = game.Do("wait 0.5", "show UIRoot/Other");
+        Assert.Contains("txtmoneycount \"+5\"", shown);
+        Assert.Contains("txtsupport \"Heal +3\"", shown);
+        Assert.NotNull(game.Host.Find("Halo_01(Clone)"));
+        shown = game.Do("wait 2", "show UIRoot/Other");
+        Assert.DoesNotContain("+5", shown);
+        Assert.DoesNotContain("Heal", shown);
+        Assert.Null(game.Host.Find("Halo_01(Clone)"));
+
+        var sender = game.Add("debug", "_Debug");
+        sender.UI = game.Host.Find("UIRoot/Other").transform.parent.Find("UI_setting01").gameObject;
+        sender.gameObject.SendMessage("Send");
+        Assert.Contains("screens UI_setting01\n", game.Do("wait 2", "show UIRoot").Replace("\r", ""));
+    }
 }
