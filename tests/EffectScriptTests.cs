@@ -121,4 +121,50 @@ public class EffectScriptTests
         Assert.Equal("12", counter.GetComponent<UILabel>().text);
         Assert.False(counter.GetComponent<TweenScale>().enabled);
     }
+
+    [Fact]
+    public void GunFlashesFireEffectsAndCameraShakes()
+    {
+        var play = new Play();
+        var flash = Make("flash");
+        flash.AddComponent<MeshRenderer>();
+        flash.AddComponent<MuzzleFlashEffect>();
+        var spark = Make("spark");
+        spark.AddComponent<GunFireFlashEffect>();
+        var fireGo = Make("fire");
+        var trail = fireGo.AddComponent<ParticleRenderer>();
+        var fire = fireGo.AddComponent<FireEffect>();
+        var blastGo = Make("blast");
+        var blast = blastGo.AddComponent<ParticleSystem>();
+        var fire2 = blastGo.AddComponent<FireEffect2>();
+        var camera = Make("camera");
+        var manager = camera.AddComponent<MainCameraManager>();
+        var shake = camera.AddComponent<CameraShakeEffect>();
+        shake.acsa = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+        var sway = camera.AddComponent<CameraShakeEffetct2>();
+        sway.acsa = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+        manager.Handlers = new System.Collections.Generic.List<MainCameraHandler> { shake, sway };
+        play.Host.Wait(0.1f);
+
+        Assert.False(flash.renderer.enabled);
+        flash.SendMessage("OnStartFiring");
+        Assert.True(flash.renderer.enabled);
+        play.Host.Wait(0.1f);
+        Assert.InRange(flash.transform.localScale.x, 0.5f, 1.5f);
+        Assert.InRange(spark.transform.localScale.x, 0.5f, 1.5f);
+        Assert.True(trail.lengthScale > fire.minLength);
+        play.Host.Wait(2.5f);
+        Assert.False(fire.enabled);
+        Assert.Equal(fire.minLength, trail.lengthScale, 2);
+        Assert.False(fire2.enabled);
+        Assert.Equal(fire2.minLength, blast.startSpeed);
+
+        Assert.True(camera.transform.position == Vector3.zero);
+        shake.shake = 0.5f;
+        sway.shake = 0.5f;
+        play.Host.Wait(0.1f);
+        Assert.NotEqual(0f, camera.transform.position.magnitude);
+        play.Host.Wait(0.6f);
+        Assert.True(camera.transform.position == Vector3.zero);
+    }
 }
