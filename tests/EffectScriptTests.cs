@@ -65,7 +65,13 @@ public class EffectScriptTests
         var lamp = Make("lamp");
         lamp.AddComponent<Light>();
         lamp.AddComponent<LightFlicker>();
+        var enemy = Make("enemy");
+        enemy.transform.position = new Vector3(3, 0, 4);
+        var mark = Make("mark");
+        CheckDeadManager.Attach(mark, enemy);
         play.Host.Wait(1f);
+        Assert.Equal(new Vector3(3, 0, 4), mark.transform.position);
+        Object.Destroy(enemy);
 
         Assert.Equal(90f, fan.transform.eulerAngles.y, 0);
         Assert.Equal(0f, wheel.transform.eulerAngles.y);
@@ -78,6 +84,7 @@ public class EffectScriptTests
         Assert.False(muzzle.activeSelf);
         Assert.True(shell == null);
         Assert.InRange(lamp.light.intensity, 1.5f, 1.85f);
+        Assert.True(mark == null);
     }
 
     [Fact]
