@@ -196,7 +196,10 @@ public class LooseScriptTests
         var flash = Make("flash");
         flash.AddComponent<MeshRenderer>().enabled = false;
         flash.AddComponent<TestFlash>();
+        var back = Make("back").AddComponent<UIEventListener>();
+        back.gameObject.AddComponent<TestBack>().UEL = back;
         play.Host.Wait(0.1f);
+        Assert.NotNull(back.onClick);
 
         Assert.True(anim.animation.IsPlaying("idle"));
         Assert.Equal(0.1f, Time.timeScale, 3);
