@@ -112,7 +112,7 @@ public class WeaponInfoUIHolder : UFUIHolder<WeaponInfoUIHolder> {
 		txt_range.UILabel ().text = "" + InfoModelHelper.GetWeaponCurrentLevelDistance (weapon);
 		txt_freq.UILabel ().text = "" + InfoModelHelper.GetWeaponCurrentLevelFrequency (weapon);
 		txt_reload.UILabel ().text = "" + InfoModelHelper.GetWeaponCurrentLevelColdTime (weapon) + " sec";
-		txt_cart.UILabel ().text = "" + InfoModelHelper.GetWeaponCurrentLevelCri (weapon);
+		txt_cart.UILabel ().text = "" + InfoModelHelper.GetWeaponCurrentLevelCart (weapon);
 
 		yield return 0;
 	}
