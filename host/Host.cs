@@ -19,6 +19,21 @@ public class Host
         "Scenes/Menu/RedPointManager", "Scenes/Menu/AchManager",
     };
 
+    /// The mission scene's roots, in the order their Awakes need: the data and the services, the map
+    /// generator, the sky light and the mission clock; then the mission itself, whose AIContext, UI
+    /// (every in-game screen and the two sticks), camera and hero refer to each other. The menu's
+    /// wiring has registered the in-game screens, and the loading action re-inits them, so no
+    /// FluxShooting is in the scene. Main_Low differs only in the AIContext's run level.
+    static string[] MainRoots(string mission)
+    {
+        return new[]
+        {
+            "Scenes/Menu/StaticDataManager", "Scenes/Menu/SoundManager", "Scenes/Main/ColorHelper",
+            "Scenes/Menu/UIRouterFilterTiming", "Scenes/Main/_Spawner", "Scenes/Menu/Back", "Scenes/Menu/AchManager",
+            "Scenes/Main/SkyColorManager", "Scenes/Main/MapGenerater", "Scenes/Main/__GameInit", mission,
+        };
+    }
+
     /// Scene name -> the root prefabs (paths under src/Resources) that make up the scene.
     public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
     {
@@ -26,6 +41,8 @@ public class Host
         { "Loading", new[] { "Scenes/Loading/GameLevel", "Scenes/Loading/UIRootLoading", "Scenes/Loading/GameContextSaver", "Scenes/Loading/AchTimer" } },
         { "Menu", MenuRoots },
         { "Menu_Low", MenuRoots },
+        { "Main", MainRoots("Scenes/Main/Mission") },
+        { "Main_Low", MainRoots("Scenes/Main_Low/Mission") },
         // Passed through while loading: nothing of its own.
         { "Over", new string[0] },
     };

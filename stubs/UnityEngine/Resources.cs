@@ -20,7 +20,8 @@ namespace UnityEngine
             var key = path + "|" + type.FullName;
             if (loaded.TryGetValue(key, out var asset)) return asset;
             var file = Path.Combine(Engine.ResourcesFolder, path + ".json");
-            if (File.Exists(file)) asset = Prefabs.LoadFile(file);
+            // One asset object per file, whatever type it is asked for as, as in Unity.
+            if (File.Exists(file) && !loaded.TryGetValue(path, out asset)) loaded[path] = asset = Prefabs.LoadFile(file);
             if (asset == null || !type.IsInstanceOfType(asset)) asset = Placeholder(path, type);
             loaded[key] = asset;
             return asset;

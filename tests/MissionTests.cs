@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using Xunit;
+
+public class MissionTests
+{
+    /// From the menu, through the mission map and the loading screen, into a mission.
+    internal static Launch InMission(string icon = "map02/C_2/icon")
+    {
+        var game = MenuTests.Veteran();
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        return game;
+    }
+
+    [Fact]
+    public void AMissionStartsFromTheMapAndShowsItsHud()
+    {
+        var game = MenuTests.Veteran();
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4");
+        Assert.Contains("TAP TO START", game.Do("show UIRootLoading"));
+        Assert.Equal("Main", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        var shown = game.Do("tap loading", "wait 3", "show");
+        Assert.Contains("UI_shooting01/txtobjective \"Kill all the enemies\"", shown);
+        Assert.Contains("txtcount01 \"12/12\"", shown);
+        Assert.Contains("txtsupportcount01 \"3\"", shown);
+        Assert.Matches("txttime01 \"\\d\\d:\\d\\d\"", shown);
+        Assert.Equal("MissionInfo_01", (string)game.Static("AIContext", "Instance").MissionID);
+        Assert.False(game.Logged("Exception"));
+    }
+}
