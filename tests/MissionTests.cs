@@ -27,4 +27,21 @@ public class MissionTests
         Assert.Equal("MissionInfo_01", (string)game.Static("AIContext", "Instance").MissionID);
         Assert.False(game.Logged("Exception"));
     }
+
+    [Fact]
+    public void OpeningTheMissionSceneDirectlyStartsWithoutATap()
+    {
+        var game = new Launch();
+        var context = game.Static("GameContextModel", "Instance");
+        context.tut_all_is_finish = true;
+        context.tut_main_is_finish = true;
+        context.current_mission_ID = "MissionInfo_04";
+        game.Type("UnityEngine.Engine").GetMethod("LoadScene").Invoke(null, new object[] { "Main" });
+        game.Do("wait 0.2");
+        game.Add("flux", "FluxShooting");
+        var shown = game.Do("wait 3", "show");
+        Assert.Contains("UI_shooting01/txtobjective \"Kill all the enemies\"", shown);
+        Assert.Equal("MissionInfo_04", (string)game.Static("AIContext", "Instance").MissionID);
+        Assert.True((bool)game.Static("AIContext", "Instance").BeginGame);
+    }
 }
