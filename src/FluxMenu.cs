@@ -83,6 +83,7 @@ public class FluxMenu : MonoBehaviour
 		UFStore<PauseStore>.Instance.Registered();
         UFStore<BalanceStore>.Instance.Registered();
         UFStore<LevelUpStore>.Instance.Registered();
+        UFStore<RateStore>.Instance.Registered();
         UFStore<BloodsStore>.Instance.Registered();
         UFStore<Exit1Store>.Instance.Registered();
         UFStore<Exit2Store>.Instance.Registered();

@@ -16,6 +16,7 @@ public class FluxShooting : MonoBehaviour {
 		UFStore<PauseStore>.Instance.Registered();
 		UFStore<BalanceStore>.Instance.Registered();
 		UFStore<LevelUpStore>.Instance.Registered();
+		UFStore<RateStore>.Instance.Registered();
 		UFStore<BloodsStore>.Instance.Registered ();
 
 		if ((int)AIContext.Instance.runLevel == 0) {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-public class RateStore : UFStore<BloodsStore>
+public class RateStore : UFStore<RateStore>
 {
     public override Dictionary<string, object> GetInitState()
     {
