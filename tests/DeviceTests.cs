@@ -69,6 +69,18 @@ public class DeviceTests
     }
 
     [Fact]
+    public void BackKeyPausesAndResumesAMission()
+    {
+        var game = MissionTests.InMission();
+        Assert.Contains("UI_shooting01 UI_pause01", game.Do("key Escape", "wait 2", "show UIRoot"));
+        Assert.Equal(0f, (float)game.Static("UnityEngine.Time", "timeScale"));
+        var shown = game.Do("key Escape", "wait 2", "show UIRoot");
+        Assert.DoesNotContain("UI_pause01", shown);
+        Assert.Contains("UI_shooting01", shown);
+        Assert.Equal(1f, (float)game.Static("UnityEngine.Time", "timeScale"));
+    }
+
+    [Fact]
     public void MoreGamesReachesTheStorePageAndClearsItsRedPoint()
     {
         var game = MenuTests.Veteran();
