@@ -684,6 +684,7 @@ public class ShootingStore : UFStore<ShootingStore> {
 					forceCloseCountdown = true;
 				}
 				testGunWM = StaticDataManager.Instance.Weapon.Data.Where(e=>e.ID == gunID).First();
+				currentGunBullets[gunID] = InfoModelHelper.GetWeaponCurrentLevelCart(testGunWM);
 				testGunIIM = StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID == gunID).First();
 				gunPose = (GunPose)System.Enum.Parse(typeof(GunPose),testGunWM.gun_pose);
 				GameContextModel.Instance.current_gun = gunID;

@@ -1,0 +1,333 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ObjectiveTests
+{
+    static dynamic Ctx(Launch g) { return g.Static("AIContext", "Instance"); }
+    static dynamic Gcm(Launch g) { return g.Static("GameContextModel", "Instance"); }
+    static dynamic V3(Launch g, float x, float y, float z) { return g.New("UnityEngine.Vector3", x, y, z); }
+    static dynamic Agent(Launch g, dynamic go) { return go.GetComponent(g.Type("BattleAgent")); }
+    static dynamic[] All(Launch g, string type) { return ((System.Collections.IEnumerable)g.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { g.Type(type) })).Cast<object>().Select(o => (dynamic)o).ToArray(); }
+    static dynamic[] Monsters(Launch g) { return ((System.Collections.IEnumerable)Ctx(g).Monsters).Cast<object>().Select(o => (dynamic)o).ToArray(); }
+    /// From the menu into the mission named id (unlocked as the newest), on a low-end device when low.
+    static Launch Mission(string id, string icon, bool low = false)
+    {
+        var game = MenuTests.Veteran();
+        Gcm(game).mission_new_mission = id;
+        var level = game.Static("GameLevel", "Instance");
+        if (low) ((object)level).GetType().GetField("gameLevelType").SetValue(level, Enum.Parse(game.Type("GameLevelType"), "Low"));
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        return game;
+    }
+
+    static int Seconds(string shown) { var m = Regex.Match(shown, "txttime01 \"(\\d\\d):(\\d\\d)\""); Assert.True(m.Success, shown); return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value); }
+
+    [Fact]
+    public void TheTimerCountsDownAndTheHeroDyingLosesTheMission()
+    {
+        var game = Mission("MissionInfo_02", "map02/D_4/icon");
+        int s1 = Seconds(game.Do("show")), s2 = Seconds(game.Do("wait 3", "show"));
+        Assert.InRange(s1 - s2, 2, 4);
+        Assert.InRange(s1, 290, 300);
+
+        var hero = Agent(game, Ctx(game).Hero);
+        hero.BaseData.Hp = 1;
+        var enemy = Monsters(game).First();
+        for (int i = 0; i < 20 && !(bool)Ctx(game).HeroDead; i++)
+        {
+            enemy.transform.position = Ctx(game).Hero.transform.position + V3(game, 1, 0, 0);
+            game.Do("wait 0.5");
+        }
+        Assert.True((bool)Ctx(game).HeroDead);
+        Assert.Contains("UI_failandsuccess01", game.Do("wait 8", "show"));
+        Assert.False((bool)Gcm(game).og_result);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void AnOpenedChestSendsItsItemToTheCollectCounterAndAClearedPartOpensTheDoor()
+    {
+        var game = Mission("MissionInfo_02", "map02/D_4/icon");
+        Assert.Contains("txtcollectcount \"0/2\"", game.Do("show"));
+        var chest = All(game, "TrashManager").First(t => (int)t.Index == 0);
+        Ctx(game).Hero.transform.position = chest.transform.position;
+        game.Do("wait 5");
+        Assert.True((bool)Gcm(game).trash_n_opened[0]);
+        Assert.Contains("txtcollectcount \"1/2\"", game.Do("wait 3", "show"));
+
+        foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+        game.Do("wait 3");
+        Assert.True((bool)Gcm(game).door_n_opened[0]);
+        var door = Ctx(game).MapDoors[0];
+        Assert.True((bool)door.IsOpen);
+        Assert.Equal(1, (int)Ctx(game).currentPartIndex);
+        Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
+        game.Do("wait 3");
+        Assert.True((bool)Gcm(game).door_n_closed[0]);
+        Assert.Equal(2, (int)Ctx(game).currentPartIndex);
+        game.Do("wait 8");
+        Assert.Contains(Monsters(game), m => Agent(game, m).BaseData.Hp > 0);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void SupportsHealAndHurtEnemiesAndTheirCountsDropAndPersist()
+    {
+        var game = MenuTests.Veteran();
+        Gcm(game).hero_support1_ID = "support_01";
+        Gcm(game).hero_support2_ID = "support_02";
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        var hero = Agent(game, Ctx(game).Hero);
+        hero.BaseData.Hp = hero.BaseData.HpLimit / 2;
+        float before = hero.BaseData.Hp;
+        var shown = game.Do("tap skillbt01", "wait 1", "show");
+        Assert.True((float)hero.BaseData.Hp > before, shown);
+        Assert.Contains("txtsupportcount01 \"2\"", shown);
+        Assert.StartsWith("2,", (string)Gcm(game).list_own_supports_num);
+
+        var enemy = Monsters(game).First();
+        var ea = Agent(game, enemy);
+        float ehp = ea.BaseData.Hp;
+        game.Do("tap skillbt02", "wait 0.2");
+        for (int i = 0; i < 15; i++) { enemy.transform.position = Ctx(game).Hero.transform.position + V3(game, 1, 0, 0); game.Do("wait 0.2"); }
+        Assert.True((float)ea.BaseData.Hp < ehp);
+        Assert.Equal(1, (int)Gcm(game).og_mine_used);
+        Assert.Equal("2,2,1,1,3", (string)Gcm(game).list_own_supports_num);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void AnOilDrumExplodesAndHurtsWhatIsNear()
+    {
+        var game = MissionTests.InMission();
+        var drum = All(game, "OilDrumManager").First();
+        var enemy = Monsters(game).First();
+        var ea = Agent(game, enemy);
+        float ehp = ea.BaseData.Hp;
+        enemy.transform.position = drum.transform.position + V3(game, 1, 0, 0);
+        Agent(game, drum.gameObject).BaseData.Hp = -1;
+        for (int i = 0; i < 10; i++) { enemy.transform.position = drum.transform.position + V3(game, 1, 0, 0); game.Do("wait 0.3"); }
+        Assert.Equal(1, (int)Gcm(game).st_oildrum_explode);
+        Assert.True((float)ea.BaseData.Hp < ehp);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void TheTestGunBoxGivesTheTestGunForItsDuration()
+    {
+        var game = Mission("MissionInfo_04", "map02/E_8/icon", true);
+        Assert.Equal("Main_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        var box = All(game, "TestBoxManager").First();
+        string gun = Gcm(game).current_gun;
+        Ctx(game).Hero.transform.position = box.transform.position;
+        var shown = game.Do("wait 2", "show");
+        Assert.Equal("gatling_01", (string)Gcm(game).current_gun);
+        Assert.Contains("INF/INF", shown);
+        game.Do("wait 15");
+        Assert.Equal("gatling_01", (string)Gcm(game).current_gun);
+        game.Do("wait 17");
+        Assert.Equal(gun, (string)Gcm(game).current_gun);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void AnEnemyCrateAndAWorldPickupAreCollected()
+    {
+        var game = MissionTests.InMission();
+        dynamic dropper = null;
+        for (int i = 0; i < 60 && dropper == null; i++)
+        {
+            dropper = Monsters(game).FirstOrDefault(m => m.GetComponent(game.Type("DropManager")) != null);
+            if (dropper == null) foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+            if (dropper == null) game.Do("wait 0.5");
+        }
+        Assert.NotNull(dropper);
+        game.Do("wait 0.5");
+        Agent(game, dropper).BaseData.Hp = 0;
+        var shown = game.Do("wait 4", "show");
+        Assert.False(string.IsNullOrEmpty((string)Gcm(game).og_box_list));
+        Assert.Contains("txtbagcount \"1\"", shown);
+
+        dynamic pickup = game.New("UnityEngine.GameObject", "pickup");
+        pickup.layer = 13;
+        pickup.AddComponent(game.Type("UnityEngine.SphereCollider"));
+        pickup.transform.position = Ctx(game).Hero.transform.position + V3(game, 0.5f, 0, 0);
+        shown = game.Do("wait 2", "show");
+        Assert.False((bool)pickup.activeSelf && (bool)pickup);
+        Assert.Equal(1, (int)Gcm(game).og_items_num);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    static dynamic Pointer(Launch g, dynamic thing) { return ((object)thing).GetType().GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(thing); }
+    static bool OnScreen(Launch g, dynamic go)
+    {
+        dynamic cam = g.Static("UnityEngine.Camera", "main");
+        var v = cam.WorldToViewportPoint(go.transform.position);
+        return v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0;
+    }
+
+    [Fact]
+    public void OffScreenIndicatorsPointAtChestsAndDoors()
+    {
+        var game = Mission("MissionInfo_02", "map02/D_4/icon");
+        var chest = All(game, "ThingIndicator").First(t => t.ThingType.ToString() == "Trash" && (int)t.GetComponent(game.Type("TrashManager")).Index == 0);
+        var door = All(game, "ThingIndicator").First(t => t.ThingType.ToString() == "Door");
+        Ctx(game).Hero.transform.position = V3(game, -8, 0, -8);
+        game.Do("wait 1");
+        Assert.False(OnScreen(game, chest.gameObject));
+        Assert.True((bool)Pointer(game, chest).activeSelf);
+        Assert.False((bool)Pointer(game, door).activeSelf);
+
+        Ctx(game).Hero.transform.position = chest.transform.position;
+        game.Do("wait 1");
+        Assert.True(OnScreen(game, chest.gameObject));
+        Assert.False((bool)Pointer(game, chest).activeSelf);
+        game.Do("wait 4");
+        foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+        Ctx(game).Hero.transform.position = V3(game, -8, 0, -8);
+        game.Do("wait 2");
+        Assert.False(OnScreen(game, door.gameObject));
+        Assert.True((bool)Pointer(game, door).activeSelf);
+        Assert.False((bool)Pointer(game, chest).activeSelf);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void TheRobotWalksItsPathAndTheDefenseIsWon()
+    {
+        var game = Mission("MissionInfo_03", "map02/C_6/icon");
+        var robot = Ctx(game).ProtectedItem;
+        Assert.NotNull(robot);
+        var log = new System.Text.StringBuilder();
+        for (int i = 0; i < 120 && !(bool)Gcm(game).og_robot_end; i++)
+        {
+            foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+            var door = Ctx(game).MapDoors[0];
+            if ((bool)door.Opened && !(bool)door.Used) Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
+            game.Do("wait 1");
+            log.Append(i + " " + robot.transform.position + " part " + Ctx(game).currentPartIndex + " open " + door.Opened + " used " + door.Used + "\n");
+        }
+        Assert.True((bool)Gcm(game).og_robot_end, log.ToString());
+        Assert.Contains("UI_failandsuccess01", game.Do("wait 8", "show"));
+        Assert.True((bool)Gcm(game).og_result);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    /// A point of the boss's part, 7 m from its middle on the side away from the boss.
+    static dynamic Away(Launch g, dynamic boss)
+    {
+        dynamic part = g.Static("MapGenerater", "Instance").OnlyMapParts[1].transform.position;
+        dynamic d = part - boss.transform.position; d.y = 0;
+        if (d.magnitude < 1) d = V3(g, 1, 0, 0);
+        return part + d.normalized * 7;
+    }
+
+    [Fact]
+    public void ABossSlamHurtsTheHero()
+    {
+        var game = Mission("MissionInfo_07", "map03/E_5/icon");
+        Assert.Equal("Main", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        Assert.Equal("MissionInfo_07", (string)Ctx(game).MissionID);
+        var hero = Agent(game, Ctx(game).Hero);
+        hero.BaseData.HpLimit = 100000; hero.BaseData.Hp = 100000;
+        var door = Ctx(game).MapDoors[0];
+        dynamic boss = null;
+        for (int i = 0; i < 60 && boss == null; i++)
+        {
+            foreach (var m in Monsters(game)) if (m.name != "Butcher" && m.GetComponent(game.Type("AIForB1")) == null) Agent(game, m).BaseData.Hp = 0;
+            if ((bool)door.Opened && !(bool)door.Used) Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
+            game.Do("wait 1");
+            boss = Monsters(game).FirstOrDefault(m => m.GetComponent(game.Type("AIForB1")) != null);
+        }
+        Assert.NotNull(boss);
+        float hp = 0;
+        for (int i = 0; i < 600 && !game.Logged("Unity####@Skill_1"); i++) { Ctx(game).Hero.transform.position = Away(game, boss); game.Do("wait 0.1"); }
+        hp = hero.BaseData.Hp;
+        Assert.True(game.Logged("Unity####@Skill_1"));
+        for (int i = 0; i < 100 && !game.Logged("Unity####@Skill_4"); i++) game.Do("wait 0.1");
+        game.Do("wait 0.3");
+        Assert.True(game.Logged("Unity####@Skill_4"));
+        Assert.True((float)hero.BaseData.Hp < hp);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    /// Taps a support button while an enemy stands next to the hero; true when the enemy lost hp.
+    static bool SupportHurts(Launch game, string button)
+    {
+        var enemy = Monsters(game).First();
+        var ea = Agent(game, enemy);
+        float ehp = ea.BaseData.Hp;
+        game.Do("tap " + button, "wait 0.2");
+        for (int i = 0; i < 40 && (float)ea.BaseData.Hp >= ehp; i++) { enemy.transform.position = Ctx(game).Hero.transform.position + V3(game, 1.5f, 0, 0); game.Do("wait 0.2"); }
+        return (float)ea.BaseData.Hp < ehp;
+    }
+
+    [Fact]
+    public void TheTurretBearAndFireTrapHurtEnemies()
+    {
+        var game = MenuTests.Veteran();
+        Gcm(game).hero_support1_ID = "support_03";
+        Gcm(game).hero_support2_ID = "support_04";
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        Assert.True(SupportHurts(game, "skillbt01"));
+        Assert.Equal(1, (int)Gcm(game).og_sentry_used);
+        Assert.True(SupportHurts(game, "skillbt02"));
+        Assert.Equal("3,3,0,0,3", (string)Gcm(game).list_own_supports_num);
+        Assert.False(game.Logged("Exception"));
+
+        game = game.Restart();
+        Assert.Equal("3,3,0,0,3", (string)Gcm(game).list_own_supports_num);
+        Gcm(game).hero_support1_ID = "support_05";
+        game.Do("wait 7", "tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        Assert.True(SupportHurts(game, "skillbt01"));
+        Assert.Equal("3,3,0,0,2", (string)Gcm(game).list_own_supports_num);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void ACarExplodesAndHurtsTheHeroNearIt()
+    {
+        var game = MissionTests.InMission();
+        var car = All(game, "CarManager").First();
+        var hero = Agent(game, Ctx(game).Hero);
+        float hp = hero.BaseData.Hp;
+        Ctx(game).Hero.transform.position = car.transform.position + V3(game, 0, 0, 2);
+        Agent(game, car.gameObject).BaseData.Hp = -1;
+        game.Do("wait 3");
+        Assert.True((float)hero.BaseData.Hp < hp);
+        Assert.False((bool)car.gameObject.activeSelf);
+        Assert.Contains("DamagedCar", game.Do("find DamagedCar(Clone)") + game.Do("find DamagedCar"));
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void AGasEnemyLeavesAPoisonPoolThatHurtsTheHero()
+    {
+        var game = Mission("MissionInfo_04", "map02/E_8/icon");
+        var hero = Agent(game, Ctx(game).Hero);
+        hero.BaseData.HpLimit = 100000; hero.BaseData.Hp = 100000;
+        var door = Ctx(game).MapDoors[0];
+        dynamic gas = null;
+        for (int i = 0; i < 60 && gas == null; i++)
+        {
+            foreach (var m in Monsters(game)) if ((int)Ctx(game).currentPartIndex == 1) Agent(game, m).BaseData.Hp = 0;
+            if ((bool)door.Opened && !(bool)door.Used) Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
+            game.Do("wait 1");
+            gas = Monsters(game).FirstOrDefault(m => (int)Ctx(game).currentPartIndex == 2 && (bool)m.GetComponent(game.Type("BloodstainManager")).IsPoison);
+        }
+        Assert.NotNull(gas);
+        var spot = gas.transform.position;
+        Ctx(game).Hero.transform.position = spot + V3(game, 5, 0, 0);
+        Agent(game, gas).BaseData.Hp = 0;
+        game.Do("wait 0.5");
+        Assert.Contains(All(game, "BloodstainEffect"), b => (bool)b.IsPoison);
+        float hp = hero.BaseData.Hp;
+        foreach (var m in Monsters(game)) m.transform.position = spot + V3(game, 0, 0, 30);
+        Ctx(game).Hero.transform.position = spot;
+        game.Do("wait 2");
+        Assert.True((float)hero.BaseData.Hp < hp);
+        Assert.False(game.Logged("Exception"));
+    }
+}
