@@ -8,13 +8,8 @@ public class ShopTests
     /// A first start past its tutorial, today's bonus claimed, with this money and these guns (level 1, so many parts each).
     static Launch Veteran(int golds, int bucks, string guns = "handgun_01", string parts = "0")
     {
-        var game = new Launch();
+        var game = MenuTests.Veteran();
         var context = game.Static("GameContextModel", "Instance");
-        context.tut_main_is_finish = true;
-        context.tut_start_shop_is_finish = true;
-        context.tut_all_is_finish = true;
-        game.Do("wait 7");
-        context.daily_days = "2,0,0,0,0,0,0";
         context.golds = golds;
         context.bucks = bucks;
         context.list_own_guns = guns;
@@ -26,7 +21,7 @@ public class ShopTests
     static string Screens(Launch game) { return game.Do("show UIRoot").Split('\n')[0].Trim(); }
 
     /// Drags a list item with the finger until it lies over the slot.
-    static void DragOnto(Launch game, string item, string slot)
+    internal static void DragOnto(Launch game, string item, string slot)
     {
         var camera = game.Host.Find("UIRoot/Camera").camera;
         var from = camera.WorldToScreenPoint(game.Host.Find(item).transform.position);

@@ -97,14 +97,6 @@ public class TutorialTests
         Assert.DoesNotContain("tutmsgbox", Message(game));
         Assert.True((bool)game.Host.Find("panel01/stop01").collider.enabled);
     }
-    static void DragOnto(Launch game, string item, string slot)
-    {
-        var camera = game.Host.Find("UIRoot/Camera").camera;
-        var from = camera.WorldToScreenPoint(game.Host.Find(item).transform.position);
-        var to = camera.WorldToScreenPoint(game.Host.Find(slot).transform.position);
-        game.Do("drag " + item + " " + (int)(to.x - from.x) + " " + (int)(to.y - from.y), "wait 2");
-    }
-
     [Fact]
     public void TheMenuTutorialLeadsThroughShopCrateLoadoutMissionAndSkill()
     {
@@ -130,11 +122,11 @@ public class TutorialTests
         game.Do("tap CombinedMenu/Touch_Gun", "wait 3");
         Assert.True((bool)game.Host.Find("Other/finger(Clone)").activeInHierarchy);
         Assert.True((bool)context.tut_weapon_replace_is_finish);
-        DragOnto(game, "weaponListView/0", "showman/gunbox02");
+        ShopTests.DragOnto(game, "weaponListView/0", "showman/gunbox02");
         Assert.Equal("machinegun_01", (string)context.hero_gun2_ID);
         game.Do("tap gunlist/supportlisttitlebg", "wait 2");
         Assert.True((bool)context.tut_tap_to_support_is_finish);
-        DragOnto(game, "supportListView/2", "showman/supportbox02");
+        ShopTests.DragOnto(game, "supportListView/2", "showman/supportbox02");
         Assert.True((bool)context.tut_support_replace_is_finish);
         Assert.Equal("support_03", (string)context.hero_support2_ID);
 
