@@ -54,6 +54,13 @@ public sealed class Launch
         return p != null ? p.GetValue(null) : t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
     }
 
+    /// Every active object of the named type in the scene.
+    public dynamic[] All(string type)
+    {
+        var found = (System.Collections.IEnumerable)Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { Type(type) });
+        return found.Cast<object>().Select(o => (dynamic)o).ToArray();
+    }
+
     public dynamic New(string type, params object[] args) { return Activator.CreateInstance(Type(type), args); }
 
     /// A new object in the scene carrying the named component.

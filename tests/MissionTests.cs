@@ -4,11 +4,18 @@ using Xunit;
 
 public class MissionTests
 {
-    /// From the menu, through the mission map and the loading screen, into a mission.
-    internal static Launch InMission(string icon = "map02/C_2/icon")
+    /// From the menu, through the mission map and the loading screen, into the mission of that icon.
+    internal static void Start(Launch game, string icon = "map02/C_2/icon")
+    {
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+    }
+
+    /// A veteran start, with the mission named by unlock opened on the map, then into the mission of that icon.
+    internal static Launch InMission(string icon = "map02/C_2/icon", string unlock = null)
     {
         var game = MenuTests.Veteran();
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        if (unlock != null) game.Static("GameContextModel", "Instance").mission_new_mission = unlock;
+        Start(game, icon);
         return game;
     }
 

@@ -9,7 +9,6 @@ public class ObjectiveTests
     static dynamic Gcm(Launch g) { return g.Static("GameContextModel", "Instance"); }
     static dynamic V3(Launch g, float x, float y, float z) { return g.New("UnityEngine.Vector3", x, y, z); }
     static dynamic Agent(Launch g, dynamic go) { return go.GetComponent(g.Type("BattleAgent")); }
-    static dynamic[] All(Launch g, string type) { return ((System.Collections.IEnumerable)g.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { g.Type(type) })).Cast<object>().Select(o => (dynamic)o).ToArray(); }
     static dynamic[] Monsters(Launch g) { return ((System.Collections.IEnumerable)Ctx(g).Monsters).Cast<object>().Select(o => (dynamic)o).ToArray(); }
     /// From the menu into the mission named id (unlocked as the newest), on a low-end device when low.
     static Launch Mission(string id, string icon, bool low = false)
@@ -18,7 +17,7 @@ public class ObjectiveTests
         Gcm(game).mission_new_mission = id;
         var level = game.Static("GameLevel", "Instance");
         if (low) ((object)level).GetType().GetField("gameLevelType").SetValue(level, Enum.Parse(game.Type("GameLevelType"), "Low"));
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        MissionTests.Start(game, icon);
         return game;
     }
 
@@ -51,7 +50,7 @@ public class ObjectiveTests
     {
         var game = Mission("MissionInfo_02", "map02/D_4/icon");
         Assert.Contains("txtcollectcount \"0/2\"", game.Do("show"));
-        var chest = All(game, "TrashManager").First(t => (int)t.Index == 0);
+        var chest = game.All("TrashManager").First(t => (int)t.Index == 0);
         Ctx(game).Hero.transform.position = chest.transform.position;
         game.Do("wait 5");
         Assert.True((bool)Gcm(game).trash_n_opened[0]);
@@ -78,7 +77,7 @@ public class ObjectiveTests
         var game = MenuTests.Veteran();
         Gcm(game).hero_support1_ID = "support_01";
         Gcm(game).hero_support2_ID = "support_02";
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        MissionTests.Start(game);
         var hero = Agent(game, Ctx(game).Hero);
         hero.BaseData.Hp = hero.BaseData.HpLimit / 2;
         float before = hero.BaseData.Hp;
@@ -102,7 +101,7 @@ public class ObjectiveTests
     public void AnOilDrumExplodesAndHurtsWhatIsNear()
     {
         var game = MissionTests.InMission();
-        var drum = All(game, "OilDrumManager").First();
+        var drum = game.All("OilDrumManager").First();
         var enemy = Monsters(game).First();
         var ea = Agent(game, enemy);
         float ehp = ea.BaseData.Hp;
@@ -119,7 +118,7 @@ public class ObjectiveTests
     {
         var game = Mission("MissionInfo_04", "map02/E_8/icon", true);
         Assert.Equal("Main_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
-        var box = All(game, "TestBoxManager").First();
+        var box = game.All("TestBoxManager").First();
         string gun = Gcm(game).current_gun;
         Ctx(game).Hero.transform.position = box.transform.position;
         var shown = game.Do("wait 2", "show");
@@ -172,8 +171,8 @@ public class ObjectiveTests
     public void OffScreenIndicatorsPointAtChestsAndDoors()
     {
         var game = Mission("MissionInfo_02", "map02/D_4/icon");
-        var chest = All(game, "ThingIndicator").First(t => t.ThingType.ToString() == "Trash" && (int)t.GetComponent(game.Type("TrashManager")).Index == 0);
-        var door = All(game, "ThingIndicator").First(t => t.ThingType.ToString() == "Door");
+        var chest = game.All("ThingIndicator").First(t => t.ThingType.ToString() == "Trash" && (int)t.GetComponent(game.Type("TrashManager")).Index == 0);
+        var door = game.All("ThingIndicator").First(t => t.ThingType.ToString() == "Door");
         Ctx(game).Hero.transform.position = V3(game, -8, 0, -8);
         game.Do("wait 1");
         Assert.False(OnScreen(game, chest.gameObject));
@@ -270,7 +269,7 @@ public class ObjectiveTests
         var game = MenuTests.Veteran();
         Gcm(game).hero_support1_ID = "support_03";
         Gcm(game).hero_support2_ID = "support_04";
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        MissionTests.Start(game);
         Assert.True(SupportHurts(game, "skillbt01"));
         Assert.Equal(1, (int)Gcm(game).og_sentry_used);
         Assert.True(SupportHurts(game, "skillbt02"));
@@ -280,7 +279,8 @@ public class ObjectiveTests
         game = game.Restart();
         Assert.Equal("3,3,0,0,3", (string)Gcm(game).list_own_supports_num);
         Gcm(game).hero_support1_ID = "support_05";
-        game.Do("wait 7", "tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        game.Do("wait 7");
+        MissionTests.Start(game);
         Assert.True(SupportHurts(game, "skillbt01"));
         Assert.Equal("3,3,0,0,2", (string)Gcm(game).list_own_supports_num);
         Assert.False(game.Logged("Exception"));
@@ -290,7 +290,7 @@ public class ObjectiveTests
     public void ACarExplodesAndHurtsTheHeroNearIt()
     {
         var game = MissionTests.InMission();
-        var car = All(game, "CarManager").First();
+        var car = game.All("CarManager").First();
         var hero = Agent(game, Ctx(game).Hero);
         float hp = hero.BaseData.Hp;
         Ctx(game).Hero.transform.position = car.transform.position + V3(game, 0, 0, 2);
@@ -322,7 +322,7 @@ public class ObjectiveTests
         Ctx(game).Hero.transform.position = spot + V3(game, 5, 0, 0);
         Agent(game, gas).BaseData.Hp = 0;
         game.Do("wait 0.5");
-        Assert.Contains(All(game, "BloodstainEffect"), b => (bool)b.IsPoison);
+        Assert.Contains(game.All("BloodstainEffect"), b => (bool)b.IsPoison);
         float hp = hero.BaseData.Hp;
         foreach (var m in Monsters(game)) m.transform.position = spot + V3(game, 0, 0, 30);
         Ctx(game).Hero.transform.position = spot;

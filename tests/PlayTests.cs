@@ -84,19 +84,6 @@ public class PlayTests
         Assert.Contains("Mission/Hero active=True position=(0.0, 0.0, -6.0)", game.Do("find Hero"));
     }
 
-    static Launch InMission(string id, string icon)
-    {
-        var game = MenuTests.Veteran();
-        Context(game).mission_new_mission = id;
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
-        return game;
-    }
-
-    static object[] All(Launch game, string type)
-    {
-        return (object[])game.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { game.Type(type) });
-    }
-
     [Fact]
     public void EnemiesChestsAndTheRobotSpawnByTheirRows()
     {
@@ -110,11 +97,11 @@ public class PlayTests
         game.Do("wait 2");
         Assert.Equal(7, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
 
-        game = InMission("MissionInfo_02", "map02/D_4/icon");
-        Assert.Equal(2, All(game, "TrashManager").Length);
+        game = MissionTests.InMission("map02/D_4/icon", "MissionInfo_02");
+        Assert.Equal(2, game.All("TrashManager").Length);
         Assert.Equal(3, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
 
-        game = InMission("MissionInfo_03", "map02/C_6/icon");
+        game = MissionTests.InMission("map02/C_6/icon", "MissionInfo_03");
         Assert.NotNull(AI(game).ProtectedItem);
         Assert.NotNull(AI(game).ProtectedItem.GetComponent("RobotManager"));
     }
@@ -171,7 +158,7 @@ public class PlayTests
         context.list_own_guns_level = "1,1";
         context.list_own_guns_count = "1,1";
         context.hero_gun2_ID = "machinegun_01";
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        MissionTests.Start(game);
         string gun = context.current_gun;
         var shown = game.Do("tap changebullets", "wait 0.5", "show");
         Assert.NotEqual(gun, (string)context.current_gun);
@@ -235,7 +222,7 @@ public class PlayTests
             var game = MenuTests.Veteran();
             Context(game).music_option = on;
             Context(game).sound_option = on;
-            game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+            MissionTests.Start(game);
             var sound = game.Static("SoundManager", "Instance");
             Func<object, bool> playing = clip => ((IEnumerable<dynamic>)sound.AS).Any(a => a.clip != null && a.clip == clip && (bool)a.isPlaying);
             Assert.Equal(on, playing(sound.m_ingame));
