@@ -30,6 +30,8 @@ public class MenuCameraManager : MonoBehaviour {
 			Touch touch = Input.GetTouch (0);
 			if (touch.phase == TouchPhase.Began) {
 				initE = _Camera.transform.eulerAngles;
+				initE.x = Mathf.DeltaAngle (0, initE.x);
+				initE.y = Mathf.DeltaAngle (0, initE.y);
 				dragOrigin2 = touch.position;
 			} else if (touch.phase == TouchPhase.Moved) {
 				// For example, a drag of half the screen width gives a.x 0.5; times speed 2 and

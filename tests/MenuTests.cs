@@ -93,7 +93,11 @@ public class MenuTests
         Assert.True((float)(home - camera.position).magnitude < 0.01f);
         var before = camera.eulerAngles;
         game.Do("drag UIRoot 200 0");
-        Assert.NotEqual(before.y, camera.eulerAngles.y);
+        var turned = camera.eulerAngles;
+        Assert.NotEqual(before.y, turned.y);
+        game.Do("drag UIRoot 0 -200");
+        Assert.Equal((float)turned.y, (float)camera.eulerAngles.y, 2);
+        Assert.InRange((float)camera.eulerAngles.x, 350f, 359f);
     }
 
     [Fact]
