@@ -5,9 +5,10 @@ using Xunit;
 public class MissionTests
 {
     /// From the menu, through the mission map and the loading screen, into the mission of that icon.
-    internal static void Start(Launch game, string icon = "map02/C_2/icon")
+    internal static void Start(Launch game, string icon = "map02/C_2/icon", bool tap = true)
     {
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4", "tap loading", "wait 3");
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap " + icon, "wait 2", "tap panel01/start01", "wait 4");
+        if (tap) game.Do("tap loading", "wait 3");
     }
 
     /// A veteran start, with the mission named by unlock opened on the map, then into the mission of that icon.
@@ -23,16 +24,27 @@ public class MissionTests
     public void AMissionStartsFromTheMapAndShowsItsHud()
     {
         var game = MenuTests.Veteran();
-        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "wait 4");
-        Assert.Contains("TAP TO START", game.Do("show UIRootLoading"));
+        Start(game, tap: false);
+        var loading = game.Do("show UIRootLoading");
+        Assert.Contains("TAP TO START", loading);
+        Assert.Contains("txttarget \"Kill all the enemies\"", loading);
+        Assert.Contains("txtmode \"OFFENSE\"", loading);
         Assert.Equal("Main", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
         var shown = game.Do("tap loading", "wait 3", "show");
+        Assert.DoesNotContain("txttarget", shown);
         Assert.Contains("UI_shooting01/txtobjective \"Kill all the enemies\"", shown);
         Assert.Contains("txtcount01 \"12/12\"", shown);
         Assert.Contains("txtsupportcount01 \"3\"", shown);
         Assert.Matches("txttime01 \"\\d\\d:\\d\\d\"", shown);
         Assert.Equal("MissionInfo_01", (string)game.Static("AIContext", "Instance").MissionID);
         Assert.False(game.Logged("Exception"));
+
+        var collect = MenuTests.Veteran();
+        collect.Static("GameContextModel", "Instance").mission_new_mission = "MissionInfo_02";
+        Start(collect, "map02/D_4/icon", false);
+        loading = collect.Do("show UIRootLoading");
+        Assert.Contains("txttarget \"Collect All items\"", loading);
+        Assert.Contains("txtmode \"COLLECT\"", loading);
     }
 
     [Fact]
