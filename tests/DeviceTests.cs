@@ -94,20 +94,45 @@ public class DeviceTests
         Assert.Contains("MoreGames", AndroidCalls(game));
     }
 
+    /// Starts past the tutorial on the device that DEVICE_OS and DEVICE_DPI name, as the program started with them would.
+    static Launch OnDevice(string os, string dpi = null)
+    {
+        Environment.SetEnvironmentVariable("DEVICE_OS", os);
+        Environment.SetEnvironmentVariable("DEVICE_DPI", dpi);
+        try { return MenuTests.Veteran(); }
+        finally { Environment.SetEnvironmentVariable("DEVICE_OS", null); Environment.SetEnvironmentVariable("DEVICE_DPI", null); }
+    }
+
     [Fact]
-    public void DesktopKeepsItsLevelAndALowDeviceLoadsTheLowScenes()
+    public void TheDevicePicksItsLevelAndALowDeviceLoadsTheLowScenesAndTheTestGunBox()
     {
         var game = MenuTests.Veteran();
-        var level = game.Static("GameLevel", "Instance");
-        Assert.Equal("Medium", level.gameLevelType.ToString());
+        Assert.Equal("Medium", game.Static("GameLevel", "Instance").gameLevelType.ToString());
         Assert.Equal(0, (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "GameLevelType", -1 }));
-        ((object)level).GetType().GetField("gameLevelType").SetValue(level, Enum.Parse(game.Type("GameLevelType"), "Low"));
-        game.New("UF.UFAction", "Action_Loading").AddProp("sceneName", "Menu").AddProp("showAfterLoading", "UI_main01").AddProp("useTap", false).PriorityHigh().Dispatch();
-        game.Do("wait 3");
+
+        game = OnDevice("Android OS 4.4.2 / API-19", "320");
+        Assert.Equal("High", game.Static("GameLevel", "Instance").gameLevelType.ToString());
+        Assert.Equal("Menu", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+
+        game = OnDevice("Android OS 2.2 / API-8");
         Assert.Equal("Menu_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
-        var shown = game.Do("show UIRoot");
-        Assert.Contains("screens UI_main01\n", shown.Replace("\r", ""));
+        Assert.Contains("screens UI_main01\n", game.Do("show UIRoot").Replace("\r", ""));
         Assert.True(game.Host.Find("UI_main01/lowpart").activeSelf);
+        var context = game.Static("GameContextModel", "Instance");
+        context.mission_new_mission = "MissionInfo_04";
+        MissionTests.Start(game, "map02/E_8/icon");
+        Assert.Equal("Main_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        var box = game.All("TestBoxManager").First();
+        string gun = context.current_gun;
+        game.Static("AIContext", "Instance").Hero.transform.position = box.transform.position;
+        var shown = game.Do("wait 2", "show");
+        Assert.Equal("gatling_01", (string)context.current_gun);
+        Assert.Contains("INF/INF", shown);
+        game.Do("wait 15");
+        Assert.Equal("gatling_01", (string)context.current_gun);
+        game.Do("wait 17");
+        Assert.Equal(gun, (string)context.current_gun);
+        Assert.False(game.Logged("Exception"));
     }
 
     [Fact]

@@ -10,13 +10,11 @@ public class ObjectiveTests
     static dynamic V3(Launch g, float x, float y, float z) { return g.New("UnityEngine.Vector3", x, y, z); }
     static dynamic Agent(Launch g, dynamic go) { return go.GetComponent(g.Type("BattleAgent")); }
     static dynamic[] Monsters(Launch g) { return ((System.Collections.IEnumerable)Ctx(g).Monsters).Cast<object>().Select(o => (dynamic)o).ToArray(); }
-    /// From the menu into the mission named id (unlocked as the newest), on a low-end device when low.
-    static Launch Mission(string id, string icon, bool low = false)
+    /// From the menu into the mission named id (unlocked as the newest).
+    static Launch Mission(string id, string icon)
     {
         var game = MenuTests.Veteran();
         Gcm(game).mission_new_mission = id;
-        var level = game.Static("GameLevel", "Instance");
-        if (low) ((object)level).GetType().GetField("gameLevelType").SetValue(level, Enum.Parse(game.Type("GameLevelType"), "Low"));
         MissionTests.Start(game, icon);
         return game;
     }
@@ -110,24 +108,6 @@ public class ObjectiveTests
         for (int i = 0; i < 10; i++) { enemy.transform.position = drum.transform.position + V3(game, 1, 0, 0); game.Do("wait 0.3"); }
         Assert.Equal(1, (int)Gcm(game).st_oildrum_explode);
         Assert.True((float)ea.BaseData.Hp < ehp);
-        Assert.False(game.Logged("Exception"));
-    }
-
-    [Fact]
-    public void TheTestGunBoxGivesTheTestGunForItsDuration()
-    {
-        var game = Mission("MissionInfo_04", "map02/E_8/icon", true);
-        Assert.Equal("Main_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
-        var box = game.All("TestBoxManager").First();
-        string gun = Gcm(game).current_gun;
-        Ctx(game).Hero.transform.position = box.transform.position;
-        var shown = game.Do("wait 2", "show");
-        Assert.Equal("gatling_01", (string)Gcm(game).current_gun);
-        Assert.Contains("INF/INF", shown);
-        game.Do("wait 15");
-        Assert.Equal("gatling_01", (string)Gcm(game).current_gun);
-        game.Do("wait 17");
-        Assert.Equal(gun, (string)Gcm(game).current_gun);
         Assert.False(game.Logged("Exception"));
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Android bridge (AndroidJavaClass, AndroidJavaObject) and for the game's
-// Java activity behind it: ads and store pages do nothing, the DPI is 0, the server time comes back by
-// UnitySendMessage with this machine's clock, quitting ends the program, and billing answers unpaid.
+// Java activity behind it: ads and store pages do nothing, the DPI is a setting (DEVICE_DPI, 0 when unset), the server
+// time comes back by UnitySendMessage with this machine's clock, quitting ends the program, and billing answers unpaid.
 using System;
 using System.Collections.Generic;
 
@@ -44,7 +44,7 @@ namespace UnityEngine
             {
                 case "IsFullScreenSmallShowing": return false;
                 case "IsFullScreenSmallIsReady": return InterstitialReady;
-                case "GetDPI": return 0;
+                case "GetDPI": return int.TryParse(Environment.GetEnvironmentVariable("DEVICE_DPI"), out var dpi) ? dpi : 0;
                 case "GetServerTime":
                     var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
                     Engine.Post(() => UnitySendMessage("Back", "ServerTimeCallback", now));
