@@ -17,6 +17,7 @@ public class TestHeroRoll : MonoBehaviour
 		void Start ()
 		{
 				UI.UIEventListener().onClick = delegate(GameObject e) {
+						timeSum = 0.5f;
 				};
 		}
 

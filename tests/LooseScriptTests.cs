@@ -198,6 +198,13 @@ public class LooseScriptTests
         flash.AddComponent<TestFlash>();
         var back = Make("back").AddComponent<UIEventListener>();
         back.gameObject.AddComponent<TestBack>().UEL = back;
+        var hero = Make("hero");
+        var heroRoll = Make("roll").AddComponent<TestHeroRoll>();
+        heroRoll.UI = heroRoll.gameObject;
+        heroRoll.UI.AddComponent<BoxCollider>();
+        heroRoll.UI.AddComponent<UIEventListener>();
+        heroRoll.HeroGo = hero;
+        heroRoll.IsForward = true;
         play.Host.Wait(0.1f);
         Assert.NotNull(back.onClick);
 
@@ -214,6 +221,14 @@ public class LooseScriptTests
         play.Host.Tap("next");
         Assert.Equal(new Vector3(0, 3, 0), camera.transform.position);
         Assert.Equal(180f, camera.transform.eulerAngles.y, 2);
+        play.Host.Tap("roll");
+        play.Host.Wait(0.2f);
+        Assert.True(hero.transform.position.z > 1f);
+        play.Host.Wait(1f);
+        var rolled = hero.transform.position;
+        Assert.InRange(rolled.z, 4f, 6f);
+        play.Host.Wait(0.5f);
+        Assert.Equal(rolled, hero.transform.position);
 
         play.Host.Wait(1f);
         Assert.Equal("30.00 FPS", label.text);
