@@ -270,7 +270,10 @@ public class BalanceStore : UFStore<BalanceStore>
                         {
                             bucks = (int) (AIContext.Instance.CurrentBucks*0.5f);
                         }
-                        else GameContextModel.Instance.list_mission_completed += currentMission.ID + ",";
+                        else
+                        {
+                            GameContextModel.Instance.list_mission_completed += currentMission.ID + ",";
+                        }
                         FlurryLogger.Instance.Bucks_Out(FlurryType.Mission_Completed.ToString(), bucks);
 
                         if (!AIContext.Instance.IsTut)
