@@ -1,5 +1,5 @@
-// Stand-in for the game's Flurry analytics logger: each event goes to the log.
-using UnityEngine;
+// The game's analytics logger: turns the game's moments into Flurry events and hands each, its name and its
+// parameters, to the Flurry agent.
 
 public class FlurryLogger
 {
@@ -7,7 +7,7 @@ public class FlurryLogger
 
     public static FlurryLogger Instance { get { return instance; } }
 
-    static void Event(string name, params object[] values) { Debug.Log("Flurry " + name + ": " + string.Join(", ", values)); }
+    static void Event(string name, params object[] values) { FlurryAgent.LogEvent(name, values); }
 
     public void Bucks_Out(string type, int count) { Event("Bucks_Out", type, count); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's Flurry analytics event kinds.
+// The game's analytics event kinds.
 public enum FlurryType
 {
     Buy_Bucks, Buy_Golds, Buy_Support, Buy_Weapon, Daily, Hero_Level_Up, Limited, Limited_Open_Box,

@@ -67,6 +67,8 @@ public class ResultTests
         Assert.Contains("txtcashvalue \"X " + bucks + "\"", shown);
         Assert.Contains("txtexpvalue \"+ " + xp + "\"", shown);
         Assert.Contains("txtbagvalue \"X 1\"", shown);
+        Assert.True(game.Logged("Flurry Bucks_Out: Mission_Completed, " + bucks));
+        Assert.True(game.Logged("Flurry Level_Complete_First: MissionInfo_01"));
         foreach (var star in new[] { "star01", "star02", "star03" })
             Assert.Equal("star03", (string)game.Host.Find("UI_failandsuccess01/common/" + star).GetComponent(game.Type("UISprite")).spriteName);
         game = game.Restart();
