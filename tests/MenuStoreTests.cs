@@ -54,11 +54,18 @@ public class MenuStoreTests
         context.CheckAchievement();
         game.Do("wait 0.5");
         Assert.Contains("txtname \"Slayer 1\"", game.Do("show UIRoot/Other"));
+        context.st_weapon_upgrade = 1;
         var shown = game.Do("wait 4", "tap UI_main01/achievement", "wait 2", "show UIRoot/UI_achiev01");
         Assert.Contains("ListView/1/txtname \"Slayer 1\"", shown);
+        Assert.Contains("ListView/2/txtname \"Gunsmith 1\"", shown);
+        Assert.Contains("ListView/16/txtname \"Tycoon 1\"", shown);
+        Assert.Contains("ListView/16/statusbarbg/txtstatuscount \"0/1000\"", shown);
         game.Do("tap UI_achiev01/ListView/1/claim", "wait 2");
         Assert.Contains("Ach_01", (string)context.list_ach_completes);
         Assert.Equal(5, (int)context.golds);
+        game.Do("tap UI_achiev01/ListView/1/claim", "wait 2");
+        Assert.Equal(100, (int)context.bucks);
+        Assert.Contains("ListView/16/statusbarbg/txtstatuscount \"100/1000\"", game.Do("show UIRoot/UI_achiev01"));
         context.CheckAchievement();
         game.Do("wait 0.5");
         Assert.DoesNotContain("Slayer 1", game.Do("show UIRoot/Other"));
