@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Application: scene loading through the host's scene table, quitting, platform.
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
@@ -12,8 +12,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static bool isPlaying { get { return true; } }
-
-        public static void LoadLevel(string name) { Engine.LoadScene(name); }
 
         public static AsyncOperation LoadLevelAsync(string name)
         {

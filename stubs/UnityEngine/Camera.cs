@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public int cullingMask { get; set; } = -1;
 
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
-
         /// The first enabled camera tagged MainCamera.
         public static Camera main
         {
@@ -48,10 +46,6 @@ namespace UnityEngine
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreen(WorldToViewportPoint(position)); }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewport(position)); }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position) { return ViewportToScreen(position); }
 
         public Vector3 ScreenToViewportPoint(Vector3 position) { return ScreenToViewport(position); }
 

@@ -3,15 +3,9 @@ namespace UnityEngine
 {
     public class Collision
     {
-        internal Collision(Collider other, Vector3 relativeVelocity)
-        {
-            collider = other;
-            this.relativeVelocity = relativeVelocity;
-        }
+        internal Collision(Collider other) { collider = other; }
 
         public Collider collider { get; private set; }
-
-        public Vector3 relativeVelocity { get; private set; }
 
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 

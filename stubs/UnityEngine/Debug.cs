@@ -26,9 +26,5 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write("Error: ", message); }
 
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 }

@@ -90,7 +90,6 @@ namespace UnityEngine
             loadingOp = null;
             foreach (var go in roots.ToList()) if (!go.keepOnLoad) DestroyNow(go);
             Application.loadedLevelName = name;
-            Time.LevelLoaded();
             foreach (var path in Scenes[name])
             {
                 var prefab = Resources.Load(path, typeof(GameObject)) as GameObject;
@@ -181,16 +180,15 @@ namespace UnityEngine
 
         static void RunInvoke(Invocation inv)
         {
-            if (inv.owner.destroyed) { invokes.Remove(inv); return; }
-            if (inv.repeat >= 0f) inv.time += Mathf.Max(inv.repeat, 0.0001f);
-            else invokes.Remove(inv);
+            invokes.Remove(inv);
+            if (inv.owner.destroyed) return;
             var m = FindMethod(inv.owner.GetType(), inv.method);
             if (m != null) Protect(() => m.Invoke(inv.owner, null));
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
+            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay });
         }
 
         internal static void DestroyLater(Object obj, float t) { timedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
@@ -424,7 +422,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float time, repeat;
+            public float time;
         }
     }
 }

@@ -65,8 +65,6 @@ namespace UnityEngine
 
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SetActive(bool value)
         {
             if (activeSelfFlag == value) return;
@@ -131,20 +129,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
 
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool got = false;
-            for (var t = transform; t != null; t = t.parent) got |= Engine.SendMessage(t.gameObject, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool got = false;
-            foreach (var t in transform.GetComponentsInChildren<Transform>()) got |= Engine.SendMessage(t.gameObject, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver");
-        }
-
         internal GameObject FindDescendant(string childName)
         {
             var all = new List<Transform>();
@@ -181,8 +165,6 @@ namespace UnityEngine
             else go.AddComponent<BoxCollider>();
             return go;
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's Input: keys, touches (finger 0 doubles as mouse button 0) and axes, fed by the host.
+// Stands in for the Unity engine's Input: keys and touches (finger 0 doubles as mouse button 0), fed by the host.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,13 +28,12 @@ namespace UnityEngine
         }
 
         static readonly List<Event> queue = new List<Event>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static readonly List<Touch> touches = new List<Touch>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static bool mouseHeld, mouseDown, mouseUp;
+        static bool mouseDown;
 
         // The host's side: each call takes effect at the start of the next frame; a second event for the
-        // same key or finger waits one more frame, so Down and Up each last exactly one frame.
+        // same key or finger waits one more frame, so Down lasts exactly one frame.
 
         public static void PressKey(KeyCode key) { queue.Add(new Event { kind = Kind.Press, key = key }); }
 
@@ -49,14 +48,12 @@ namespace UnityEngine
 
         public static void EndTouch(int fingerId = 0) { queue.Add(new Event { kind = Kind.End, finger = fingerId }); }
 
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
         // The engine's side: called by Engine.Frame before anything else of the frame runs.
         internal static void NextFrame()
         {
-            if (Time.frameCount == 1) { held.Clear(); touches.Clear(); axes.Clear(); mouseHeld = false; mousePosition = Vector3.zero; }
-            down.Clear(); up.Clear();
-            mouseDown = mouseUp = false;
+            if (Time.frameCount == 1) { held.Clear(); touches.Clear(); mousePosition = Vector3.zero; }
+            down.Clear();
+            mouseDown = false;
             touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touches.Count; i++)
             {
@@ -76,11 +73,11 @@ namespace UnityEngine
                 switch (e.kind)
                 {
                     case Kind.Press: if (held.Add(e.key)) down.Add(e.key); break;
-                    case Kind.Release: if (held.Remove(e.key)) up.Add(e.key); break;
+                    case Kind.Release: held.Remove(e.key); break;
                     case Kind.Begin:
                         if (at >= 0) goto case Kind.Move;
                         touches.Add(new Touch { fingerId = e.finger, position = e.position, phase = TouchPhase.Began });
-                        if (e.finger == 0) { mouseHeld = mouseDown = true; mousePosition = e.position; }
+                        if (e.finger == 0) { mouseDown = true; mousePosition = e.position; }
                         break;
                     case Kind.Move:
                         if (at < 0) goto case Kind.Begin;
@@ -96,7 +93,6 @@ namespace UnityEngine
                         var ended = touches[at];
                         ended.phase = TouchPhase.Ended;
                         touches[at] = ended;
-                        if (e.finger == 0) { mouseHeld = false; mouseUp = true; }
                         break;
                 }
             }
@@ -106,19 +102,12 @@ namespace UnityEngine
 
         // The game's side.
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+        // The host feeds no axes: each reads 0.
+        public static float GetAxis(string axisName) { return 0f; }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
         public static Vector3 mousePosition { get; private set; }
 

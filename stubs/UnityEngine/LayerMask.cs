@@ -26,22 +26,6 @@ namespace UnityEngine
             int layer;
             return layerName != null && ProjectSettings.Layers.TryGetValue(layerName, out layer) ? layer : -1;
         }
-
-        public static string LayerToName(int layer)
-        {
-            return ProjectSettings.Layers.Where(p => p.Value == layer).Select(p => p.Key).FirstOrDefault() ?? "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 
     internal static class ProjectSettings

@@ -75,17 +75,6 @@ namespace UnityEngine
             return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-        }
-
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return First(Sweep(origin, origin, radius, direction, maxDistance, layerMask, false), out hitInfo);
@@ -206,7 +195,7 @@ namespace UnityEngine
             if (d > 1e-5f) { n = (p - q) / d; depth = m.radius - d; }
             else { n = wall.WayOut(p, out depth); depth += m.radius; }
             if (depth <= 0f) return false;
-            var push = rb.Freeze(n * depth, false);
+            var push = rb.Freeze(n * depth);
             if (push.sqrMagnitude < 1e-12f) return false;
             rb.transform.position += push;
             n = push.normalized;
@@ -251,10 +240,8 @@ namespace UnityEngine
                 Tell(c.b, "OnTrigger" + phase, c.a);
                 return;
             }
-            var va = c.a.attachedRigidbody == null ? Vector3.zero : c.a.attachedRigidbody.velocity;
-            var vb = c.b.attachedRigidbody == null ? Vector3.zero : c.b.attachedRigidbody.velocity;
-            Tell(c.a, "OnCollision" + phase, new Collision(c.b, va - vb));
-            Tell(c.b, "OnCollision" + phase, new Collision(c.a, vb - va));
+            Tell(c.a, "OnCollision" + phase, new Collision(c.b));
+            Tell(c.b, "OnCollision" + phase, new Collision(c.a));
         }
 
         /// Sends the message to the collider's object, and to its rigidbody's object when that is another one.

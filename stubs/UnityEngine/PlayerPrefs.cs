@@ -8,13 +8,11 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, int> ints = new Dictionary<string, int>();
-        static Dictionary<string, float> floats = new Dictionary<string, float>();
         static Dictionary<string, string> strings = new Dictionary<string, string>();
 
         class Stored
         {
             public Dictionary<string, int> Ints { get; set; }
-            public Dictionary<string, float> Floats { get; set; }
             public Dictionary<string, string> Strings { get; set; }
         }
 
@@ -24,34 +22,29 @@ namespace UnityEngine
         {
             var stored = File.Exists(FilePath) ? JsonSerializer.Deserialize<Stored>(File.ReadAllText(FilePath)) : new Stored();
             ints = stored.Ints ?? new Dictionary<string, int>();
-            floats = stored.Floats ?? new Dictionary<string, float>();
             strings = stored.Strings ?? new Dictionary<string, string>();
         }
 
         public static void Save()
         {
-            var stored = new Stored { Ints = ints, Floats = floats, Strings = strings };
+            var stored = new Stored { Ints = ints, Strings = strings };
             File.WriteAllText(FilePath, JsonSerializer.Serialize(stored, new JsonSerializerOptions { WriteIndented = true }));
         }
 
-        static void Forget(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
+        static void Forget(string key) { ints.Remove(key); strings.Remove(key); }
 
         public static void SetInt(string key, int value) { Forget(key); ints[key] = value; }
 
         public static int GetInt(string key, int defaultValue = 0) { return ints.TryGetValue(key, out var v) ? v : defaultValue; }
 
-        public static void SetFloat(string key, float value) { Forget(key); floats[key] = value; }
-
-        public static float GetFloat(string key, float defaultValue = 0f) { return floats.TryGetValue(key, out var v) ? v : defaultValue; }
-
         public static void SetString(string key, string value) { Forget(key); strings[key] = value; }
 
         public static string GetString(string key, string defaultValue = "") { return strings.TryGetValue(key, out var v) ? v : defaultValue; }
 
-        public static bool HasKey(string key) { return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return ints.ContainsKey(key) || strings.ContainsKey(key); }
 
         public static void DeleteKey(string key) { Forget(key); }
 
-        public static void DeleteAll() { ints.Clear(); floats.Clear(); strings.Clear(); }
+        public static void DeleteAll() { ints.Clear(); strings.Clear(); }
     }
 }

@@ -4,11 +4,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        static int currentSeed;
 
-        public static int seed { get { return currentSeed; } set { InitState(value); } }
-
-        public static void InitState(int s) { currentSeed = s; rng = new System.Random(s); }
+        public static void InitState(int s) { rng = new System.Random(s); }
 
         public static float value { get { return (float)rng.NextDouble(); } }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Rigidbody: each fixed step it moves its transform by its velocity (gaining gravity
-// when useGravity and not kinematic) and turns it by its angular velocity, within its constraints. Forces change the
-// velocity at once, as applying them over the coming step would (torque from off-centre forces is left out).
+// when useGravity and not kinematic), within its position constraints. Forces change the velocity at once, as applying
+// them over the coming step would (torque from off-centre forces is left out).
 using System;
 
 namespace UnityEngine
@@ -24,16 +24,12 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        [NonSerialized] Vector3 linear, angular;
+        [NonSerialized] Vector3 linear;
         [NonSerialized] bool sleeping;
-        [NonSerialized] Vector3? movingTo;
-        [NonSerialized] Quaternion? turningTo;
 
         public float mass { get; set; } = 1f;
 
         public float drag { get; set; }
-
-        public float angularDrag { get; set; } = 0.05f;
 
         public bool useGravity { get; set; } = true;
 
@@ -54,9 +50,6 @@ namespace UnityEngine
         }
 
         public Vector3 velocity { get { return linear; } set { linear = value; sleeping = false; } }
-
-        /// In radians per second.
-        public Vector3 angularVelocity { get { return angular; } set { angular = value; sleeping = false; } }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
@@ -79,36 +72,23 @@ namespace UnityEngine
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
 
-        /// Moves the body there on the next fixed step.
-        public void MovePosition(Vector3 position) { movingTo = position; }
-
-        public void MoveRotation(Quaternion rot) { turningTo = rot; }
-
-        public void Sleep() { linear = Vector3.zero; angular = Vector3.zero; sleeping = true; }
-
-        public void WakeUp() { sleeping = false; }
-
-        public bool IsSleeping() { return sleeping; }
+        public void Sleep() { linear = Vector3.zero; sleeping = true; }
 
         internal bool Live { get { return !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
 
-        /// Zeroes the world axes the constraints freeze (position flags, or rotation flags when turning).
-        internal Vector3 Freeze(Vector3 v, bool turning)
+        /// Zeroes the world axes the position constraints freeze.
+        internal Vector3 Freeze(Vector3 v)
         {
-            int c = (int)constraints >> (turning ? 4 : 1);
+            int c = (int)constraints >> 1;
             return new Vector3((c & 1) != 0 ? 0f : v.x, (c & 2) != 0 ? 0f : v.y, (c & 4) != 0 ? 0f : v.z);
         }
 
         internal void Step(float dt)
         {
-            if (movingTo.HasValue) { transform.position = movingTo.Value; movingTo = null; }
-            if (turningTo.HasValue) { transform.rotation = turningTo.Value; turningTo = null; }
             if (isKinematic || sleeping) return;
             if (useGravity) linear += Physics.gravity * dt;
-            linear = Freeze(linear * Mathf.Clamp01(1f - drag * dt), false);
-            angular = Freeze(angular * Mathf.Clamp01(1f - angularDrag * dt), true);
+            linear = Freeze(linear * Mathf.Clamp01(1f - drag * dt));
             transform.position += linear * dt;
-            if (angular.sqrMagnitude > 0f) transform.rotation = Quaternion.AngleAxis(angular.magnitude * dt * Mathf.Rad2Deg, angular) * transform.rotation;
         }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         static float scale = 1f;
-        static float levelStart;
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
@@ -12,13 +11,12 @@ namespace UnityEngine
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - levelStart; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 
         internal static void Reset()
         {
-            scale = 1f; deltaTime = 0f; time = 0f; fixedTime = 0f; realtimeSinceStartup = 0f; frameCount = 0; levelStart = 0f;
+            scale = 1f; deltaTime = 0f; time = 0f; fixedTime = 0f; realtimeSinceStartup = 0f; frameCount = 0;
         }
 
         internal static void Advance()
@@ -28,7 +26,5 @@ namespace UnityEngine
             deltaTime = Engine.FrameStep * scale;
             time += deltaTime;
         }
-
-        internal static void LevelLoaded() { levelStart = time; }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentTransform) return;
@@ -94,11 +92,6 @@ namespace UnityEngine
 
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
@@ -143,12 +136,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
-
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
 
         /// Hangs this transform under a parent while a prefab or copy is being built, with no life cycle messages.
         internal void Adopt(Transform p)
