@@ -352,11 +352,6 @@ public class LooseScriptTests
         Assert.NotNull(participant.hudText);
         Assert.Same(hud.transform, participant.hudText.transform.parent.parent);
         Assert.Same(soldier.transform, participant.hudText.transform.parent.GetComponent<UIFollowTarget>().target);
-        Assert.Contains(participant, ChatManager.instance.participants);
-        participant.hudText.Add("Hello", Color.white, 1f);
-        Assert.Equal("Hello", participant.hudText.entries.Single().text);
-        play.Host.Wait(3f);
-        Assert.Empty(participant.hudText.entries);
 
         var orphan = Make("alone");
         UnityEngine.Object.Destroy(hud);

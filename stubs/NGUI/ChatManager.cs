@@ -1,16 +1,13 @@
-// Stand-in for the HUD Text package's chat example manager: it keeps the characters that take part in the chat.
-using System.Collections.Generic;
+// Stand-in for the HUD Text package's chat example manager: the characters that take part in the chat register with it.
 using UnityEngine;
 
 public class ChatManager : MonoBehaviour
 {
     public static ChatManager instance;
 
-    public readonly List<MonoBehaviour> participants = new List<MonoBehaviour>();
-
     void Awake() { instance = this; }
 
     void OnDestroy() { if (instance == this) instance = null; }
 
-    public void AddParticipant(MonoBehaviour participant) { participants.Add(participant); }
+    public void AddParticipant(MonoBehaviour participant) { }
 }

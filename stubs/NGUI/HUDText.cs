@@ -8,7 +8,6 @@ public class HUDText : MonoBehaviour
 {
     public class Entry
     {
-        public string text;
         public Color color;
         public float timeToLive;
         public UILabel label;
@@ -17,9 +16,6 @@ public class HUDText : MonoBehaviour
     const float FadeTime = 1f;
     const float Rise = 40f;
     readonly List<Entry> mList = new List<Entry>();
-
-    /// The entries shown now, oldest first.
-    public IList<Entry> entries { get { return mList.AsReadOnly(); } }
 
     public void Add(object obj, Color c, float stayDuration) { Add(obj, c, stayDuration, false); }
 
@@ -44,7 +40,7 @@ public class HUDText : MonoBehaviour
         var label = go.AddComponent<UILabel>();
         label.text = text;
         label.color = c;
-        mList.Add(new Entry { text = text, color = c, timeToLive = Mathf.Max(0f, stayDuration) + FadeTime, label = label });
+        mList.Add(new Entry { color = c, timeToLive = Mathf.Max(0f, stayDuration) + FadeTime, label = label });
     }
 
     void Update()

@@ -8,7 +8,6 @@
 //                                                                     OnPress(false), then OnClick if go still takes touches,
 //                                                                     the touch is still within its box collider on screen
 //                                                                     and the touch's clickNotification allows it
-//   public static bool UICamera.Click(GameObject go)                  Press, then Release
 // A new touch goes only to an object that is active in the hierarchy and has an enabled Collider; each entry point
 // returns whether its event was delivered. Several objects may be held at once, one touch each. While an object is
 // held, every frame sends it OnTouch (UIEventListener.onTouch). Events go as SendMessage (DontRequireReceiver) to every
@@ -148,8 +147,6 @@ public class UICamera : MonoBehaviour
         }
         return t.pos.x >= x0 - 0.5f && t.pos.x <= x1 + 0.5f && t.pos.y >= y0 - 0.5f && t.pos.y <= y1 + 0.5f;
     }
-
-    public static bool Click(GameObject go) { return Press(go) && Release(go); }
 
     static bool Send(MouseOrTouch t, GameObject go, string message, object arg)
     {
