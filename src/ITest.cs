@@ -3,5 +3,4 @@
  */
 public interface ITest
 {
-	string Name { get; set; }
 }

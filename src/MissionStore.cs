@@ -1,5 +1,5 @@
 /*
- * The mission map's state: whether the map pages are to be drawn anew, and the mission whose
+ * The mission map's state: whether the map pages are to be drawn anew, and whether a mission's
  * details are shown.
  */
 using System.Collections;
@@ -11,8 +11,6 @@ public class MissionStore : UFStore<MissionStore>
 	bool isFlashMissionMaps;
 	[Binding]
 	bool isShowDetail;
-	[Binding]
-	MissionInfoModel currentMission;
 
 	public override IEnumerator Execute (UFAction action)
 	{
@@ -26,7 +24,6 @@ public class MissionStore : UFStore<MissionStore>
 			isFlashMissionMaps = false;
 			break;
 		case "Action_ShowMissionDetailInfo":
-			currentMission = action.Props ["currentMission"] as MissionInfoModel;
 			isShowDetail = true;
 			yield return EmitChange ();
 			break;

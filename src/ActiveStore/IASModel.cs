@@ -1,14 +1,9 @@
 /*
- * A saveable model: a record that can also save, delete and reload itself.
+ * A saveable model: what the store and its repositories hold.
  */
 namespace ActiveStore
 {
 	public interface IASModel : IASSerialize
 	{
-		void Save ();
-
-		void Delete ();
-
-		void Update ();
 	}
 }
