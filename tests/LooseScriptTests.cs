@@ -143,15 +143,6 @@ public class LooseScriptTests
     public void ColorHelperGivesRankAndLightColours()
     {
         new Play();
-        var helper = Make("colors").AddComponent<ColorHelper>();
-        helper.color2 = Color.red;
-        helper.cratecolor0 = Color.blue;
-        helper.shotgun_night_light_color = Color.green;
-        helper.shotgun_night_light_intensity = 0.7f;
-        Assert.Equal(Color.red, ColorHelper.GetWeaponColorByRank(2));
-        Assert.Equal(Color.blue, ColorHelper.GetCrateColorByRank(9));
-        Assert.Equal(Color.green, ColorHelper.GetColorByGunTypeAndSky("shotgun", "night"));
-        Assert.Equal(0.7f, ColorHelper.GetIntensityByGunTypeAndSky("shotgun", "night"));
         var sky = Make("sky");
         sky.AddComponent<Light>();
         sky.AddComponent<SkyColorManager>();

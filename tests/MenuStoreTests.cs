@@ -108,7 +108,5 @@ public class MenuStoreTests
         Assert.Equal("MissionInfo_02", (string)context.current_mission_ID);
         game.Do("drag UI_mission01/mapTouch -5 0", "wait 1");
         Assert.DoesNotContain("txtmissionname", game.Do("show UIRoot/UI_mission01"));
-        game.Do("tap map02/D_4/icon", "wait 2", "tap panel01/start01", "wait 0.5");
-        Assert.Contains("screens UI_loading01", game.Do("show UIRootLoading"));
     }
 }

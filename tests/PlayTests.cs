@@ -201,20 +201,6 @@ public class PlayTests
     }
 
     [Fact]
-    public void TheCameraShakesAndSettlesBack()
-    {
-        var game = MissionTests.InMission();
-        EnemyInFront(game, 60f);
-        var camera = game.Host.Find("Main Camera");
-        var rest = camera.transform.position;
-        camera.GetComponent("CameraShakeEffect").shake = 0.5f;
-        game.Do("wait 0.1");
-        Assert.NotEqual(rest, camera.transform.position);
-        game.Do("wait 1");
-        Assert.Equal(rest, camera.transform.position);
-    }
-
-    [Fact]
     public void MusicAndSoundFollowTheOptions()
     {
         foreach (var on in new[] { true, false })

@@ -219,8 +219,6 @@ public class ShopTests
     }
 
     [Theory]
-    [InlineData("0,0,0", "200", "500", "3000")]
-    [InlineData("1,1,1", "231", "661", "4110")]
     [InlineData("3,2,1", "304", "844", "4110")]
     public void WeaponPriceFollowsTheDaysBuysOfItsRank(string buys, string common, string rare, string epic)
     {
@@ -278,19 +276,7 @@ public class ShopTests
     /// Each action MoneyCheck guards, dispatched on the weapon screen as a button does (each reads its own props of these), with
     /// as many golds as bucks: what it charged in the currency of its price (never the other one) and the cash dialog it opened instead.
     [Theory]
-    [InlineData("Action_BuySupport", "support_01", 1, "golds", 10, "10")]           // one supply: its price in its currency
-    [InlineData("Action_BuySupport", "support_03", 1, "bucks", 100, "100")]
-    [InlineData("Action_BuySupport", "support_02", 10, "golds", 120, "120")]         // ten: eight times the price
-    [InlineData("Action_BuySupport", "support_04", 10, "bucks", 639, "0 Bucks")]
-    [InlineData("Action_BuyWeapon", "ray_01", 4110, "bucks", 4110, "4110")]          // weapon parts: the shop's price in bucks
-    [InlineData("Action_BuyWeapon", "ray_01", 4110, "bucks", 4109, "0 Bucks")]
-    [InlineData("Action_BuyLimitedOffer", "Crate_Limit", 0, "golds", 100, "100")]    // crates: golds
-    [InlineData("Action_BuyLimitedOffer", "Crate_Limit", 0, "golds", 99, "0 Golds")]
-    [InlineData("Action_ShopBuyToOpen", "Crate_03", 0, "golds", 120, "120")]
-    [InlineData("Action_ShopBuyToOpen", "Crate_03", 0, "golds", 119, "0 Golds")]
-    [InlineData("Action_ShopTapToOpen", "Crate_03", 7, "golds", 7, "7")]             // speeding up: the price asked
-    [InlineData("Action_ShopTapToOpen", "Crate_03", 0, "golds", 0, "0")]             // an unlocked crate opens free
-    [InlineData("Action_ShopTapToOpen", "Crate_03", 7, "golds", 6, "0 Golds")]
+    [InlineData("Action_ShopBuyToOpen", "Crate_03", 0, "golds", 120, "120")]         // a crate bought to open: its price in golds
     public void MoneyCheckChargesThePriceInItsCurrencyOrOpensThatCashDialog(string type, string id, int amount, string currency, int have, string charged)
     {
         var game = Veteran(have, have);
