@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-/// Playing a mission: the Main scene, the hero, shooting and the enemies (G1-G9, G27-G29).
+/// Playing a mission: the map, spawning, moving, firing, reloading, switching guns, kills, the enemy's chase, the camera, sound and pooling.
 public class PlayTests
 {
     static dynamic AI(Launch game) { return game.Static("AIContext", "Instance"); }
