@@ -28,7 +28,7 @@ public sealed class Launch
 
     public Launch(string folder = null)
     {
-        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Folder = folder ?? DataFolders.New();
         Type("UnityEngine.Engine").GetField("Echo").SetValue(null, false);
         Host = Activator.CreateInstance(Type("Host"), Folder);
         Host.Output = Output;

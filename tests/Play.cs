@@ -1,20 +1,19 @@
 // Test helper: an engine with no scene on a fresh temporary data folder, driven through a Host, for the
 // parts that are tried on objects a test builds itself.
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public sealed class Play : IDisposable
+public sealed class Play
 {
     public readonly Host Host;
 
     public Play(string folder = null)
     {
         Engine.Echo = false;
-        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Folder = folder ?? DataFolders.New();
         Host = new Host(Folder) { Output = new StringWriter() };
         Engine.Start(Folder);
         Engine.Frame();
@@ -30,6 +29,4 @@ public sealed class Play : IDisposable
     }
 
     public bool Logged(string text) { return Engine.Log.Exists(l => l.Contains(text)); }
-
-    public void Dispose() { }
 }
