@@ -11,20 +11,20 @@ public class MissionTests
         if (tap) game.Do("tap loading", "wait 3");
     }
 
-    /// A veteran start, with the mission named by unlock opened on the map, then into the mission of that icon.
-    internal static Launch InMission(string icon = "map02/C_2/icon", string unlock = null)
+    /// A veteran start, with the mission named by unlock opened on the map, then into the mission of that icon
+    /// (or only onto its loading screen when tap is false).
+    internal static Launch InMission(string icon = "map02/C_2/icon", string unlock = null, bool tap = true)
     {
         var game = MenuTests.Veteran();
         if (unlock != null) game.Static("GameContextModel", "Instance").mission_new_mission = unlock;
-        Start(game, icon);
+        Start(game, icon, tap);
         return game;
     }
 
     [Fact]
     public void AMissionStartsFromTheMapAndShowsItsHud()
     {
-        var game = MenuTests.Veteran();
-        Start(game, tap: false);
+        var game = InMission(tap: false);
         var loading = game.Do("show UIRootLoading");
         Assert.Contains("TAP TO START", loading);
         Assert.Contains("txttarget \"Kill all the enemies\"", loading);
@@ -39,10 +39,7 @@ public class MissionTests
         Assert.Equal("MissionInfo_01", (string)game.Static("AIContext", "Instance").MissionID);
         Assert.False(game.Logged("Exception"));
 
-        var collect = MenuTests.Veteran();
-        collect.Static("GameContextModel", "Instance").mission_new_mission = "MissionInfo_02";
-        Start(collect, "map02/D_4/icon", false);
-        loading = collect.Do("show UIRootLoading");
+        loading = InMission("map02/D_4/icon", "MissionInfo_02", false).Do("show UIRootLoading");
         Assert.Contains("txttarget \"Collect All items\"", loading);
         Assert.Contains("txtmode \"COLLECT\"", loading);
     }
