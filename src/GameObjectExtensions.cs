@@ -226,17 +226,18 @@ public static class GameObjectExtensions
         if (go && !string.IsNullOrEmpty(name))
         {
             // The first branch reuses an existing inner dictionary and the else branch creates
-            // one. A miss stores nothing for that name, so the next call tries GetComponent again.
+            // one. A miss stores nothing for that name, so the next call tries GetComponent again,
+            // and so does a hit on a component destroyed since.
             if (cacheComponents.ContainsKey(go))
             {
-                if (cacheComponents[go].ContainsKey(name))
+                if (cacheComponents[go].ContainsKey(name) && cacheComponents[go][name].TrueForAll(c => c))
                     return cacheComponents[go][name][0];
 
                 var com = go.GetComponent(name);
                 if (com)  //有的
                 {
                     cacheComponents[go][name] = new List<Component>();
-                    cacheComponents[go][name].Add(com);
+                    cacheComponents[go][name].AddRange(go.GetComponents(com.GetType()).Where(c => c.GetType() == com.GetType()));
                     return cacheComponents[go][name][0];
 
                 }
@@ -245,13 +246,15 @@ public static class GameObjectExtensions
             else
             {
                 // The inner dictionary is created even when the component then turns out to be
-                // missing, so the object stays a key.
+                // missing, so the object stays a key until it is destroyed: objects destroyed since
+                // they were cached are dropped whenever a new one is added.
+                foreach (var dead in cacheComponents.Keys.Where(k => !k).ToList()) cacheComponents.Remove(dead);
                 cacheComponents[go] = new Dictionary<string, List<Component>>();
                 var com = go.GetComponent(name);
                 if (com)  //有的
                 {
                     cacheComponents[go][name] = new List<Component>();
-                    cacheComponents[go][name].Add(com);
+                    cacheComponents[go][name].AddRange(go.GetComponents(com.GetType()).Where(c => c.GetType() == com.GetType()));
                     return cacheComponents[go][name][0];
                 }
 
@@ -269,14 +272,14 @@ public static class GameObjectExtensions
         {
             if (cacheComponents.ContainsKey(go))
             {
-                if (cacheComponents[go].ContainsKey(name))
+                if (cacheComponents[go].ContainsKey(name) && cacheComponents[go][name].TrueForAll(c => c))
                     return cacheComponents[go][name].ToArray();
 
                 var com = go.GetComponent(name);
                 if (com)  //有的
                 {
                     cacheComponents[go][name] = new List<Component>();
-                    cacheComponents[go][name].Add(com);
+                    cacheComponents[go][name].AddRange(go.GetComponents(com.GetType()).Where(c => c.GetType() == com.GetType()));
                     return cacheComponents[go][name].ToArray();
 
                 }
@@ -284,12 +287,13 @@ public static class GameObjectExtensions
             }
             else
             {
+                foreach (var dead in cacheComponents.Keys.Where(k => !k).ToList()) cacheComponents.Remove(dead);
                 cacheComponents[go] = new Dictionary<string, List<Component>>();
                 var com = go.GetComponent(name);
                 if (com)  //有的
                 {
                     cacheComponents[go][name] = new List<Component>();
-                    cacheComponents[go][name].Add(com);
+                    cacheComponents[go][name].AddRange(go.GetComponents(com.GetType()).Where(c => c.GetType() == com.GetType()));
                     return cacheComponents[go][name].ToArray();
                 }
 

@@ -225,6 +225,20 @@ public class LibraryTests
         Assert.Same(child, parent.FindChild("Kid"));
         Assert.Equal("P/Kid", child.GetPath());
 
+        var first = child.AddComponent<UILabel>();
+        Assert.Same(first, child.UILabel());
+        var gone = new GameObject("gone");
+        gone.UILabel();
+        UnityEngine.Object.Destroy(first);
+        UnityEngine.Object.Destroy(gone);
+        play.Host.Wait(0.1f);
+        UILabel second = child.AddComponent<UILabel>(), third = child.AddComponent<UILabel>();
+        Assert.Same(second, child.UILabel());
+        Assert.Equal(new Component[] { second, third }, child.GetCachedComponents("UILabel"));
+        Assert.Null(parent.UILabel());
+        var cache = (IDictionary)typeof(GameObjectExtensions).GetField("cacheComponents", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.False(cache.Contains(gone));
+
         var steps = new List<string>();
         parent.AddComponent<CoBehaviorTree>().StartCoroutine(CoroutineUtils.Chain(
             CoroutineUtils.Do(() => steps.Add("one")),
