@@ -44,9 +44,12 @@ public class LibraryTests
 
         Assert.Equal(new List<long> { 1, 2 }, JsonConverter.Deserialize<List<long>>("[1,2]"));
         Assert.Equal(1L, JsonConverter.Deserialize<Dictionary<string, long>>("{\"a\":1}")["a"]);
-        var row = JsonConverter.Deserialize<Row>(JsonConverter.Serialize(new Row { Count = 7 }));
+        Assert.Equal(new List<int> { 1, 2 }, JsonConverter.Deserialize<List<int>>("[1,2]"));
+        Assert.Equal(2, JsonConverter.Deserialize<Dictionary<string, int>>("{\"a\":2}")["a"]);
+        var row = JsonConverter.Deserialize<Row>(JsonConverter.Serialize(new Row { Count = 7, Scores = new List<long> { 5 } }));
         Assert.Equal(7, row.Count);
         Assert.Null(row.Name);
+        Assert.Equal(new List<long> { 5 }, row.Scores);
     }
 
     [Serializable]

@@ -35,8 +35,8 @@ namespace JsonDoodle
             if (source == null)
                 ThrowExceptionWhenSourceArgumentIsNull();
 
-            // translate2 returns a plain List<object> for list targets, so the list check must
-            // come before the type check; ConvertList then copies the items into a new T.
+            // translate2 returns a list of the target's own list type for list targets, and
+            // ConvertList then copies the items into a new T.
             var tmp = translate2(typeof(T), source);
 
             if (ConverterUtils.IsList(tmp))
@@ -105,11 +105,11 @@ namespace JsonDoodle
             if (ConverterUtils.IsList(targetType)) {
                 var tmp = obj as IList;
                 var tmpitems = tmp.Cast<object>().ToList();
-                var x1 = new List<object>();
+                var x1 = Activator.CreateInstance(targetType) as IList;
                 for (int i = 0; i < tmpitems.Count; i++) {
                     // The element type comes from the first generic argument, so list targets must
-                    // be generic, such as List<int>.
-                    x1.Add(translate2(targetType.GetGenericArguments()[0], tmpitems[i]));
+                    // be generic, such as List<int>; MiniJSON's long items become int there.
+                    x1.Add(Convert.ChangeType(translate2(targetType.GetGenericArguments()[0], tmpitems[i]), targetType.GetGenericArguments()[0]));
                 }
 
                 return x1;
@@ -120,7 +120,7 @@ namespace JsonDoodle
                 foreach (var key in dict.Keys) {
                     // Each value is converted to the second generic argument, such as int for
                     // Dictionary<string, int>; the keys stay strings.
-                    targetInstance[key] = translate2(targetType.GetGenericArguments()[1], dict[key]);
+                    targetInstance[key] = Convert.ChangeType(translate2(targetType.GetGenericArguments()[1], dict[key]), targetType.GetGenericArguments()[1]);
                 }
                 return targetInstance;
 
