@@ -74,6 +74,13 @@ public class LibraryTests
         DynamicObject.MirrorTo(new Source(), label);
         Assert.Equal("crate", label.Name);
         Assert.Equal("4", label.Count);
+        var twin = new Source();
+        DynamicObject.MirrorTo(new Source { Name = null, Count = 9 }, twin);
+        Assert.Null(twin.Name);
+        Assert.Equal(9, twin.Count);
+        var lootTwin = new Loot();
+        DynamicObject.MirrorTo(loot, lootTwin);
+        Assert.Same(loot.Ids, lootTwin.Ids);
 
         int got = 0;
         EventHandler<Shot> handler = (s, e) => got = e.Damage;

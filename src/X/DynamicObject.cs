@@ -81,10 +81,11 @@ namespace X
             var destinationFields = destinationType.GetFields();
             foreach (FieldInfo field in destinationFields)
             {
-                // Each value is passed on as its ToString() text. A null source value throws here,
-                // and a name the source lacks throws ArgumentException from GetObjectValue.
-                string value = GetObjectValue(source, sourceType, field.Name).ToString();
-                field.SetValue(destination, value);
+                // Each value is passed on as it is, or as its ToString() text into a string member;
+                // a null stays null. A name the source lacks throws ArgumentException from
+                // GetObjectValue.
+                object value = GetObjectValue(source, sourceType, field.Name);
+                field.SetValue(destination, value != null && field.FieldType == typeof(string) ? value.ToString() : value);
             }
 
             var destinationProperties = destinationType.GetProperties();
@@ -94,8 +95,8 @@ namespace X
                 // destination are visited.
                 if (!property.CanWrite) continue;
 
-                string value = GetObjectValue(source, sourceType, property.Name).ToString();
-                property.SetValue(destination, value, null);
+                object value = GetObjectValue(source, sourceType, property.Name);
+                property.SetValue(destination, value != null && property.PropertyType == typeof(string) ? value.ToString() : value, null);
             }
         }
 
