@@ -19,11 +19,11 @@ public static class TimeHelper {
 	
 	public static bool IsNextDay(DateTime dateTime1, DateTime dateTime2){
 		var yesterday = dateTime1.Date;
-		return yesterday.AddDays(1).Day == dateTime2.Day;
+		return yesterday.AddDays(1) == dateTime2.Date;
 	}
 	
 	public static bool IsNextManyDay(DateTime dateTime1, DateTime dateTime2){
 		var yesterday = dateTime1.Date;
-		return yesterday.Day > dateTime2.Day;
+		return yesterday.AddDays(1) < dateTime2.Date;
 	}
 }

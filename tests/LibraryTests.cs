@@ -222,7 +222,13 @@ public class LibraryTests
         Assert.Equal("x|y", new List<string> { "x", "y" }.JoinList("|"));
         Assert.Equal(5, "5".Cast<int>());
         Assert.Equal(86400L, new DateTime(1970, 1, 2).ToUnixTime());
+        Assert.Equal("a,b|c|d", "a,b|c".AddItem("d", "|"));
         Assert.True(TimeHelper.IsSameDay(new DateTime(2020, 3, 1, 1, 0, 0), new DateTime(2020, 3, 1, 23, 0, 0)));
+        Assert.False(TimeHelper.IsNextDay(new DateTime(2020, 1, 1), new DateTime(2020, 3, 2)));
+        Assert.True(TimeHelper.IsNextManyDay(new DateTime(2020, 3, 1), new DateTime(2020, 3, 5)));
+        var v = new Vector3(1, 2, 3);
+        v.SetX(7);
+        Assert.Equal(new Vector3(7, 2, 3), v);
 
         var play = new Play();
         var parent = new GameObject("P");
