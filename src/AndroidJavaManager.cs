@@ -4,10 +4,11 @@ public static class AndroidJavaManager
 {
     public static AndroidJavaObject GetActivity ()
     {
-        AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
+        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
+            AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 
-        return activity;
+            return activity;
+        }
     }
 
     public static void MoreGames ()

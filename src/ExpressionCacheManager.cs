@@ -8,10 +8,12 @@ public class ExpressionCacheManager
 
     public static TDelegate Compile<TDelegate>(string code) where TDelegate : class
     {
-        if (!cache.ContainsKey(code))
+        // The same text compiled for another delegate type is a separate entry.
+        string key = typeof(TDelegate).FullName + "|" + code;
+        if (!cache.ContainsKey(key))
         {
-            cache[code] = ExpressionParser.Compile<TDelegate>(code, true);
+            cache[key] = ExpressionParser.Compile<TDelegate>(code, true);
         }
-        return cache[code] as TDelegate;
+        return cache[key] as TDelegate;
     }
 }
