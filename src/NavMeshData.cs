@@ -39,8 +39,7 @@ public class NavMeshData : MonoBehaviour {
                     // (10,0,5), unrotated and at unit scale, (1,2) becomes world (11,7).
                     Vector3 center = new Vector3(p.x, 0, p.y);
                     Vector3 rotated = transform.TransformPoint(center);
-                    Vector3 scaling = new Vector3(rotated.x * transform.localScale.x, 0, rotated.z * transform.localScale.z);
-                    return new Vector2(scaling.x, scaling.z);
+                    return new Vector2(rotated.x, rotated.z);
                 }).ToArray();
                 return e;
             }).ToList();

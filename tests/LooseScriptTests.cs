@@ -48,6 +48,9 @@ public class LooseScriptTests
 
         agent.SetDestination(new Vector3(30, 0, 30));
         Assert.True(agent.IsOut);
+
+        part.transform.localScale = new Vector3(2, 1, 2);
+        Assert.Equal(new Vector2(18, 5), mesh.GetData()[0].GetPoint(1));
     }
 
     [Fact]
