@@ -41,17 +41,17 @@ public class MapDoor : MonoBehaviour
 
         if (RollingBlock)
         {
-            // These are shared materials, so scrolling and recolouring reach every renderer that
-            // uses the same material.
+            // The warning strip's material is shared, so scrolling reaches every renderer that uses
+            // it; each light takes its own copy, so recolouring one gate leaves the others as they are.
             rollingBlockMat = RollingBlock.GetCachedComponent<Renderer>().sharedMaterial;
         }
         if (Red)
         {
-            redLightMat = Red.GetCachedComponent<Renderer>().sharedMaterial;
+            redLightMat = Red.GetCachedComponent<Renderer>().material;
         }
         if (Green)
         {
-            greenLightMat = Green.GetCachedComponent<Renderer>().sharedMaterial;
+            greenLightMat = Green.GetCachedComponent<Renderer>().material;
         }
         mapTrigger = TriggerPoint.GetCachedComponent<MapTrigger>();
 

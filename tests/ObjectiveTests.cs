@@ -70,6 +70,31 @@ public class ObjectiveTests
     }
 
     [Fact]
+    public void OpeningTheFirstDoorLeavesTheNextDoorsLightsRed()
+    {
+        var game = MenuTests.Veteran();
+        Gcm(game).mission_new_mission = "MissionInfo_04";
+        // As in the game's art, every bridge's lights use the bridge prefab's materials.
+        dynamic bridge = game.Type("UnityEngine.Resources").GetMethod("Load", new[] { typeof(string), typeof(Type) }).Invoke(null, new object[] { "_MapParts/Cube/Cube_Bridge_01", game.Type("UnityEngine.GameObject") });
+        Func<dynamic, string, dynamic> light = (go, name) => go.transform.Find(name).GetComponent(game.Type("UnityEngine.Renderer"));
+        Assert.NotNull(light(bridge, "red").sharedMaterial);
+        Assert.NotNull(light(bridge, "green").sharedMaterial);
+        MissionTests.Start(game, "map02/E_8/icon");
+        for (int i = 0; i < 30 && !(bool)Ctx(game).MapDoors[0].IsOpen; i++)
+        {
+            foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+            game.Do("wait 1");
+        }
+        Assert.True((bool)Ctx(game).MapDoors[0].IsOpen);
+        game.Do("wait 0.5");
+        Func<int, string, string> colour = (door, name) => light(Ctx(game).MapDoors[door].gameObject, name).sharedMaterial.color.ToString();
+        string green = game.Static("UnityEngine.Color", "green").ToString(), red = game.Static("UnityEngine.Color", "red").ToString();
+        Assert.Equal(green, colour(0, "green"));
+        Assert.Equal(red, colour(1, "red"));
+        Assert.Equal(red, colour(1, "green"));
+    }
+
+    [Fact]
     public void SupportsHealAndHurtEnemiesAndTheirCountsDropAndPersist()
     {
         var game = MenuTests.Veteran();
