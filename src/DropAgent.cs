@@ -8,7 +8,7 @@ public class DropAgent : MonoBehaviour
 
     private void OnSignal()
     {
-        GameObject go = _Spawner.Spawn(ItemInfo.model, gameObject.transform.position,gameObject.transform.rotation);
+        Spawn(ItemInfo);
         enabled = false;
     }
 

@@ -164,6 +164,18 @@ public class ObjectiveTests
         Assert.False(game.Logged("Exception"));
     }
 
+    [Fact]
+    public void AnEnemyWhoseDropAgentHoldsNoItemDiesWithoutADrop()
+    {
+        var game = MissionTests.InMission();
+        var enemy = Monsters(game).First();
+        enemy.AddComponent(game.Type("DropAgent"));
+        Agent(game, enemy).BaseData.Hp = 0;
+        game.Do("wait 1");
+        Assert.DoesNotContain(enemy, Monsters(game));
+        Assert.False(game.Logged("Exception"));
+    }
+
     static dynamic Pointer(Launch g, dynamic thing) { return ((object)thing).GetType().GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(thing); }
     static bool OnScreen(Launch g, dynamic go)
     {
