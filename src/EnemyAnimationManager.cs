@@ -151,8 +151,8 @@ public class EnemyAnimationManager : MonoBehaviour
 
     public void ChangeSpeed(float rate)
     {
-        AnimationComponent[Walk.name].speed *= 1.5f;
-        AnimationComponent[Run.name].speed *= 1.5f;
+        AnimationComponent[Walk.name].speed = gameObject.GetCachedComponent<EnemyManager>().WalkSpeedRate * rate;
+        AnimationComponent[Run.name].speed = gameObject.GetCachedComponent<EnemyManager>().RunSpeedRate * rate;
     }
 
     /// <summary>
