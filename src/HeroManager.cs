@@ -17,11 +17,11 @@ public class HeroManager:MonoBehaviour {
 	void Awake(){
 		CharInfo = StaticDataManager.Instance.CharInfo.Data.Where (e => e.ID == CharInfoID).FirstOrDefault ();
 
-		speeds =  CharInfo.speed.Split(',').Select(e=>float.Parse(e)).Select(e=>e *(1+GameContextModel.Instance.skill_quick_move)).ToArray ();
-
-		speedrates =  CharInfo.speed_rate.Split(',').Select(e=>float.Parse(e)).ToArray ();
-
 		if (CharInfo != null) {
+			speeds =  CharInfo.speed.Split(',').Select(e=>float.Parse(e)).Select(e=>e *(1+GameContextModel.Instance.skill_quick_move)).ToArray ();
+
+			speedrates =  CharInfo.speed_rate.Split(',').Select(e=>float.Parse(e)).ToArray ();
+
 			if(BA){
 				int level = GameContextModel.Instance.player_level;
 				LevelupModel levelMode = StaticDataManager.Instance.Levelup.Data.Where( e => e.level == level).First();
