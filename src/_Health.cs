@@ -15,6 +15,7 @@ public class _Health : MonoBehaviour
     public GameObject HeadAncher;
 
 	private int prevHp;
+	private System.IDisposable healthChanges;
 
 	private float hpShowTime;
 	/// <summary>
@@ -27,8 +28,6 @@ public class _Health : MonoBehaviour
 		this.enabled = true;
 		dead = false;
 
-		prevHp = BA.BaseData.Hp;
-
 		if(Hp && !isContinueShow)
 		{
 			Hp.Hide();
@@ -36,9 +35,16 @@ public class _Health : MonoBehaviour
 
         if(BA)
         {
-            BA.BattleAgentBaseDataSubject.Subscribe(e => {OnHealthChange(e); });
+            prevHp = BA.BaseData.Hp;
+            healthChanges = BA.BattleAgentBaseDataSubject.Subscribe(e => {OnHealthChange(e); });
         }
 
+	}
+
+	void OnDestroy()
+	{
+		if (healthChanges != null)
+			healthChanges.Dispose();
 	}
 
 	public void OnHealthChange(BattleAgentBaseData bd)
@@ -96,10 +102,9 @@ public class _Health : MonoBehaviour
 
 	void Update()
 	{
-		float proportion = (BA.BaseData.Hp * 1.0f / BA.BaseData.HpLimit);
-
 		if (Hp && BA)
 		{
+			float proportion = (BA.BaseData.Hp * 1.0f / BA.BaseData.HpLimit);
 			Hp.GetCachedComponent<UISprite>().fillAmount = proportion;
 		}
 
