@@ -283,7 +283,7 @@ public class BattleAgent : MonoBehaviour
                 isCri = false
             };
 
-            impactContext.isCri = BaseData.isCri;
+            BaseData.isCri = impactContext.isCri;
 
             var compileExpFunc = ExpressionCacheManager.Compile<System.Func<ImpactContext, int>>(imp.ImpModel.exp);
 
