@@ -16,7 +16,7 @@ public class PickUpAgent : MonoBehaviour
         for (int i = 0; i < cs.Length; i++)
         {
             Collider c = cs[i];
-            if(cache.Contains(c.gameObject)) return;
+            if(cache.Contains(c.gameObject)) continue;
             StartCoroutine(PickUp(c.gameObject));
         }
     }
