@@ -237,7 +237,7 @@ public class RobotManager : MonoBehaviour
 
 
                                 if (flash)
-                                    flash.transform.position = points[Random.Range(0, 3)].transform.position;
+                                    flash.transform.position = points[Random.Range(0, points.Count)].transform.position;
 
 
                                 isLeftHalf = true;
@@ -249,7 +249,7 @@ public class RobotManager : MonoBehaviour
 
 
                                 if (light)
-                                    light.transform.position = points[Random.Range(0, 3)].transform.position;
+                                    light.transform.position = points[Random.Range(0, points.Count)].transform.position;
 
 
                             }
