@@ -16,6 +16,11 @@ public class CheckMapPart : MonoBehaviour
         cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
     }
 
+    void OnDestroy()
+    {
+        Destroy(cube);
+    }
+
     void Update()
     {
         cube.transform.position = transform.position - transform.up * 5;
