@@ -13,7 +13,7 @@ public class UnscaledTimeParticle : MonoBehaviour {
 		if(playTime > 0){
 			float deltaTime = Time.realtimeSinceStartup - lastTime;
 			playTime -= deltaTime;
-			particleSystem.Simulate(deltaTime, false);
+			particleSystem.Simulate(deltaTime, true, false);
 		}
 		lastTime = Time.realtimeSinceStartup;
 	}

@@ -96,10 +96,10 @@ public class EffectScriptTests
         var star = Make("star");
         star.AddComponent<Animation>().AddClip(clip, "pop");
         var unscaled = star.AddComponent<UnscaledTimeAnimation>();
-        var halo = Make("halo");
-        var particles = halo.AddComponent<ParticleSystem>();
-        particles.startLifetime = 0.3f;
-        var haloScript = halo.AddComponent<UnscaledTimeParticle>();
+        var halo = (GameObject)Object.Instantiate(Resources.Load("_UIEffect/Halo_01"));
+        halo.particleSystem.startLifetime = 0.27f;
+        halo.particleSystem.GetType().GetProperty("duration").SetValue(halo.particleSystem, 0f); // a burst: every particle leaves at once
+        var haloScript = halo.GetComponent<UnscaledTimeParticle>();
         var old = Make("sparks");
         old.AddComponent<ParticleEmitter>().emit = false;
         old.AddComponent<UnscaledTimeOldParticle>();
@@ -119,6 +119,7 @@ public class EffectScriptTests
         Assert.True(old.particleEmitter.emit);
         play.Host.Wait(0.5f);
         Assert.False(unscaled.isPlaying);
+        Assert.False(halo.particleSystem.IsAlive());
         Time.timeScale = 1;
 
         number.Run(12);

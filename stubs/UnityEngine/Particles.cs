@@ -44,12 +44,12 @@ namespace UnityEngine
             }
         }
 
-        // Unity 4: fast-forwards by t seconds of simulated time, starting the system if it had ended, then pauses it.
-        public void Simulate(float t, bool withChildren = true)
+        // Unity 4: fast-forwards by t seconds of simulated time, from the start when restart is set or the system had ended, then pauses it.
+        public void Simulate(float t, bool withChildren = true, bool restart = true)
         {
             foreach (var ps in Family(withChildren))
             {
-                if (!ps.alive) { ps.elapsed = 0f; ps.emitting = ps.alive = true; ps.stopped = false; }
+                if (restart || !ps.alive) { ps.elapsed = 0f; ps.emitting = ps.alive = true; ps.stopped = false; }
                 ps.paused = false;
                 ps.Step(t);
                 ps.paused = ps.alive;
