@@ -6,6 +6,7 @@ public class UnscaledTimeAnimation : MonoBehaviour {
 	
 	public void PlayOnce(){
 		if(Time.timeScale == 0){
+			foreach (AnimationState state in animation) state.time = 0;
 			lastRealTime = Time.realtimeSinceStartup;
 			isPlaying = true;
 			enabled = true;

@@ -91,7 +91,7 @@ public class EffectScriptTests
     public void UnscaledScriptsPlayWhileTimeStands()
     {
         var play = new Play();
-        var clip = new AnimationClip { name = "pop" };
+        var clip = new AnimationClip { name = "pop", wrapMode = WrapMode.ClampForever };
         clip.GetType().GetProperty("length").SetValue(clip, 0.5f);
         var star = Make("star");
         star.AddComponent<Animation>().AddClip(clip, "pop");
@@ -120,6 +120,9 @@ public class EffectScriptTests
         play.Host.Wait(0.5f);
         Assert.False(unscaled.isPlaying);
         Assert.False(halo.particleSystem.IsAlive());
+        unscaled.PlayOnce();
+        play.Host.Wait(0.2f);
+        Assert.True(unscaled.isPlaying);
         Time.timeScale = 1;
 
         number.Run(12);
