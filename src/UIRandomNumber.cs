@@ -28,7 +28,7 @@ public class UIRandomNumber : MonoBehaviour {
 				ts.enabled = false;
 				gameObject.GetCachedComponent<UILabel>().text = target.ToString();
 			}else{
-				current ++;
+				current += target > current ? 1 : -1;
 				gameObject.GetCachedComponent<UILabel>().text = current.ToString();
 			}
 		}

@@ -131,6 +131,9 @@ public class EffectScriptTests
         play.Host.Wait(0.5f);
         Assert.Equal("12", counter.GetComponent<UILabel>().text);
         Assert.False(counter.GetComponent<TweenScale>().enabled);
+        number.Run(5);
+        play.Host.Wait(0.5f);
+        Assert.Equal("5", counter.GetComponent<UILabel>().text);
     }
 
     [Fact]
