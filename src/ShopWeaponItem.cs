@@ -124,9 +124,9 @@ public class ShopWeaponItem {
 		}else{
 			txtweaponcount.UILabel ().text =  gunState.Item1 + "/" + gunState.Item2;
 		}
-		progross.UISprite().fillAmount = ( ((gunState.Item1 + 0f)) / ((gunState.Item2 + 0f)));
+		progross.UISprite().fillAmount = gunState.Item2 == 0 ? 1 : ( ((gunState.Item1 + 0f)) / ((gunState.Item2 + 0f)));
 
-		if(gunState.Item1 >= gunState.Item2)
+		if(gunState.Item1 >= gunState.Item2 && gunState.Item2 != 0)
 		{
 			flashlight.Show();
 			arrow.Show();
