@@ -629,10 +629,10 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 			bullets.Hide();
 			if(currentGunBullets[gunID] == InfoModelHelper.GetWeaponCurrentLevelCart(gpToWm[gunID])) {
 				reloadbullets.collider.enabled = false;
-				reloadbullets.UISprite().color = HSBColor.FromColor(support01.UISprite().color).B(0.1f).ToColor();
+				reloadbullets.UISprite().color = HSBColor.FromColor(reloadbullets.UISprite().color).B(0.1f).ToColor();
 			} else {
 				reloadbullets.collider.enabled = true;
-				reloadbullets.UISprite().color = HSBColor.FromColor(support01.UISprite().color).B(1).ToColor();
+				reloadbullets.UISprite().color = HSBColor.FromColor(reloadbullets.UISprite().color).B(1).ToColor();
 			}
 		}
 		
@@ -687,13 +687,13 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 			supportprogress02.UISprite().fillAmount = support02Progress;
 			txtsupporttime02.UILabel().text = (support02ColdTimeLeft+1).ToString();
 			support02.collider.enabled = false;
-			support02.UISprite().color = HSBColor.FromColor(support01.UISprite().color).B(0.1f).ToColor();
+			support02.UISprite().color = HSBColor.FromColor(support02.UISprite().color).B(0.1f).ToColor();
 		} else {
 			supportprogress02.Hide();
 			txtsupporttime02.Hide();
 			supporttimebg02.Hide();
 			support02.collider.enabled = true;
-			support02.UISprite().color = HSBColor.FromColor(support01.UISprite().color).B(1f).ToColor();
+			support02.UISprite().color = HSBColor.FromColor(support02.UISprite().color).B(1f).ToColor();
 		}
 		
 		if(support2Count == 0 && !isSupport02ColdTime) {
