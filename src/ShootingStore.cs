@@ -484,7 +484,9 @@ public class ShootingStore : UFStore<ShootingStore> {
 				}else if(currentGunBullets[gunID] <= 0){
 					SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_reload_2);
 
-					AIContext.Instance.Run(countdown());
+					if(!isColdTime){
+						AIContext.Instance.Run(countdown());
+					}
 
 				}else{
 					currentGunBullets[gunID]--;

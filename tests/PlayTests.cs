@@ -147,6 +147,10 @@ public class PlayTests
         game.Do("press move02", "wait 0.5", "release move02", "tap reloadbullets");
         Assert.True((bool)Field(store, "isColdTime"));
         Assert.Contains("txtcount01 \"12/12\"", game.Do("wait 3.5", "show"));
+        // Firing on while the switch restarts a reload runs one reload, which a second switch starts over.
+        game.Do("press move02", "wait 4.5", "tap changebullets", "wait 0.5", "release move02", "wait 1", "tap changebullets");
+        Assert.Contains("txtcount01 \"0/12\"", game.Do("wait 2", "show"));
+        Assert.Contains("txtcount01 \"12/12\"", game.Do("wait 1.5", "show"));
     }
 
     [Fact]
