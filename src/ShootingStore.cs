@@ -679,7 +679,9 @@ public class ShootingStore : UFStore<ShootingStore> {
 			case "Action_UseTestGun":
 				if(AIContext.Instance && AIContext.Instance.FinishGame){break;}
 				forceTestGunCloseCountdown = false;
-				prevGun = gunID;
+				if(!isTestGunTime){
+					prevGun = gunID;
+				}
 				gunID = GameContextModel.Instance.hero_test_gun_ID;
 				_.Log("Action_UseTestGun:", gunID);
 				if(isColdTime){

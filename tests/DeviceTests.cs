@@ -130,6 +130,8 @@ public class DeviceTests
         Assert.Contains("INF/INF", shown);
         game.Do("wait 15");
         Assert.Equal("gatling_01", (string)context.current_gun);
+        // The test gun handed out again while it is out still gives the player's own gun back at the end.
+        game.New("UF.UFAction", "Action_UseTestGun").Dispatch();
         game.Do("wait 17");
         Assert.Equal(gun, (string)context.current_gun);
         Assert.False(game.Logged("Exception"));
