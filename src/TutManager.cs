@@ -448,8 +448,8 @@ public class TutManager : UFMiddleware {
 						UFDispatcher.RunCoroutine(doCollect());
 					}else{
 						//拖完了，没有真正被消灭的时参数为Index=0
-						TrashManager trash=GameObject.FindObjectsOfType(typeof(TrashManager)).Cast<TrashManager>().Where(e=>e.Index==0).First();
-						if(trash.enabled){
+						TrashManager trash=GameObject.FindObjectsOfType(typeof(TrashManager)).Cast<TrashManager>().Where(e=>e.Index==0).FirstOrDefault();
+						if(trash!=null && trash.enabled){
 							stopArrowLoop=false;
 							useMainCamera=true;
 							arrowIsFollow=true;
