@@ -603,7 +603,7 @@ public class WeaponStore : UFStore<WeaponStore>
                         }
                         else
                         {
-                            selectedWeaponLevel = StringHelper.GetSplitList(selectedWeapon.dmg_list).Count - 1;
+                            selectedWeaponLevel = StringHelper.GetSplitList(selectedWeapon.dmg_list).Count;
                         }
                         selectedWeaponLevelIsMax = selectedWeaponLevel == StringHelper.GetSplitList(selectedWeapon.dmg_list).Count;
                         if (selectedWeaponCount >= selectedWeaponUpgradeCount && !selectedWeaponLevelIsMax)

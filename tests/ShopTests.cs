@@ -91,6 +91,18 @@ public class ShopTests
         Assert.Equal(50, (int)context.bucks);
         game.Do("tap UI_shopupgrade/go_shop", "wait 2");
         Assert.Equal("screens UI_shop01", Screens(game));
+
+        // An upgrade that reaches a gun already at the top level leaves it there.
+        game = Veteran(0, 0, "handgun_01,machinegun_01", "0,3");
+        game.Static("GameContextModel", "Instance").list_own_guns_level = "1,5";
+        game.Do("tap CombinedMenu/Touch_Gun", "wait 3", "tap weaponListView/1", "wait 2");
+        var data = game.Static("StaticDataManager", "Instance");
+        var item = ((System.Collections.Generic.IEnumerable<dynamic>)data.ItemInfo.Data).First(i => (string)i.ID == "machinegun_01");
+        var weapon = ((System.Collections.Generic.IEnumerable<dynamic>)data.Weapon.Data).First(w => (string)w.ID == (string)item.Weapon_ID);
+        game.New("UF.UFAction", "Action_UpgradeWeapon").AddProp("UpgradeWeapon_item", item).AddProp("UpgradeWeapon_weapon", weapon).Dispatch();
+        shown = game.Do("wait 2", "show UIRoot/UI_weapon01");
+        Assert.Contains("txtgunlv \"LV.5\"", shown);
+        Assert.Contains("txtupgrademoney \"MAX\"", shown);
     }
 
     [Fact]
