@@ -600,6 +600,8 @@ public class WeaponStore : UFStore<WeaponStore>
 
                             selectedWeaponUpgradePrice = InfoModelHelper.GetWeaponCurrentLevelUpPrice(selectedItem);
                             selectedWeaponUpgradeCount = InfoModelHelper.GetWeaponCurrentLevelUpPartCount(selectedItem);
+                            GameContextModel.Instance.st_weapon_upgrade += 1;
+                            GameContextModel.Instance.CheckAchievement();
                         }
                         else
                         {
@@ -618,8 +620,6 @@ public class WeaponStore : UFStore<WeaponStore>
                             );
                         }
                         UpdateWeapons(false);
-                        GameContextModel.Instance.st_weapon_upgrade += 1;
-                        GameContextModel.Instance.CheckAchievement();
                         yield return EmitChange();
                     }
                 }
