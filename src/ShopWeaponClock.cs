@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.UI;
 public class ShopWeaponClock : MonoBehaviour  {
 	public static int TimeLimited = 60 * 60 * 6;
@@ -21,7 +22,12 @@ public class ShopWeaponClock : MonoBehaviour  {
 
 	public static DateTime GetShopWeaponChangeTime()
 	{
-		return DateTime.Parse(GameContextModel.Instance.shop_weapon_change_time);
+		// Written in one fixed form that reads the same in every language and region; an older time
+		// in the device's own form is read that way, and one that no longer reads counts as passed.
+		DateTime time;
+		if (!DateTime.TryParseExact(GameContextModel.Instance.shop_weapon_change_time, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+			DateTime.TryParse(GameContextModel.Instance.shop_weapon_change_time, out time);
+		return time;
 	}
 
 	IEnumerator Start()
@@ -35,7 +41,7 @@ public class ShopWeaponClock : MonoBehaviour  {
 		{
 			if (string.IsNullOrEmpty(GameContextModel.Instance.shop_weapon_change_time) || GetNow() > GetShopWeaponChangeTime())
 			{
-				GameContextModel.Instance.shop_weapon_change_time = GetNow().AddHours(12).ToString();
+				GameContextModel.Instance.shop_weapon_change_time = GetNow().AddHours(12).ToString("s", CultureInfo.InvariantCulture);
 				new UFAction("Action_ChangeShopWeapon").PriorityHigh().Dispatch();
 			}
 			else

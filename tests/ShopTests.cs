@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -225,8 +226,13 @@ public class ShopTests
         shown = game.Do("tap UI_weaponinfo/close_button", "wait 2", "tap weapons/weaponinfoicon", "wait 2", "show UIRoot/UI_info");
         Assert.Contains("txtcontent \"A new set of weapons comes every 12 hours.", shown);
 
-        context.shop_weapon_change_time = DateTime.Now.AddSeconds(-1).ToString();
-        game.Do("tap UI_info/close_button", "wait 2");
+        // The clock keeps going through a change of the device's language and region.
+        game.Do("tap UI_info/close_button");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+        try { game.Do("wait 2"); } finally { CultureInfo.CurrentCulture = culture; }
+        context.shop_weapon_change_time = DateTime.Now.AddSeconds(-1).ToString("s", CultureInfo.InvariantCulture);
+        game.Do("wait 2");
         Assert.Equal("0,0,0", (string)context.weapons_day_buy_count);
     }
 
