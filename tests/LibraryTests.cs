@@ -30,6 +30,19 @@ public class LibraryTests
         ActiveStorer.Register<Fuckee>();
         ActiveStorer.Update();
         Assert.Equal(new[] { "0:Fucker3", "1:Fucker2" }, Fuckee.Repository.Select(f => f.UID + ":" + f.Name).ToArray());
+
+        // A model kept across a reload saves its own changes.
+        var kept = Fuckee.Repository.First();
+        ActiveStorer.Update();
+        kept.Name = "Fucker4";
+        kept.Save();
+        ActiveStorer.Update();
+        Assert.Equal(new[] { "0:Fucker4", "1:Fucker2" }, Fuckee.Repository.Select(f => f.UID + ":" + f.Name).ToArray());
+        // ... and comes back when its entry was deleted meanwhile.
+        Fuckee.Repository.First().Delete();
+        kept.Save();
+        ActiveStorer.Update();
+        Assert.Equal(new[] { "0:Fucker4", "1:Fucker2" }, Fuckee.Repository.Select(f => f.UID + ":" + f.Name).ToArray());
     }
 
     public class Row { public long Count { get; set; } public string Name { get; set; } public List<long> Scores { get; set; } }

@@ -1,9 +1,9 @@
 /*
  * Base for a saveable model: each instance has an id, sits in its type's shared in-memory
  * repository, and is written to a preference-backed store. Save gives a new instance an id from
- * GenId and adds it to the repository, otherwise it looks up the repository entry with the same
- * id. Either way it stores the object and records the count. Delete removes it from both places,
- * and Update reloads it from the store.
+ * GenId and adds it to the repository, otherwise it takes the place of the repository entry with
+ * the same id, or is added when there is none. Either way it stores the object and records the
+ * count. Delete removes it from both places, and Update reloads it from the store.
  */
 using System;
 using JsonDoodle;
@@ -62,9 +62,12 @@ public abstract class ASModel<T> : IASModel, IASSerialize where T : IASModel
 			UID = ASRepositoryUtils.GenId<T> ();
 			Repository.Add (self);
 		} else {
-			self = Repository.Where (e => e.UID == UID).FirstOrDefault ();
-			int index = Repository.ToList ().IndexOf (self);
-			Repository [index] = self;
+			T saved = Repository.Where (e => e.UID == UID).FirstOrDefault ();
+			int index = Repository.ToList ().IndexOf (saved);
+			if (index < 0)
+				Repository.Add (self);
+			else
+				Repository [index] = self;
 		} 
 		store.Put (self);
 		store.SaveCount (ASRepositoryUtils.GenId<T> ());
