@@ -53,7 +53,7 @@ public class ShopStore: UFStore<ShopStore> {
 		if (i == 0) {
 			return (int)(0.2f * count * count * count + 1f * count * count + 30f * count + 200f);
 		} else if (i == 1) {
-			return (int)(1f * count * count + 10f * count* count + 150f * count + 500f);
+			return (int)(1f * count * count * count + 10f * count* count + 150f * count + 500f);
 		} else if (i == 2) {
 			return (int)(10f * count * count * count + 100f * count *count + 1000f * count + 3000f);
 		} else {

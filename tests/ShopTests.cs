@@ -237,7 +237,7 @@ public class ShopTests
     }
 
     [Theory]
-    [InlineData("3,2,1", "304", "844", "4110")]
+    [InlineData("3,2,1", "304", "848", "4110")]
     public void WeaponPriceFollowsTheDaysBuysOfItsRank(string buys, string common, string rare, string epic)
     {
         var game = Veteran(0, 0);
