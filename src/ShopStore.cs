@@ -520,6 +520,7 @@ public class ShopStore: UFStore<ShopStore> {
 
 			funcs = StringHelper.GetSplitList (GameContextModel.weapon_ranks_func, ",")
 				.ToList ();
+			genPrices ();
 			genGunStates ();
 			weaponCount = 3;
 			break;
