@@ -213,7 +213,7 @@ public class SoundManager : MonoBehaviour {
 	void Update() {
 		if(Unload){return;}
 		for(int i=0;i<AS.Length;i++){
-			if(ASUsed.ContainsKey(AS[i]) && ASUsed[AS[i]] && !AS[i].isPlaying){
+			if(ASUsed.ContainsKey(AS[i]) && ASUsed[AS[i]] && !AS[i].loop && !AS[i].isPlaying){
 				ASUsed[AS[i]] = false;
 				AS[i].loop = false;
 				AS[i].clip = null;
