@@ -43,6 +43,10 @@ public class LibraryTests
         kept.Save();
         ActiveStorer.Update();
         Assert.Equal(new[] { "0:Fucker4", "1:Fucker2" }, Fuckee.Repository.Select(f => f.UID + ":" + f.Name).ToArray());
+        // ... and deleting it takes its entry out of the repository.
+        ActiveStorer.Update();
+        kept.Delete();
+        Assert.Equal(new[] { "1:Fucker2" }, Fuckee.Repository.Select(f => f.UID + ":" + f.Name).ToArray());
     }
 
     public class Row { public long Count { get; set; } public string Name { get; set; } public List<long> Scores { get; set; } }

@@ -50,7 +50,7 @@ public abstract class ASModel<T> : IASModel, IASSerialize where T : IASModel
 	public void Delete ()
 	{
 		T self = this.self ();
-		Repository.Remove (self);
+		Repository.Remove (Repository.Where (e => e.UID == UID).FirstOrDefault ());
 		store.Remove (self);
 		store.SaveCount (ASRepositoryUtils.GenId<T> ());
 	}
