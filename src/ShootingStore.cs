@@ -484,7 +484,9 @@ public class ShootingStore : UFStore<ShootingStore> {
 				}else if(currentGunBullets[gunID] <= 0){
 					SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_reload_2);
 
-					AIContext.Instance.Run(countdown());
+					if(!isColdTime){
+						AIContext.Instance.Run(countdown());
+					}
 
 				}else{
 					currentGunBullets[gunID]--;
@@ -677,7 +679,9 @@ public class ShootingStore : UFStore<ShootingStore> {
 			case "Action_UseTestGun":
 				if(AIContext.Instance && AIContext.Instance.FinishGame){break;}
 				forceTestGunCloseCountdown = false;
-				prevGun = gunID;
+				if(!isTestGunTime){
+					prevGun = gunID;
+				}
 				gunID = GameContextModel.Instance.hero_test_gun_ID;
 				_.Log("Action_UseTestGun:", gunID);
 				if(isColdTime){

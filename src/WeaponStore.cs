@@ -600,10 +600,12 @@ public class WeaponStore : UFStore<WeaponStore>
 
                             selectedWeaponUpgradePrice = InfoModelHelper.GetWeaponCurrentLevelUpPrice(selectedItem);
                             selectedWeaponUpgradeCount = InfoModelHelper.GetWeaponCurrentLevelUpPartCount(selectedItem);
+                            GameContextModel.Instance.st_weapon_upgrade += 1;
+                            GameContextModel.Instance.CheckAchievement();
                         }
                         else
                         {
-                            selectedWeaponLevel = StringHelper.GetSplitList(selectedWeapon.dmg_list).Count - 1;
+                            selectedWeaponLevel = StringHelper.GetSplitList(selectedWeapon.dmg_list).Count;
                         }
                         selectedWeaponLevelIsMax = selectedWeaponLevel == StringHelper.GetSplitList(selectedWeapon.dmg_list).Count;
                         if (selectedWeaponCount >= selectedWeaponUpgradeCount && !selectedWeaponLevelIsMax)
@@ -618,8 +620,6 @@ public class WeaponStore : UFStore<WeaponStore>
                             );
                         }
                         UpdateWeapons(false);
-                        GameContextModel.Instance.st_weapon_upgrade += 1;
-                        GameContextModel.Instance.CheckAchievement();
                         yield return EmitChange();
                     }
                 }

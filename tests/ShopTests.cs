@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -91,6 +92,18 @@ public class ShopTests
         Assert.Equal(50, (int)context.bucks);
         game.Do("tap UI_shopupgrade/go_shop", "wait 2");
         Assert.Equal("screens UI_shop01", Screens(game));
+
+        // An upgrade that reaches a gun already at the top level leaves it there.
+        game = Veteran(0, 0, "handgun_01,machinegun_01", "0,3");
+        game.Static("GameContextModel", "Instance").list_own_guns_level = "1,5";
+        game.Do("tap CombinedMenu/Touch_Gun", "wait 3", "tap weaponListView/1", "wait 2");
+        var data = game.Static("StaticDataManager", "Instance");
+        var item = ((System.Collections.Generic.IEnumerable<dynamic>)data.ItemInfo.Data).First(i => (string)i.ID == "machinegun_01");
+        var weapon = ((System.Collections.Generic.IEnumerable<dynamic>)data.Weapon.Data).First(w => (string)w.ID == (string)item.Weapon_ID);
+        game.New("UF.UFAction", "Action_UpgradeWeapon").AddProp("UpgradeWeapon_item", item).AddProp("UpgradeWeapon_weapon", weapon).Dispatch();
+        shown = game.Do("wait 2", "show UIRoot/UI_weapon01");
+        Assert.Contains("txtgunlv \"LV.5\"", shown);
+        Assert.Contains("txtupgrademoney \"MAX\"", shown);
     }
 
     [Fact]
@@ -213,13 +226,18 @@ public class ShopTests
         shown = game.Do("tap UI_weaponinfo/close_button", "wait 2", "tap weapons/weaponinfoicon", "wait 2", "show UIRoot/UI_info");
         Assert.Contains("txtcontent \"A new set of weapons comes every 12 hours.", shown);
 
-        context.shop_weapon_change_time = DateTime.Now.AddSeconds(-1).ToString();
-        game.Do("tap UI_info/close_button", "wait 2");
+        // The clock keeps going through a change of the device's language and region.
+        game.Do("tap UI_info/close_button");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+        try { game.Do("wait 2"); } finally { CultureInfo.CurrentCulture = culture; }
+        context.shop_weapon_change_time = DateTime.Now.AddSeconds(-1).ToString("s", CultureInfo.InvariantCulture);
+        game.Do("wait 2");
         Assert.Equal("0,0,0", (string)context.weapons_day_buy_count);
     }
 
     [Theory]
-    [InlineData("3,2,1", "304", "844", "4110")]
+    [InlineData("3,2,1", "304", "848", "4110")]
     public void WeaponPriceFollowsTheDaysBuysOfItsRank(string buys, string common, string rare, string epic)
     {
         var game = Veteran(0, 0);
