@@ -125,7 +125,7 @@ public class Back : MonoBehaviour
         if (serverUnixTime == -1) {
             return;
         }
-        GameContextModel.Instance.daily_test_now = DateTime.Parse (DateTime.Now.ToString ("1970-01-01 00:00:00")).AddSeconds (serverUnixTime).ToString ();
+        GameContextModel.Instance.daily_test_now = DateTime.Parse (DateTime.Now.ToString ("1970-01-01 00:00:00")).AddSeconds (serverUnixTime).ToSaved ();
         Debug.Log ("2############### GameContextModel.Instance.daily_test_now:" + GameContextModel.Instance.daily_test_now);
         UFStore<DailyBonusStore>.Instance.check ();
         Debug.Log ("2############### GameContextModel.Instance.daily_prev_check_time:" + GameContextModel.Instance.daily_prev_check_time);

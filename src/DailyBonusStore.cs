@@ -20,7 +20,7 @@ public class DailyBonusStore : UFStore<DailyBonusStore>
     if(string.IsNullOrEmpty(GameContextModel.Instance.daily_test_now))
       return DateTime.Now;
     else
-      return DateTime.Parse(GameContextModel.Instance.daily_test_now);
+      return TimeHelper.ParseSaved(GameContextModel.Instance.daily_test_now);
   }
 
   public static DateTime GetToday()
@@ -42,27 +42,27 @@ public class DailyBonusStore : UFStore<DailyBonusStore>
     
     dailyState = StringHelper.GetSplitList (GameContextModel.Instance.daily_days, ",").Select (e => int.Parse (e)).ToList ();
     if (!string.IsNullOrEmpty (GameContextModel.Instance.daily_prev_check_time)) {
-      var prev = DateTime.Parse (GameContextModel.Instance.daily_prev_check_time);
+      var prev = TimeHelper.ParseSaved (GameContextModel.Instance.daily_prev_check_time);
       var span = GetNow () - prev;
       if ((int)span.TotalDays == 1) {
         GameContextModel.Instance.daily_continuous++;
         if (GameContextModel.Instance.daily_continuous > 7) {
-          GameContextModel.Instance.daily_prev_check_time = GetToday().ToString ();
+          GameContextModel.Instance.daily_prev_check_time = GetToday().ToSaved ();
           GameContextModel.Instance.daily_days = "1,0,0,0,0,0,0";
           GameContextModel.Instance.daily_continuous = 1;
         } else {
           dailyState [GameContextModel.Instance.daily_continuous - 1] = 1;
-          GameContextModel.Instance.daily_prev_check_time = GetToday().ToString ();
+          GameContextModel.Instance.daily_prev_check_time = GetToday().ToSaved ();
           GameContextModel.Instance.daily_days = StringHelper.JoinList<int> (dailyState, ",");
         }
       }else if((int)span.TotalDays != 0){
-        GameContextModel.Instance.daily_prev_check_time = GetToday().ToString ();
+        GameContextModel.Instance.daily_prev_check_time = GetToday().ToSaved ();
         GameContextModel.Instance.daily_days = "1,0,0,0,0,0,0";
         GameContextModel.Instance.daily_continuous = 1;
       }
     } else {
       var now = GetToday ();
-      GameContextModel.Instance.daily_prev_check_time = now.ToString ();
+      GameContextModel.Instance.daily_prev_check_time = now.ToSaved ();
       GameContextModel.Instance.daily_days = "1,0,0,0,0,0,0";
       GameContextModel.Instance.daily_continuous = 1;
     }

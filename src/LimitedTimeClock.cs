@@ -9,11 +9,11 @@ public class LimitedTimeClock : UnityEngine.MonoBehaviour {
     public static DateTime GetFinishTime() {
         if (string.IsNullOrEmpty(GameContextModel.Instance.limited_offer_finish_time)) {
             var finishTime = GetNow().AddDays(2);
-            GameContextModel.Instance.limited_offer_finish_time = finishTime.ToString();
+            GameContextModel.Instance.limited_offer_finish_time = finishTime.ToSaved();
             return finishTime;
         }
         else {
-            return DateTime.Parse(GameContextModel.Instance.limited_offer_finish_time);
+            return TimeHelper.ParseSaved(GameContextModel.Instance.limited_offer_finish_time);
         }
     }
 

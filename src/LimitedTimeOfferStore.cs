@@ -28,12 +28,12 @@ public class LimitedTimeOfferStore : UFStore<LimitedTimeOfferStore>
         if (String.IsNullOrEmpty(GameContextModel.Instance.limited_offer_finish_time))
         {
             DateTime now = GetNow().AddDays(2);
-            GameContextModel.Instance.limited_offer_finish_time = now.ToString();
+            GameContextModel.Instance.limited_offer_finish_time = now.ToSaved();
             return now;
         }
         else
         {
-            return DateTime.Parse(GameContextModel.Instance.limited_offer_finish_time);
+            return TimeHelper.ParseSaved(GameContextModel.Instance.limited_offer_finish_time);
         }
     }
 

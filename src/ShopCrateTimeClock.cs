@@ -18,7 +18,7 @@ public class ShopCrateTimeClock : UnityEngine.MonoBehaviour {
                     action.PriorityHigh().Dispatch();
                 }
                 else {
-                    var crateFinishTime = string.IsNullOrEmpty(GameContextModel.Instance.crate_finish_time) ? DateTime.Now : DateTime.Parse(GameContextModel.Instance.crate_finish_time);
+                    var crateFinishTime = string.IsNullOrEmpty(GameContextModel.Instance.crate_finish_time) ? DateTime.Now : TimeHelper.ParseSaved(GameContextModel.Instance.crate_finish_time);
 
                     var leftSecond = GetLeftTimeProgress(crateFinishTime);
                     if (leftSecond <= 0) {

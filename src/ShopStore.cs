@@ -137,7 +137,7 @@ public class ShopStore: UFStore<ShopStore> {
 					.ToList ();
 
 		crateFinishTime = string.IsNullOrEmpty(GameContextModel.Instance.crate_finish_time) ? 
-			DateTime.Now : DateTime.Parse(GameContextModel.Instance.crate_finish_time);
+			DateTime.Now : TimeHelper.ParseSaved(GameContextModel.Instance.crate_finish_time);
 		for (int i = 0; i < 3; i++) {
 			ShopCrateState state = ShopCrateState.CanBuy;
 			if (tmpIsOpen [i]) {
@@ -336,7 +336,7 @@ public class ShopStore: UFStore<ShopStore> {
 			DateTime now = DateTime.Now;
 
 			DateTime finishTime = now.AddSeconds (GameContextModel.Instance.GetCrateTime (items [crateIndex]));
-			GameContextModel.Instance.crate_finish_time = finishTime.ToString ();
+			GameContextModel.Instance.crate_finish_time = finishTime.ToSaved ();
 
 			PlayerPrefs.SetString (
 				"crate_finish_time",

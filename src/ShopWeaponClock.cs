@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Globalization;
 using UnityEngine.UI;
 public class ShopWeaponClock : MonoBehaviour  {
 	public static int TimeLimited = 60 * 60 * 6;
@@ -22,12 +21,7 @@ public class ShopWeaponClock : MonoBehaviour  {
 
 	public static DateTime GetShopWeaponChangeTime()
 	{
-		// Written in one fixed form that reads the same in every language and region; an older time
-		// in the device's own form is read that way, and one that no longer reads counts as passed.
-		DateTime time;
-		if (!DateTime.TryParseExact(GameContextModel.Instance.shop_weapon_change_time, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
-			DateTime.TryParse(GameContextModel.Instance.shop_weapon_change_time, out time);
-		return time;
+		return TimeHelper.ParseSaved(GameContextModel.Instance.shop_weapon_change_time);
 	}
 
 	IEnumerator Start()
@@ -41,7 +35,7 @@ public class ShopWeaponClock : MonoBehaviour  {
 		{
 			if (string.IsNullOrEmpty(GameContextModel.Instance.shop_weapon_change_time) || GetNow() > GetShopWeaponChangeTime())
 			{
-				GameContextModel.Instance.shop_weapon_change_time = GetNow().AddHours(12).ToString("s", CultureInfo.InvariantCulture);
+				GameContextModel.Instance.shop_weapon_change_time = GetNow().AddHours(12).ToSaved();
 				new UFAction("Action_ChangeShopWeapon").PriorityHigh().Dispatch();
 			}
 			else

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public static class TimeHelper {
 	public static long UnixTimeNow(){
@@ -25,5 +26,18 @@ public static class TimeHelper {
 	public static bool IsNextManyDay(DateTime dateTime1, DateTime dateTime2){
 		var yesterday = dateTime1.Date;
 		return yesterday.AddDays(1) < dateTime2.Date;
+	}
+
+	// Kept times are written in one fixed form that reads the same in every language and region;
+	// one kept in the device's own form is read that way, and one that reads in neither counts as passed.
+	public static string ToSaved(this DateTime dateTime){
+		return dateTime.ToString("s", CultureInfo.InvariantCulture);
+	}
+
+	public static DateTime ParseSaved(string text){
+		DateTime time;
+		if (!DateTime.TryParseExact(text, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+			DateTime.TryParse(text, out time);
+		return time;
 	}
 }

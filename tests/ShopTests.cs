@@ -231,6 +231,7 @@ public class ShopTests
         var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
         try { game.Do("wait 2"); } finally { CultureInfo.CurrentCulture = culture; }
+        Assert.False(game.Logged("Exception: "));
         context.shop_weapon_change_time = DateTime.Now.AddSeconds(-1).ToString("s", CultureInfo.InvariantCulture);
         game.Do("wait 2");
         Assert.Equal("0,0,0", (string)context.weapons_day_buy_count);
