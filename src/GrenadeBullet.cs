@@ -12,11 +12,13 @@ public class GrenadeBullet: SimpleBullet
 
     public float Dist = 5;
 
+    public float MaxDist = 5;
+
     int enemyLayer = 1 << LayerMask.NameToLayer("Enemy");
 
-    void Enable()
+    void OnEnable()
     {
-
+        Dist = MaxDist;
     }
 
     void Disable()

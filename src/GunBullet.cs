@@ -18,6 +18,7 @@ public class GunBullet: SimpleBullet
     void OnEnable()
     {
         tr = this.transform;
+        Dist = MaxDist;
     }
 
     void Update()
@@ -56,7 +57,7 @@ public class GunBullet: SimpleBullet
 
                 }
 
-                
+                _Spawner.Recovery(this.gameObject);
             }
         });
     }

@@ -236,4 +236,49 @@ public class PlayTests
         pool.GetMethod("Push").Invoke(null, new[] { pulled });
         Assert.Same(pulled, pool.GetMethod("Pull").Invoke(null, new object[] { "UIPart/flare" }));
     }
+
+    /// Adds to the mission's _Spawner a cache of one object, of the prefab or of the Resources path.
+    internal static void Pool(Launch game, object prefab = null, string path = null)
+    {
+        var spawner = game.Static("_Spawner", "spawner");
+        dynamic cache = game.New("ObjectCache");
+        cache.prefab = (dynamic)prefab; cache.path = path; cache.cacheSize = 1;
+        cache.Initialize();
+        var caches = (Array)spawner.caches;
+        var more = Array.CreateInstance(game.Type("ObjectCache"), caches.Length + 1);
+        caches.CopyTo(more, 0);
+        more.SetValue(cache, caches.Length);
+        spawner.caches = (dynamic)more;
+    }
+
+    [Fact]
+    public void PooledBulletsFlyTheirFullDistanceAgainAndAGunBulletStopsAtTheEnemyItHits()
+    {
+        var game = MissionTests.InMission();
+        var enemy = EnemyInFront(game, 60f);
+        var start = Hero(game).transform.position + V(game, 0f, 1f, 0f);
+        var spawn = game.Type("_Spawner").GetMethod("Spawn", new[] { game.Type("UnityEngine.GameObject") });
+        dynamic bullet = null;
+        Func<dynamic> fire = null;
+        foreach (var type in new[] { "GrenadeBullet", "GunBullet" })
+        {
+            dynamic prefab = game.New("UnityEngine.GameObject", type);
+            prefab.SetActive(false);
+            prefab.AddComponent(game.Type(type)).Speed = 10f;
+            Pool(game, prefab);
+            fire = () => { dynamic b = spawn.Invoke(null, new object[] { prefab }); b.transform.position = start; return b; };
+            bullet = fire();
+            game.Do("wait 1");
+            Assert.False((bool)bullet.activeSelf);
+            Assert.Same(bullet, fire());
+            game.Do("wait 0.2");
+            Assert.True((bool)bullet.activeSelf, type);
+            game.Do("wait 1");
+            Assert.False((bool)bullet.activeSelf);
+        }
+        enemy.transform.position = V(game, (float)start.x, 0f, (float)start.z + 3f);
+        fire();
+        game.Do("wait 0.3");
+        Assert.False((bool)bullet.activeSelf);
+    }
 }
