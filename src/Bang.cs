@@ -56,8 +56,8 @@ public class Bang : MonoBehaviour
     {
         if (destroyedNextFrame)
         {
-            DestroyImmediate(this.gameObject);
             _Spawner.Recovery(ExplosiveTips);
+            DestroyImmediate(this.gameObject);
             return;
         }
         detonatedTime -= Time.deltaTime;

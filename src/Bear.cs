@@ -65,8 +65,8 @@ public class Bear : MonoBehaviour
         {
             AIContext.Instance.Bear = null;
             _Spawner.Recovery(Effect);
-            DestroyImmediate(this.gameObject);
             _Spawner.Recovery(ExplosiveTips);
+            DestroyImmediate(this.gameObject);
             return;
         }
         if (this.isStartDetonate)

@@ -103,8 +103,8 @@ public class Mine : MonoBehaviour
         if (destroyedNextFrame)
         {
             _Spawner.Recovery(Effect);
-            UnityEngine.Object.DestroyImmediate(gameObject);
             _Spawner.Recovery(ExplosiveTips);
+            UnityEngine.Object.DestroyImmediate(gameObject);
             return;
         }
 

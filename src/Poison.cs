@@ -56,7 +56,8 @@ public class Poison : MonoBehaviour
         {
             skillAOE = gameObject.AddComponent<SphereSkillAOE>();
         }
-       ((SphereSkillAOE)skillAOE).Radius = 1f;
+        if (skillAOE is SphereSkillAOE)
+            ((SphereSkillAOE)skillAOE).Radius = 1f;
         skillAOE.EffectLayers = EffectLayers;
 
         findBattleAgents();

@@ -267,6 +267,31 @@ public class ObjectiveTests
     }
 
     [Fact]
+    public void BlastsHandTheirPooledWarningBackAndPoisonTakesAnyAreaShape()
+    {
+        var game = MissionTests.InMission();
+        PlayTests.Pool(game, path: "Item/WarnProjector");
+        var hero = Agent(game, Ctx(game).Hero);
+        hero.BaseData.HpLimit = 100000; hero.BaseData.Hp = 100000;
+        var item = Enum.Parse(game.Type("SkillCastorType"), "Item");
+        foreach (var m in Monsters(game)) m.transform.position = Ctx(game).Hero.transform.position + V3(game, 0, 0, 40);
+        Monsters(game).First().transform.position = Ctx(game).Hero.transform.position + V3(game, 1.5f, 0, 0);
+        foreach (var id in new[] { "skill_bang", "skill_mine", "skill_bear" }) game.New("Skill", id, item).Emit(hero);
+        game.Do("wait 3");
+        var pooled = ((System.Collections.Hashtable)game.Static("_Spawner", "spawner").activeCachedObjects).Keys.Cast<dynamic>().Where(o => o.name.StartsWith("WarnProjector")).ToArray();
+        Assert.Equal(3, pooled.Length);
+        Assert.All(pooled, p => Assert.True((bool)p));
+
+        var poison = game.New("Skill", "skill_poison", item);
+        poison.skillModel.AOE = "Point";
+        float hp = hero.BaseData.Hp;
+        poison.Emit(hero);
+        game.Do("wait 0.1");
+        Assert.True((float)hero.BaseData.Hp < hp);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
     public void ACarExplodesAndHurtsTheHeroNearIt()
     {
         var game = MissionTests.InMission();
