@@ -104,15 +104,18 @@ public class Bullet2 : MonoBehaviour
                         SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_hitmetal);
                     }
                 }
-                else if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.ObstacleLayer && AIContext.Instance.runLevel == RunLevel.High)
+                else if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.ObstacleLayer)
                 {
-                    GameObject effect = _Spawner.Spawn(skill.skillModel.Point_Effect_ID, Vector3.zero, Quaternion.identity);
-                    effect.transform.position = hitInfo.point + Vector3.down * UnityEngine.Random.Range(0.1f, 0.5f);
-                    effect.transform.eulerAngles = transform.eulerAngles;
-                    effect.transform.Rotate(new Vector3(0, 180, 0));
+                    if (AIContext.Instance.runLevel == RunLevel.High)
+                    {
+                        GameObject effect = _Spawner.Spawn(skill.skillModel.Point_Effect_ID, Vector3.zero, Quaternion.identity);
+                        effect.transform.position = hitInfo.point + Vector3.down * UnityEngine.Random.Range(0.1f, 0.5f);
+                        effect.transform.eulerAngles = transform.eulerAngles;
+                        effect.transform.Rotate(new Vector3(0, 180, 0));
+                        SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_hitmetal);
+                    }
 
                     findBattleAgents(hitInfo.transform);
-                    SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_hitmetal);
                 }
             }
 

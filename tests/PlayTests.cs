@@ -135,6 +135,18 @@ public class PlayTests
     }
 
     [Fact]
+    public void OnALowDeviceABulletStillHurtsTheOilDrumItHits()
+    {
+        var game = MissionTests.InMission();
+        EnemyInFront(game, 60f);
+        AI(game).runLevel = (dynamic)Enum.Parse(game.Type("RunLevel"), "Low");
+        var drum = game.All("OilDrumManager").First().gameObject;
+        drum.transform.position = Hero(game).transform.position + V(game, 0f, 0f, 4f);
+        game.Do("press move02", "wait 1", "release move02");
+        Assert.True(Hp(drum) < 40, "hp " + Hp(drum));
+    }
+
+    [Fact]
     public void TheGunReloadsWhenEmptyAndByTheButton()
     {
         var game = MissionTests.InMission();
