@@ -14,12 +14,11 @@ public abstract class BaseSkillAOE:MonoBehaviour
 
 public class LineSkillAOE : BaseSkillAOE
 {
-    public float RaycastDistance=10;
     public override List<BattleAgent> GetBattleAgents(Transform initTransform)
     {
         List<BattleAgent> raycastHits = 
             Physics.CapsuleCastAll(
-            transform.position-transform.forward*2 - Vector3.up, transform.position - transform.forward * 2 + Vector3.up,5,transform.forward, 5,(int)EffectLayers).Select(e=>e.transform.gameObject.GetCachedComponent<BattleAgent>()).ToList();
+            transform.position-transform.forward*2 - Vector3.up, transform.position - transform.forward * 2 + Vector3.up,5,transform.forward, RaycastDistance,(int)EffectLayers).Select(e=>e.transform.gameObject.GetCachedComponent<BattleAgent>()).ToList();
         
         return raycastHits;
     }
@@ -28,8 +27,6 @@ public class LineSkillAOE : BaseSkillAOE
 
 public class PointSkillAOE:BaseSkillAOE
 {
-    public float RaycastDistance=10;
-
     public override List<BattleAgent> GetBattleAgents(Transform initTransform)
     {
         List < BattleAgent > raycastHits =
@@ -81,7 +78,7 @@ public class SectorSkillAOE : BaseSkillAOE
         var ha = Physics.OverlapSphere(initTransform.position, Radius,(int)EffectLayers);
         return ha.Where(e =>
         {
-            Vector3 e1 = initTransform.position - e.transform.position;
+            Vector3 e1 = e.transform.position - initTransform.position;
             e1.y = 0;
             Vector3 fo = initTransform.forward;
             fo.y = 0;
@@ -92,7 +89,7 @@ public class SectorSkillAOE : BaseSkillAOE
 
     float angle360(Vector3 from, Vector3 to)
     {
-        float angle = Mathf.Asin(Vector3.Distance(Vector3.zero, Vector3.Cross(from.normalized, to.normalized))) * Mathf.Rad2Deg;
+        float angle = Vector3.Angle(from, to);
         return angle;
     }
 }

@@ -34,7 +34,8 @@ public class CommonAttack : MonoBehaviour
         CastorBattleAgent = castorBattleAgent;
         EffectLayers = GameInfo.GetSkillEffectLayer(skill.skillModel.target_layer);
         MaxDistance = skill.skillModel.max_distance;
-        if (!gameObject.GetComponent<SphereSkillAOE>())
+        skillAOE = gameObject.GetComponent<SphereSkillAOE>();
+        if (!skillAOE)
         {
             skillAOE = gameObject.AddComponent<SphereSkillAOE>();
         }

@@ -147,6 +147,38 @@ public class PlayTests
     }
 
     [Fact]
+    public void AreaSkillsHitWhatTheirShapeCovers()
+    {
+        var game = MissionTests.InMission();
+        var enemy = EnemyInFront(game, 12f);
+        var area = game.New("UnityEngine.GameObject", "area");
+        area.transform.position = Hero(game).transform.position;
+        var enemies = Enum.Parse(game.Type("SkillEffectLayer"), "EnemyLayer");
+        Func<string, dynamic> add = type => { dynamic aoe = area.AddComponent(game.Type(type)); aoe.EffectLayers = (dynamic)enemies; return aoe; };
+        Func<dynamic, bool> hits = aoe => ((IEnumerable<dynamic>)aoe.GetBattleAgents(area.transform)).Any(a => a == Agent(enemy));
+        var line = add("LineSkillAOE");
+        line.RaycastDistance = 20f;
+        Assert.True(hits(line));
+
+        var sector = add("SectorSkillAOE");
+        enemy.transform.position = area.transform.position + V(game, 0f, 0f, 3f);
+        Assert.True(hits(sector));
+        enemy.transform.position = area.transform.position + V(game, 0f, 0f, -3f);
+        Assert.False(hits(sector));
+
+        // An enemy's blow, from an object that already carries its sphere, reaches the hero beside it.
+        var hero = Agent(Hero(game));
+        int hp = Hp(Hero(game));
+        enemy.transform.position = Hero(game).transform.position + V(game, 1f, 0f, 0f);
+        var blow = game.New("UnityEngine.GameObject", "blow");
+        blow.AddComponent(game.Type("SphereSkillAOE"));
+        dynamic attack = blow.AddComponent(game.Type("CommonAttack"));
+        attack.Init(game.New("Skill", "skill_enemy_attack_01", Enum.Parse(game.Type("SkillCastorType"), "Enemy")), Agent(enemy));
+        game.Do("wait 0.1");
+        Assert.True(Hp(Hero(game)) < hp);
+    }
+
+    [Fact]
     public void TheGunReloadsWhenEmptyAndByTheButton()
     {
         var game = MissionTests.InMission();
