@@ -31,6 +31,7 @@ public class Skill
         {
             Impact impact = new Impact(StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First(), skill);
             impact.Install(castorBattleAgent, castorBattleAgent.BaseData);
+            return null;
         }
         #endregion
         #region Bullet2
