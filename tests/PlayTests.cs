@@ -135,6 +135,50 @@ public class PlayTests
     }
 
     [Fact]
+    public void OnALowDeviceABulletStillHurtsTheOilDrumItHits()
+    {
+        var game = MissionTests.InMission();
+        EnemyInFront(game, 60f);
+        AI(game).runLevel = (dynamic)Enum.Parse(game.Type("RunLevel"), "Low");
+        var drum = game.All("OilDrumManager").First().gameObject;
+        drum.transform.position = Hero(game).transform.position + V(game, 0f, 0f, 4f);
+        game.Do("press move02", "wait 1", "release move02");
+        Assert.True(Hp(drum) < 40, "hp " + Hp(drum));
+    }
+
+    [Fact]
+    public void AreaSkillsHitWhatTheirShapeCovers()
+    {
+        var game = MissionTests.InMission();
+        var enemy = EnemyInFront(game, 12f);
+        var area = game.New("UnityEngine.GameObject", "area");
+        area.transform.position = Hero(game).transform.position;
+        var enemies = Enum.Parse(game.Type("SkillEffectLayer"), "EnemyLayer");
+        Func<string, dynamic> add = type => { dynamic aoe = area.AddComponent(game.Type(type)); aoe.EffectLayers = (dynamic)enemies; return aoe; };
+        Func<dynamic, bool> hits = aoe => ((IEnumerable<dynamic>)aoe.GetBattleAgents(area.transform)).Any(a => a == Agent(enemy));
+        var line = add("LineSkillAOE");
+        line.RaycastDistance = 20f;
+        Assert.True(hits(line));
+
+        var sector = add("SectorSkillAOE");
+        enemy.transform.position = area.transform.position + V(game, 0f, 0f, 3f);
+        Assert.True(hits(sector));
+        enemy.transform.position = area.transform.position + V(game, 0f, 0f, -3f);
+        Assert.False(hits(sector));
+
+        // An enemy's blow, from an object that already carries its sphere, reaches the hero beside it.
+        var hero = Agent(Hero(game));
+        int hp = Hp(Hero(game));
+        enemy.transform.position = Hero(game).transform.position + V(game, 1f, 0f, 0f);
+        var blow = game.New("UnityEngine.GameObject", "blow");
+        blow.AddComponent(game.Type("SphereSkillAOE"));
+        dynamic attack = blow.AddComponent(game.Type("CommonAttack"));
+        attack.Init(game.New("Skill", "skill_enemy_attack_01", Enum.Parse(game.Type("SkillCastorType"), "Enemy")), Agent(enemy));
+        game.Do("wait 0.1");
+        Assert.True(Hp(Hero(game)) < hp);
+    }
+
+    [Fact]
     public void TheGunReloadsWhenEmptyAndByTheButton()
     {
         var game = MissionTests.InMission();
@@ -239,5 +283,50 @@ public class PlayTests
         var pulled = pool.GetMethod("Pull").Invoke(null, new object[] { "UIPart/flare" });
         pool.GetMethod("Push").Invoke(null, new[] { pulled });
         Assert.Same(pulled, pool.GetMethod("Pull").Invoke(null, new object[] { "UIPart/flare" }));
+    }
+
+    /// Adds to the mission's _Spawner a cache of one object, of the prefab or of the Resources path.
+    internal static void Pool(Launch game, object prefab = null, string path = null)
+    {
+        var spawner = game.Static("_Spawner", "spawner");
+        dynamic cache = game.New("ObjectCache");
+        cache.prefab = (dynamic)prefab; cache.path = path; cache.cacheSize = 1;
+        cache.Initialize();
+        var caches = (Array)spawner.caches;
+        var more = Array.CreateInstance(game.Type("ObjectCache"), caches.Length + 1);
+        caches.CopyTo(more, 0);
+        more.SetValue(cache, caches.Length);
+        spawner.caches = (dynamic)more;
+    }
+
+    [Fact]
+    public void PooledBulletsFlyTheirFullDistanceAgainAndAGunBulletStopsAtTheEnemyItHits()
+    {
+        var game = MissionTests.InMission();
+        var enemy = EnemyInFront(game, 60f);
+        var start = Hero(game).transform.position + V(game, 0f, 1f, 0f);
+        var spawn = game.Type("_Spawner").GetMethod("Spawn", new[] { game.Type("UnityEngine.GameObject") });
+        dynamic bullet = null;
+        Func<dynamic> fire = null;
+        foreach (var type in new[] { "GrenadeBullet", "GunBullet" })
+        {
+            dynamic prefab = game.New("UnityEngine.GameObject", type);
+            prefab.SetActive(false);
+            prefab.AddComponent(game.Type(type)).Speed = 10f;
+            Pool(game, prefab);
+            fire = () => { dynamic b = spawn.Invoke(null, new object[] { prefab }); b.transform.position = start; return b; };
+            bullet = fire();
+            game.Do("wait 1");
+            Assert.False((bool)bullet.activeSelf);
+            Assert.Same(bullet, fire());
+            game.Do("wait 0.2");
+            Assert.True((bool)bullet.activeSelf, type);
+            game.Do("wait 1");
+            Assert.False((bool)bullet.activeSelf);
+        }
+        enemy.transform.position = V(game, (float)start.x, 0f, (float)start.z + 3f);
+        fire();
+        game.Do("wait 0.3");
+        Assert.False((bool)bullet.activeSelf);
     }
 }
