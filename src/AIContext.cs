@@ -283,7 +283,7 @@ public class AIContext : MonoBehaviour {
 		for (int i = 1; i <= maxPart; i++) {
 			PartTrashCount.Add(spawnInfos.Where(e => e.tag == SpawnTag.Trash.ToString() || e.tag == SpawnTag.Trash_Real.ToString()).Where(e => e.part_index == i).Select(e => e.enemy_count).Sum());
 			CurrentEnemyDead.Add(false);
-			CurrentTrashOpened.Add(PartTrashCount.First() == 0 ? true : false);
+			CurrentTrashOpened.Add(PartTrashCount[i - 1] == 0 ? true : false);
 		}
 		
 		this.AllEnemyCount = AllEnemyCount;

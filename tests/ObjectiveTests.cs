@@ -70,6 +70,32 @@ public class ObjectiveTests
     }
 
     [Fact]
+    public void APartWithoutAChestOpensItsDoorOnceItsEnemiesAreDead()
+    {
+        var game = MenuTests.Veteran();
+        // The middle part's chest goes to the last part: the three parts hold one, no and two chests.
+        var rows = ((System.Collections.IEnumerable)game.Static("StaticDataManager", "Instance").SpawnInfo.Data).Cast<dynamic>();
+        rows.First(r => (string)r.ID == "SpawnInfo_504").part_index = 3;
+        Gcm(game).mission_new_mission = "MissionInfo_05";
+        MissionTests.Start(game, "map02/D_10/icon");
+        Ctx(game).Hero.transform.position = game.All("TrashManager").First(t => (int)t.Index == 0).transform.position;
+        game.Do("wait 5");
+        foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+        game.Do("wait 3");
+        Ctx(game).Hero.transform.position = Ctx(game).MapDoors[0].TriggerPoint.transform.position;
+        game.Do("wait 3");
+        Assert.Equal(2, (int)Ctx(game).currentPartIndex);
+        for (int i = 0; i < 20 && !(bool)Gcm(game).door_n_opened[1]; i++)
+        {
+            foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+            game.Do("wait 1");
+        }
+        Assert.True((bool)Gcm(game).door_n_opened[1]);
+        Assert.True((bool)Ctx(game).MapDoors[1].IsOpen);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
     public void SupportsHealAndHurtEnemiesAndTheirCountsDropAndPersist()
     {
         var game = MenuTests.Veteran();
