@@ -786,7 +786,7 @@ public class AIContext : MonoBehaviour {
 		var count = 0;
 
 		if (currentPartIndex != 1 && currentPartIndex != MaxPart) {
-			begin = PartTrashCount [currentPartIndex - 2];
+			begin = PartTrashCount.Take (currentPartIndex - 1).Sum ();
 			count = PartTrashCount [currentPartIndex - 1];
 		} else if (currentPartIndex == 1 && currentPartIndex == MaxPart) {
 			begin = 0;
@@ -795,8 +795,8 @@ public class AIContext : MonoBehaviour {
 			begin = 0;
 			count = PartTrashCount [currentPartIndex - 1];
 		} else if (currentPartIndex != 1 && currentPartIndex == MaxPart){
-			begin = PartTrashCount [currentPartIndex - 1];
-			count = TrashCount ;
+			begin = PartTrashCount.Take (currentPartIndex - 1).Sum ();
+			count = TrashCount - begin;
 		}
 
 		CurrentTrashOpened [currentPartIndex - 1] = GameContextModel.Instance.trash_n_opened.Skip(begin).Take(count).Where(e => e == false).Count() == 0;

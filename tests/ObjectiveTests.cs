@@ -66,6 +66,10 @@ public class ObjectiveTests
         Assert.Equal(2, (int)Ctx(game).currentPartIndex);
         game.Do("wait 8");
         Assert.Contains(Monsters(game), m => Agent(game, m).BaseData.Hp > 0);
+        foreach (var m in Monsters(game)) Agent(game, m).BaseData.Hp = 0;
+        Ctx(game).Hero.transform.position = game.All("TrashManager").First(t => (int)t.Index == 1).transform.position;
+        game.Do("wait 5");
+        Assert.True((bool)Ctx(game).CurrentTrashOpened[1]);
         Assert.False(game.Logged("Exception"));
     }
 
