@@ -583,9 +583,9 @@ public class AIContext : MonoBehaviour {
 
 					ProtectedItem.GetCachedComponent<RobotManager>().speed = float.Parse(gci.CharInfo.speed);
 				}
-			}
 
-			genCharInfos.Remove(gci);
+				genCharInfos.Remove(gci);
+			}
 		}
 
 		if (MissionInfo != null) {

@@ -101,7 +101,15 @@ public class PlayTests
         Assert.Equal(2, game.All("TrashManager").Length);
         Assert.Equal(3, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
 
-        game = MissionTests.InMission("map02/C_6/icon", "MissionInfo_03");
+        game = MenuTests.Veteran();
+        // The robot's row waits for the first kill.
+        var rows = ((System.Collections.IEnumerable)game.Static("StaticDataManager", "Instance").SpawnInfo.Data).Cast<dynamic>();
+        rows.First(r => (string)r.ID == "SpawnInfo_302").gen_condition = "og_enemy_killed>=1";
+        Context(game).mission_new_mission = "MissionInfo_03";
+        MissionTests.Start(game, "map02/C_6/icon");
+        Assert.Null(AI(game).ProtectedItem);
+        Agent(AI(game).Monsters[0]).BaseData.Hp = 0;
+        game.Do("wait 1");
         Assert.NotNull(AI(game).ProtectedItem);
         Assert.NotNull(AI(game).ProtectedItem.GetComponent("RobotManager"));
     }
