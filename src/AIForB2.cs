@@ -12,6 +12,7 @@ public class AIForB2 : SimpleCoBehaviorTree
 
 	bool attacked = false;
 	bool isCrazy;
+	bool dying;
 
 	public float AlertRange = 10;
 	public bool IsWander = true;
@@ -216,6 +217,11 @@ public class AIForB2 : SimpleCoBehaviorTree
 
 	IEnumerator Death()
 	{
+		if (dying)
+		{
+			yield break;
+		}
+		dying = true;
 		SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_zombiedie);
 
 		MM.SetState(EnemyState.Dead);

@@ -24,6 +24,7 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
     private bool isBombState=false;
     private bool attacked=false;
     private bool isCrazy=false;
+    private bool dying=false;
     private bool isGun = false;
     private Transform target;
     public float AlertRange = 10.0f;
@@ -286,6 +287,9 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
 
     private IEnumerator Death()
     {
+        if (dying)
+            yield break;
+        dying = true;
         SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_zombiedie);
         MM.SetState(EnemyState.Dead);
         DNMA.Stop();

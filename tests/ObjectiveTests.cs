@@ -233,6 +233,22 @@ public class ObjectiveTests
         return part + d.normalized * 7;
     }
 
+    /// Kills the first part's enemies, goes through its door and waits for the boss run by the named AI.
+    static dynamic Boss(Launch game, string ai)
+    {
+        var door = Ctx(game).MapDoors[0];
+        dynamic boss = null;
+        for (int i = 0; i < 60 && boss == null; i++)
+        {
+            foreach (var m in Monsters(game)) if (m.GetComponent(game.Type(ai)) == null) Agent(game, m).BaseData.Hp = 0;
+            if ((bool)door.Opened && !(bool)door.Used) Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
+            game.Do("wait 1");
+            boss = Monsters(game).FirstOrDefault(m => m.GetComponent(game.Type(ai)) != null);
+        }
+        Assert.NotNull(boss);
+        return boss;
+    }
+
     [Fact]
     public void ABossSlamHurtsTheHero()
     {
@@ -241,16 +257,7 @@ public class ObjectiveTests
         Assert.Equal("MissionInfo_07", (string)Ctx(game).MissionID);
         var hero = Agent(game, Ctx(game).Hero);
         hero.BaseData.HpLimit = 100000; hero.BaseData.Hp = 100000;
-        var door = Ctx(game).MapDoors[0];
-        dynamic boss = null;
-        for (int i = 0; i < 60 && boss == null; i++)
-        {
-            foreach (var m in Monsters(game)) if (m.name != "Butcher" && m.GetComponent(game.Type("AIForB1")) == null) Agent(game, m).BaseData.Hp = 0;
-            if ((bool)door.Opened && !(bool)door.Used) Ctx(game).Hero.transform.position = door.TriggerPoint.transform.position;
-            game.Do("wait 1");
-            boss = Monsters(game).FirstOrDefault(m => m.GetComponent(game.Type("AIForB1")) != null);
-        }
-        Assert.NotNull(boss);
+        var boss = Boss(game, "AIForB1");
         float hp = 0;
         for (int i = 0; i < 600 && !game.Logged("Unity####@Skill_1"); i++) { Ctx(game).Hero.transform.position = Away(game, boss); game.Do("wait 0.1"); }
         hp = hero.BaseData.Hp;
@@ -260,6 +267,22 @@ public class ObjectiveTests
         Assert.True(game.Logged("Unity####@Skill_4"));
         Assert.True((float)hero.BaseData.Hp < hp);
         Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
+    public void AKilledBossDiesOnce()
+    {
+        foreach (var (id, icon, ai) in new[] { ("MissionInfo_07", "map03/E_5/icon", "AIForB1"), ("MissionInfo_08", "map03/D_8/icon", "AIForB2") })
+        {
+            var game = Mission(id, icon);
+            var boss = Boss(game, ai);
+            var deathSounds = PlayTests.DeathSounds(game);
+            Agent(game, boss).BaseData.Hp = 0;
+            game.Do("wait 1");
+            Assert.Equal(1, deathSounds());
+            Assert.Equal(4, (int)Gcm(game).og_enemy_killed);
+            Assert.False(game.Logged("Exception"));
+        }
     }
 
     /// Taps a support button while an enemy stands next to the hero; true when the enemy lost hp.

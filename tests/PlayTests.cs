@@ -26,6 +26,15 @@ public class PlayTests
 
     static int Hp(dynamic go) { return (int)Agent(go).BaseData.Hp; }
 
+    /// Gives the enemies' death sound a length, so that each time it plays it keeps a sound source busy, and counts those sources.
+    internal static Func<int> DeathSounds(Launch game)
+    {
+        var sound = game.Static("SoundManager", "Instance");
+        object clip = sound.fx_zombiedie;
+        clip.GetType().GetProperty("length").SetValue(clip, 10f);
+        return () => ((IEnumerable<dynamic>)sound.AS).Count(a => a.clip == clip && (bool)a.isPlaying);
+    }
+
     [Fact]
     public void ImpactsFollowTheDamageCritAndHpRules()
     {
@@ -180,8 +189,10 @@ public class PlayTests
         var context = Context(game);
         int total = (int)context.st_enemy_killed_total;
         var agent = Agent(EnemyInFront(game));
+        var deathSounds = DeathSounds(game);
         game.Do("press move02", "wait 3", "release move02");
         Assert.True((int)agent.BaseData.Hp <= 0);
+        Assert.Equal(1, deathSounds());
         Assert.Equal(1, (int)context.og_enemy_killed);
         Assert.Equal(total + 1, (int)context.st_enemy_killed_total);
         Assert.Equal(6, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
