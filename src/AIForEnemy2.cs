@@ -409,7 +409,11 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
                 for (int i = 0; i < es.Count; i++)
                 {
                     var e = es[i];
-                    e.GetCachedComponent<AIForEnemy2>().IsWander = false;
+                    var a = e.GetCachedComponent<AIForEnemy2>();
+                    if (a)
+                    {
+                        a.IsWander = false;
+                    }
                 }
                 yield break;
             }

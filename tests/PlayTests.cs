@@ -220,6 +220,30 @@ public class PlayTests
     }
 
     [Fact]
+    public void AnEnemyThatSpotsTheHeroAlertsTheEnemiesNearItWhateverTheirAI()
+    {
+        var game = MenuTests.Veteran();
+        // The first row's two enemies are bosses, run by another AI than the zombies beside them.
+        var rows = ((System.Collections.IEnumerable)game.Static("StaticDataManager", "Instance").SpawnInfo.Data).Cast<dynamic>();
+        rows.First(r => (string)r.ID == "SpawnInfo_123").EnemyInfo_ID = "Boss_01";
+        MissionTests.Start(game);
+        var monsters = ((IEnumerable<dynamic>)AI(game).Monsters).ToList();
+        Func<dynamic, dynamic> brain = m => m.GetComponent("AIForEnemy2");
+        var boss = monsters.First(m => m.GetComponent("AIForB1") != null);
+        var pair = monsters.Where(m => brain(m) != null && (bool)brain(m).IsWander).Take(2).ToList();
+        for (int i = 0; i < monsters.Count; i++) monsters[i].transform.position = V(game, -6f + 2 * i, 0f, 28f);
+        var hero = Hero(game).transform.position;
+        // The first sees the hero 8 m away; the boss and the second stand within 5 m of it, the second out of the hero's sight.
+        pair[0].transform.position = hero + V(game, 0f, 0f, 8f);
+        boss.transform.position = hero + V(game, 0f, 0f, 10f);
+        pair[1].transform.position = hero + V(game, 0f, 0f, 12.5f);
+        game.Do("wait 0.2");
+        Assert.False((bool)brain(pair[0]).IsWander);
+        Assert.False((bool)brain(pair[1]).IsWander);
+        Assert.False(game.Logged("Exception"));
+    }
+
+    [Fact]
     public void MusicAndSoundFollowTheOptions()
     {
         foreach (var on in new[] { true, false })
