@@ -283,7 +283,7 @@ public class AIContext : MonoBehaviour {
 		for (int i = 1; i <= maxPart; i++) {
 			PartTrashCount.Add(spawnInfos.Where(e => e.tag == SpawnTag.Trash.ToString() || e.tag == SpawnTag.Trash_Real.ToString()).Where(e => e.part_index == i).Select(e => e.enemy_count).Sum());
 			CurrentEnemyDead.Add(false);
-			CurrentTrashOpened.Add(PartTrashCount.First() == 0 ? true : false);
+			CurrentTrashOpened.Add(PartTrashCount[i - 1] == 0 ? true : false);
 		}
 		
 		this.AllEnemyCount = AllEnemyCount;
@@ -583,9 +583,9 @@ public class AIContext : MonoBehaviour {
 
 					ProtectedItem.GetCachedComponent<RobotManager>().speed = float.Parse(gci.CharInfo.speed);
 				}
-			}
 
-			genCharInfos.Remove(gci);
+				genCharInfos.Remove(gci);
+			}
 		}
 
 		if (MissionInfo != null) {
@@ -786,7 +786,7 @@ public class AIContext : MonoBehaviour {
 		var count = 0;
 
 		if (currentPartIndex != 1 && currentPartIndex != MaxPart) {
-			begin = PartTrashCount [currentPartIndex - 2];
+			begin = PartTrashCount.Take (currentPartIndex - 1).Sum ();
 			count = PartTrashCount [currentPartIndex - 1];
 		} else if (currentPartIndex == 1 && currentPartIndex == MaxPart) {
 			begin = 0;
@@ -795,8 +795,8 @@ public class AIContext : MonoBehaviour {
 			begin = 0;
 			count = PartTrashCount [currentPartIndex - 1];
 		} else if (currentPartIndex != 1 && currentPartIndex == MaxPart){
-			begin = PartTrashCount [currentPartIndex - 1];
-			count = TrashCount ;
+			begin = PartTrashCount.Take (currentPartIndex - 1).Sum ();
+			count = TrashCount - begin;
 		}
 
 		CurrentTrashOpened [currentPartIndex - 1] = GameContextModel.Instance.trash_n_opened.Skip(begin).Take(count).Where(e => e == false).Count() == 0;

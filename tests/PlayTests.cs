@@ -26,6 +26,15 @@ public class PlayTests
 
     static int Hp(dynamic go) { return (int)Agent(go).BaseData.Hp; }
 
+    /// Gives the enemies' death sound a length, so that each time it plays it keeps a sound source busy, and counts those sources.
+    internal static Func<int> DeathSounds(Launch game)
+    {
+        var sound = game.Static("SoundManager", "Instance");
+        object clip = sound.fx_zombiedie;
+        clip.GetType().GetProperty("length").SetValue(clip, 10f);
+        return () => ((IEnumerable<dynamic>)sound.AS).Count(a => a.clip == clip && (bool)a.isPlaying);
+    }
+
     [Fact]
     public void ImpactsFollowTheDamageCritAndHpRules()
     {
@@ -101,7 +110,15 @@ public class PlayTests
         Assert.Equal(2, game.All("TrashManager").Length);
         Assert.Equal(3, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
 
-        game = MissionTests.InMission("map02/C_6/icon", "MissionInfo_03");
+        game = MenuTests.Veteran();
+        // The robot's row waits for the first kill.
+        var rows = ((System.Collections.IEnumerable)game.Static("StaticDataManager", "Instance").SpawnInfo.Data).Cast<dynamic>();
+        rows.First(r => (string)r.ID == "SpawnInfo_302").gen_condition = "og_enemy_killed>=1";
+        Context(game).mission_new_mission = "MissionInfo_03";
+        MissionTests.Start(game, "map02/C_6/icon");
+        Assert.Null(AI(game).ProtectedItem);
+        Agent(AI(game).Monsters[0]).BaseData.Hp = 0;
+        game.Do("wait 1");
         Assert.NotNull(AI(game).ProtectedItem);
         Assert.NotNull(AI(game).ProtectedItem.GetComponent("RobotManager"));
     }
@@ -220,8 +237,10 @@ public class PlayTests
         var context = Context(game);
         int total = (int)context.st_enemy_killed_total;
         var agent = Agent(EnemyInFront(game));
+        var deathSounds = DeathSounds(game);
         game.Do("press move02", "wait 3", "release move02");
         Assert.True((int)agent.BaseData.Hp <= 0);
+        Assert.Equal(1, deathSounds());
         Assert.Equal(1, (int)context.og_enemy_killed);
         Assert.Equal(total + 1, (int)context.st_enemy_killed_total);
         Assert.Equal(6, ((IEnumerable<dynamic>)AI(game).Monsters).Count());
@@ -246,6 +265,30 @@ public class PlayTests
         game.Do("wait 0.1");
         Assert.True((float)bloods.alpha > 0f);
         Assert.Contains("txthp \"" + Hp(hero) + "/", game.Do("show"));
+    }
+
+    [Fact]
+    public void AnEnemyThatSpotsTheHeroAlertsTheEnemiesNearItWhateverTheirAI()
+    {
+        var game = MenuTests.Veteran();
+        // The first row's two enemies are bosses, run by another AI than the zombies beside them.
+        var rows = ((System.Collections.IEnumerable)game.Static("StaticDataManager", "Instance").SpawnInfo.Data).Cast<dynamic>();
+        rows.First(r => (string)r.ID == "SpawnInfo_123").EnemyInfo_ID = "Boss_01";
+        MissionTests.Start(game);
+        var monsters = ((IEnumerable<dynamic>)AI(game).Monsters).ToList();
+        Func<dynamic, dynamic> brain = m => m.GetComponent("AIForEnemy2");
+        var boss = monsters.First(m => m.GetComponent("AIForB1") != null);
+        var pair = monsters.Where(m => brain(m) != null && (bool)brain(m).IsWander).Take(2).ToList();
+        for (int i = 0; i < monsters.Count; i++) monsters[i].transform.position = V(game, -6f + 2 * i, 0f, 28f);
+        var hero = Hero(game).transform.position;
+        // The first sees the hero 8 m away; the boss and the second stand within 5 m of it, the second out of the hero's sight.
+        pair[0].transform.position = hero + V(game, 0f, 0f, 8f);
+        boss.transform.position = hero + V(game, 0f, 0f, 10f);
+        pair[1].transform.position = hero + V(game, 0f, 0f, 12.5f);
+        game.Do("wait 0.2");
+        Assert.False((bool)brain(pair[0]).IsWander);
+        Assert.False((bool)brain(pair[1]).IsWander);
+        Assert.False(game.Logged("Exception"));
     }
 
     [Fact]
