@@ -34,8 +34,8 @@ public class FluxMenu : MonoBehaviour
         router.Router("UI_exit1", UFUIHolder<Exit1UIHolder>.Instance, Menu, Menu_Low);
         router.Router("UI_exit2", UFUIHolder<Exit2UIHolder>.Instance, Menu, Menu_Low);
 		router.Router("UI_setting01", UFUIHolder<SettingHolder>.Instance, Menu, Menu_Low);
-        // These screens exist only at Medium level, and only in the Menu scene, not Menu_Low.
-        if(GameLevel.Instance.gameLevelType == GameLevelType.Medium)
+        // These screens exist only above the Low level, and only in the Menu scene, not Menu_Low.
+        if(GameLevel.Instance.gameLevelType != GameLevelType.Low)
         {
             router.Router("UI_skill01", UFUIHolder<SkillUIHolder>.Instance, Menu);
             router.Router("UI_weapon01", UFUIHolder<WeaponUIHolder>.Instance, Menu);

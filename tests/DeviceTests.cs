@@ -113,6 +113,7 @@ public class DeviceTests
         game = OnDevice("Android OS 4.4.2 / API-19", "320");
         Assert.Equal("High", game.Static("GameLevel", "Instance").gameLevelType.ToString());
         Assert.Equal("Menu", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
+        Assert.Contains("screens UI_shop01\n", game.Do("tap UI_main01/shopbtn", "wait 2", "show UIRoot").Replace("\r", ""));
 
         game = OnDevice("Android OS 2.2 / API-8");
         Assert.Equal("Menu_Low", (string)game.Static("UnityEngine.Application", "loadedLevelName"));
