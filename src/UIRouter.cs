@@ -335,15 +335,16 @@ public class UIRouter : UFMiddleware
     /// </summary>
     public override IEnumerator Execute(UFAction action)
     {
-        BindingUtils.Bind(action.Props, this);
         isNotTimeScaleZore = false;
+        BindingUtils.Bind(action.Props, this);
         switch (action.Type)
         {
             // Drops the current history entry and returns to the one below it. If the history is
-            // then empty, it falls back to the main window.
+            // then empty, it falls back to the main window. With no layer or no history (a loading
+            // action clears it), the action is dropped.
             case "Action_HistroyBack":
                 {
-                    if (uiStack.Count() == 0)
+                    if (uiStack.Count() == 0 || uiHistory.Count == 0)
                     {
                         yield break;
                     }
@@ -375,7 +376,13 @@ public class UIRouter : UFMiddleware
                             Time.timeScale = 0.0f;
                         }
                         // A dialog keeps the layers beneath it and pops those above it. A time
-                        // scale of 0 pauses play underneath.
+                        // scale of 0 pauses play underneath. If a later window replaced its layers,
+                        // they are laid again from the history: the window below it and its dialogs.
+                        if (!uiStack.Contains(currentShow))
+                        {
+                            uiStack.Clear();
+                            uiHistory.Take(uiHistory.TakeWhile(e => e.Item2 == UIType.Dialog).Count() + 1).Reverse().ToList().ForEach(e => uiStack.Push(e.Item1));
+                        }
                         while (uiStack.Count() > 0 && uiStack.Peek() != currentShow)
                         {
                             uiStack.Pop();

@@ -51,6 +51,17 @@ public class FrameworkTests
     }
 
     [Fact]
+    public void BackReturnsToADialogOverItsWindowAfterALaterWindowReplacedThem()
+    {
+        var game = MenuTests.Veteran();
+        game.Do("tap UI_main01/setting_button", "wait 2");
+        game.New("UF.UFAction", "Action_ShowWindow").AddProp("currentShow", "UI_shop01").Dispatch();
+        var shown = game.Do("wait 2", "tap UI_shop01/back_button", "wait 2", "show UIRoot");
+        Assert.Contains("screens UI_main01 UI_setting01\n", shown.Replace("\r", ""));
+        Assert.Equal(0f, (float)game.Static("UnityEngine.Time", "timeScale"));
+    }
+
+    [Fact]
     public void StoreStateBindsIntoItsListenersOnce()
     {
         var game = new Launch();

@@ -42,6 +42,12 @@ public class MissionTests
         loading = InMission("map02/D_4/icon", "MissionInfo_02", false).Do("show UIRootLoading");
         Assert.Contains("txttarget \"Collect All items\"", loading);
         Assert.Contains("txtmode \"COLLECT\"", loading);
+
+        // The back key pressed as the mission starts finds no screen to go back to and is ignored.
+        game = MenuTests.Veteran();
+        game.Do("tap CombinedMenu/Touch_Map", "wait 3", "tap map02/C_2/icon", "wait 2", "tap panel01/start01", "key Escape", "wait 4");
+        Assert.Contains("TAP TO START", game.Do("show UIRootLoading"));
+        Assert.False(game.Logged("Exception"));
     }
 
     [Fact]

@@ -270,6 +270,7 @@ public class ShopTests
         var shown = game.Do("tap UI_main01/shopbtn", "wait 2", "tap UI_shop01/" + tab, "wait 2", "tap " + button, "wait 2", "show UIRoot");
         Assert.Contains("screens UI_cash01 UI_shop01\n", shown.Replace("\r", ""));
         Assert.Contains("UI_cash01/txttitle \"" + currency + "\"", shown);
+        Assert.Equal(1f, (float)game.Static("UnityEngine.Time", "timeScale"));             // this cash dialog keeps time running
         Assert.Equal((golds, bucks), ((int)context.golds, (int)context.bucks));
     }
 
