@@ -252,6 +252,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 				txtmoneycount.UILabel().text = "x" + boxState[index].Item3;
 				moneyicon.UISprite().spriteName = boxState[index].Item2.icon;
 				moneypart.Show();
+				i = 0f;
 				while (i < 1f) {
 					i += 0.01f;
 					moneypart.GetCachedComponent<UIWidget>().alpha = Mathf.Lerp(0f, 1f, i);
@@ -302,6 +303,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 				{
 					star01.Hide();
 				}
+				i = 0f;
 				while (i < 1f) {
 					i += 0.01f;
 					gunpart.GetCachedComponent<UIWidget>().alpha = Mathf.Lerp(0f, 1f, i);

@@ -41,7 +41,7 @@ public class MenuStoreTests
         Assert.Equal(1, (int)context.st_continuously_7);
         game.Do("tap UI_main01/daily", "wait 2", "tap UI_daliy01/day07/claim", "wait 2");
         Assert.Contains("screens UI_box01\n", game.Do("show UIRoot").Replace("\r", ""));
-        game.Do("wait 5");
+        game.Do("wait 6");
         Assert.Equal("2,2,2,2,2,2,2", (string)context.daily_days);
     }
 

@@ -20,6 +20,8 @@ public class ShopTests
 
     static string Screens(Launch game) { return game.Do("show UIRoot").Split('\n')[0].Trim(); }
 
+    static float Alpha(Launch game, string path) { return (float)game.Host.Find(path).GetComponent(game.Type("UIWidget")).alpha; }
+
     /// Drags a list item with the finger until it lies over the slot.
     internal static void DragOnto(Launch game, string item, string slot)
     {
@@ -107,6 +109,7 @@ public class ShopTests
         Assert.Contains("moneypart/txtmoneyname \"Bucks\"", shown);
         Assert.Contains("moneypart/txtmoneycount \"x100\"", shown);
         Assert.Contains("redpoint/txtpointcount \"2\"", shown);
+        Assert.InRange(Alpha(game, "UI_box01/moneypart"), 0.1f, 0.9f);             // each reward's panel fades in
         shown = game.Do("tap UI_box01/_bg", "wait 4", "show UIRoot/UI_box01");
         Assert.Contains("moneypart/txtmoneycount \"x10\"", shown);
         Assert.Contains("moneypart/txtmoneyname \"Golds\"", shown);
@@ -114,7 +117,8 @@ public class ShopTests
         Assert.Contains("gunpart/txtname \"Machine Gun\"", shown);
         Assert.Contains("gunpart/txtcount \"x2\"", shown);
         Assert.Contains("gunpart/txtpartinfo \"2/2\"", shown);
-        game.Do("tap UI_box01/_bg", "wait 2");
+        Assert.InRange(Alpha(game, "UI_box01/gunpart"), 0.1f, 0.9f);
+        game.Do("tap UI_box01/_bg", "wait 3");
         Assert.Equal("screens UI_shop01", Screens(game));
     }
 
@@ -153,7 +157,7 @@ public class ShopTests
         Assert.Equal("screens UI_box01", Screens(game));
         Assert.Equal(0, (int)context.golds);
         Assert.InRange((int)context.bucks, 150, 300);
-        game.Do("tap UI_box01/_bg", "wait 4", "tap UI_box01/_bg", "wait 4", "tap UI_box01/_bg", "wait 2");
+        game.Do("tap UI_box01/_bg", "wait 4", "tap UI_box01/_bg", "wait 4", "tap UI_box01/_bg", "wait 3");
         shown = game.Do("tap crate3/infoicon", "wait 2", "show UIRoot/UI_shopinfo01");
         Assert.Contains("txtbuckscount \"150~300\"", shown);
         Assert.Contains("part2/txtpart2name \"EPIC\"", shown);

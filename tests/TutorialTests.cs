@@ -112,7 +112,7 @@ public class TutorialTests
 
         game.Do("tap crate1/statebutton", "wait 1");
         System.Threading.Thread.Sleep(5200);
-        game.Do("wait 2", "tap crate1/statebutton", "wait 3", "tap UI_box01/_bg", "wait 2", "tap UI_box01/_bg", "wait 2", "tap UI_box01/_bg", "wait 2");
+        game.Do("wait 2", "tap crate1/statebutton", "wait 7", "tap UI_box01/_bg", "wait 4.5", "tap UI_box01/_bg", "wait 4.5", "tap UI_box01/_bg", "wait 2");
         Assert.False((bool)context.tut_box);
         Assert.Equal("handgun_01,machinegun_01", (string)context.list_own_guns);
         game.Do("key Escape", "wait 3");
