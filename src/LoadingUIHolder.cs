@@ -143,6 +143,8 @@ public class LoadingUIHolder : UFUIHolder<LoadingUIHolder> {
                 txttarget.UILabel().text = GameContextModel.txt_boss;
                 txtmode.UILabel().text = GameContextModel.txt_loading_boss;
             }
+            txttarget.Show();
+            txtmode.Show();
             txttarget.UILabel().alpha = 1.0f;
             txtmode.UILabel().alpha = 1.0f;
         }
