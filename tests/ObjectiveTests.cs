@@ -169,7 +169,10 @@ public class ObjectiveTests
     [Fact]
     public void AnEnemyCrateAndAWorldPickupAreCollected()
     {
-        var game = MissionTests.InMission();
+        // A fixed seed puts the crate on an enemy that dies before the last, so the mission is still on.
+        var game = MenuTests.Veteran();
+        game.Type("UnityEngine.Random").GetMethod("InitState").Invoke(null, new object[] { 1 });
+        MissionTests.Start(game);
         dynamic dropper = null;
         for (int i = 0; i < 60 && dropper == null; i++)
         {
