@@ -45,11 +45,11 @@ public static class ConverterUtils
     }
 
     public static object ConvertList(object value, Type type) {
-        var tmp = (value as IList).Cast<object>().ToList();
+        var items = (value as IList).Cast<object>().ToList();
         // Needs a type with a parameterless constructor; items are added untyped, so a List<long>
         // target accepts only long items.
         var list = Activator.CreateInstance(type) as IList;
-        foreach (var item in tmp) {
+        foreach (var item in items) {
             list.Add(item);
         }
         return list;

@@ -1,10 +1,10 @@
 /*
  * Turns JSON text into typed objects and back, using MiniJSON for the text and reflection for the
  * types. Deserialize parses the text into MiniJSON's generic structure of dictionaries, lists and
- * primitives. FromJsonStructureToObject then walks that structure with translate2, guided by the
- * target type. List types recurse on their element type and dictionary types on their value type.
- * Primitives pass through, and anything else becomes a new instance whose public properties are
- * filled by name.
+ * primitives. FromJsonStructureToObject then walks that structure with translateByTargetType,
+ * guided by the target type. List types recurse on their element type and dictionary types on
+ * their value type. Primitives pass through, and anything else becomes a new instance whose public
+ * properties are filled by name.
  */
 using System;
 using System.Collections;
@@ -35,18 +35,18 @@ namespace JsonDoodle
             if (source == null)
                 ThrowExceptionWhenSourceArgumentIsNull();
 
-            // translate2 returns a list of the target's own list type for list targets, and
-            // ConvertList then copies the items into a new T.
-            var tmp = translate2(typeof(T), source);
+            // translateByTargetType returns a list of the target's own list type for list targets,
+            // and ConvertList then copies the items into a new T.
+            var translated = translateByTargetType(typeof(T), source);
 
-            if (ConverterUtils.IsList(tmp))
-                return (T)ConverterUtils.ConvertList(tmp, typeof(T));
+            if (ConverterUtils.IsList(translated))
+                return (T)ConverterUtils.ConvertList(translated, typeof(T));
 
-            if (ConverterUtils.IsOfType<T>(tmp))
-                return (T)tmp;
+            if (ConverterUtils.IsOfType<T>(translated))
+                return (T)translated;
 
-            if (ConverterUtils.IsDictionary(tmp))
-                return (T)tmp;
+            if (ConverterUtils.IsDictionary(translated))
+                return (T)translated;
             
 
             // Reached when the translated value is neither a list, an instance of T nor a
@@ -61,12 +61,12 @@ namespace JsonDoodle
         }
 
 
-        private static object translate(Type targetType, object obj) {
+        private static object translateByValue(Type targetType, object obj) {
             if (ConverterUtils.IsList(obj)) {
-                var tmp = obj as IList;
-                var tmpitems = tmp.Cast<object>().ToList();
-                var x1 = tmpitems.Select(e => translate(targetType.GetGenericArguments()[0], e)).ToList();
-                return x1;
+                var sourceList = obj as IList;
+                var items = sourceList.Cast<object>().ToList();
+                var translated = items.Select(e => translateByValue(targetType.GetGenericArguments()[0], e)).ToList();
+                return translated;
 
             } else if (ConverterUtils.IsDictionary(obj)) {
                 var dict = obj as Dictionary<string, object>;
@@ -78,7 +78,7 @@ namespace JsonDoodle
 
                     if (dict.ContainsKey(e.Name)) {
                         var value = dict[e.Name];
-                        value = translate(e.PropertyType, value);
+                        value = translateByValue(e.PropertyType, value);
                         value = Convert.ChangeType(value, e.PropertyType);
                         e.SetValue(targetInstance, value, null);
 
@@ -100,19 +100,19 @@ namespace JsonDoodle
             }
         }
 
-        private static object translate2(Type targetType, object obj) {
+        private static object translateByTargetType(Type targetType, object obj) {
             // Collections are chosen by the target type, primitives by the value itself.
             if (ConverterUtils.IsList(targetType)) {
-                var tmp = obj as IList;
-                var tmpitems = tmp.Cast<object>().ToList();
-                var x1 = Activator.CreateInstance(targetType) as IList;
-                for (int i = 0; i < tmpitems.Count; i++) {
+                var sourceList = obj as IList;
+                var items = sourceList.Cast<object>().ToList();
+                var targetList = Activator.CreateInstance(targetType) as IList;
+                for (int i = 0; i < items.Count; i++) {
                     // The element type comes from the first generic argument, so list targets must
                     // be generic, such as List<int>; MiniJSON's long items become int there.
-                    x1.Add(Convert.ChangeType(translate2(targetType.GetGenericArguments()[0], tmpitems[i]), targetType.GetGenericArguments()[0]));
+                    targetList.Add(Convert.ChangeType(translateByTargetType(targetType.GetGenericArguments()[0], items[i]), targetType.GetGenericArguments()[0]));
                 }
 
-                return x1;
+                return targetList;
 
             } else if (ConverterUtils.IsDictionary(targetType)) {
                 var dict = obj as Dictionary<string, object>;
@@ -120,7 +120,7 @@ namespace JsonDoodle
                 foreach (var key in dict.Keys) {
                     // Each value is converted to the second generic argument, such as int for
                     // Dictionary<string, int>; the keys stay strings.
-                    targetInstance[key] = Convert.ChangeType(translate2(targetType.GetGenericArguments()[1], dict[key]), targetType.GetGenericArguments()[1]);
+                    targetInstance[key] = Convert.ChangeType(translateByTargetType(targetType.GetGenericArguments()[1], dict[key]), targetType.GetGenericArguments()[1]);
                 }
                 return targetInstance;
 
@@ -139,7 +139,7 @@ namespace JsonDoodle
                 for (int i=0;i<properties.Length;i++) {
                     if (dict.ContainsKey(properties[i].Name)) {
                         var value = dict[properties[i].Name];
-                        value = translate2(properties[i].PropertyType, value);
+                        value = translateByTargetType(properties[i].PropertyType, value);
                         // Converts the raw value to the property type; for example, MiniJSON's
                         // long 30 for an int Age property becomes the int 30.
                         value = Convert.ChangeType(value, properties[i].PropertyType);
