@@ -100,8 +100,7 @@ public abstract class ASModel<T> : IASModel, IASSerialize where T : IASModel
 
 	public T0 Deserialize<T0> (string s)
 	{
-		T0 result = JsonConverter.Deserialize<T0> (s);
-		return result;
+		return JsonConverter.Deserialize<T0> (s);
 	}
 
 	#endregion

@@ -16,11 +16,11 @@ public class ASRepository
 {
 	public static void Update (Type type)
 	{
-		Type re = typeof(ASRepository<>);
-		Type[] typeCon = new Type[] { type };
-		Type m = re.MakeGenericType (typeCon);
-		MethodInfo me = m.GetMethod ("UpdateRepository", BindingFlags.Static | BindingFlags.Public);
-		me.Invoke (null, null);
+		Type openRepositoryType = typeof(ASRepository<>);
+		Type[] typeArguments = new Type[] { type };
+		Type repositoryType = openRepositoryType.MakeGenericType (typeArguments);
+		MethodInfo updateRepository = repositoryType.GetMethod ("UpdateRepository", BindingFlags.Static | BindingFlags.Public);
+		updateRepository.Invoke (null, null);
 	}
 }
 

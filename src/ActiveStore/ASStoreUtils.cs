@@ -8,20 +8,17 @@ namespace ActiveStore
 	{
 		public static string GetStoreIdKey<T>(int i) where T:IASSerialize
 		{
-			string className = "AS#" + typeof(T).Name + "@" + i;
-			return className;
+			return "AS#" + typeof(T).Name + "@" + i;
 		}
 
 		public static string GetStoreCountKey<T>() where T:IASSerialize
 		{
-			string className ="AS#" +typeof(T).Name + "@count";
 			return "AS#" +typeof(T).Name + "@count";
 		}
 
 		public static string GetStoreNamesKey()
 		{
-			string className = "AS#StoreNames";
-			return className;
+			return "AS#StoreNames";
 		}
 	}
 }

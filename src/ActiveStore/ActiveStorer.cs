@@ -28,8 +28,7 @@ public class ActiveStorer
 
     public static void Update ()
     {
-		var ts = types.ToList ();
-		ts.ForEach (e => {
+		types.ToList ().ForEach (e => {
 			ASRepository.Update (e);
 		});
     }
