@@ -5,9 +5,7 @@ public static class AndroidJavaManager
     public static AndroidJavaObject GetActivity ()
     {
         using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
-            AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
-
-            return activity;
+            return cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
         }
     }
 
@@ -77,16 +75,14 @@ public static class AndroidJavaManager
     public static bool IsFullScreenSmallShowing ()
     {
         using (var activity = GetActivity()) {
-                bool ret = activity.Call<bool> ("IsFullScreenSmallShowing");
-                return ret;
+                return activity.Call<bool> ("IsFullScreenSmallShowing");
             }
     }
 
     public static bool IsFullScreenSmallIsReady ()
     {
         using (var activity = GetActivity()) {
-                bool ret = activity.Call<bool> ("IsFullScreenSmallIsReady");
-                return ret;
+                return activity.Call<bool> ("IsFullScreenSmallIsReady");
             }
     }
 

@@ -124,9 +124,7 @@ public static class GameObjectExtensions
     public static List<GameObject> GetAllFirstLevelChilds(this GameObject parent)
     {
         // The parent itself drops out because its transform.parent is not parent.transform.
-        List<GameObject> gos = parent.GetComponentsInChildren<Transform>(true).Where(e => e.transform.parent == parent.transform).Select(e => e.gameObject).ToList();
-
-        return gos;
+        return parent.GetComponentsInChildren<Transform>(true).Where(e => e.transform.parent == parent.transform).Select(e => e.gameObject).ToList();
     }
 
     /// <summary>

@@ -16,8 +16,7 @@ public static class StringHelper {
 	public static string AddItem(this string str, object item, string f = ","){
 		List<string> l = GetSplitList(str, f);
 		l.Add(item.ToString());
-		str = JoinList(l, f);
-		return str;
+		return JoinList(l, f);
 	}
 	
 	public static T Cast<T>(this string str){

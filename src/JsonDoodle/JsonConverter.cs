@@ -17,8 +17,7 @@ namespace JsonDoodle
     {
         public static string Serialize(object o)
         {
-            var str = MiniJSON.Json.Serialize(o.FromObjectToJsonStructure());
-            return str;
+            return MiniJSON.Json.Serialize(o.FromObjectToJsonStructure());
         }
 
         public static T Deserialize<T>(string json)
@@ -65,8 +64,7 @@ namespace JsonDoodle
             if (ConverterUtils.IsList(obj)) {
                 var sourceList = obj as IList;
                 var items = sourceList.Cast<object>().ToList();
-                var translated = items.Select(e => translateByValue(targetType.GetGenericArguments()[0], e)).ToList();
-                return translated;
+                return items.Select(e => translateByValue(targetType.GetGenericArguments()[0], e)).ToList();
 
             } else if (ConverterUtils.IsDictionary(obj)) {
                 var dict = obj as Dictionary<string, object>;

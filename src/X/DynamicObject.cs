@@ -42,9 +42,7 @@ namespace X
 
             // types picks the constructor overload and parameters must match it; the cast throws
             // if the created object is not a T.
-            T result = (T)constructor.Invoke(parameters);
-
-            return result;
+            return (T)constructor.Invoke(parameters);
         }
 
         /// <summary>
@@ -109,24 +107,18 @@ namespace X
         /// <returns></returns>
         private static object GetObjectValue(object obj, Type objType, string name)
         {
-            object value = null;
-
             // A public property wins over a field of the same name, and an exception is thrown
             // only when neither exists.
             var property = objType.GetProperty(name);
             if (property != null)
             {
-                value = property.GetValue(obj, null);
-
-                return value;
+                return property.GetValue(obj, null);
             }
 
             var field = objType.GetField(name);
             if (field == null) throw new ArgumentException(string.Format("{0}不存在类型{1}", objType.Name, name));
 
-            value = field.GetValue(obj);
-
-            return value;
+            return field.GetValue(obj);
         }
     }
 
