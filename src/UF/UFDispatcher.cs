@@ -74,8 +74,8 @@ namespace UF
 		/// it first waits; the action is done when all of them are.
 		public static IEnumerator RunStores (UFAction action)
 		{
-			var running = stores.ToList ().Select (store => RunCoroutine (store.Execute (action))).ToList ();
-			foreach (var handle in running) {
+			var handles = stores.ToList ().Select (store => RunCoroutine (store.Execute (action))).ToList ();
+			foreach (var handle in handles) {
 				yield return handle;
 			}
 		}

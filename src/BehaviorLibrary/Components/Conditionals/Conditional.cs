@@ -8,11 +8,11 @@ namespace BehaviorLibrary.Components.Conditionals
 {
     public class Conditional : BehaviorComponent
     {
-        private Func<bool> _Bool;
+        private Func<bool> _Test;
 
         public Conditional(Func<bool> test)
         {
-            this._Bool = test;
+            this._Test = test;
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace BehaviorLibrary.Components.Conditionals
             bool target = true;
             try
             {
-                var res = this._Bool();
+                var res = this._Test();
 
                 if (!res)
                 {
