@@ -28,32 +28,32 @@ public class ControlAttribute : Attribute
     /// <summary>
     /// 处理
     /// </summary>
-    /// <param name="obj"></param>
-    public static void Process(MonoBehaviour obj)
+    /// <param name="behaviour"></param>
+    public static void Process(MonoBehaviour behaviour)
     {
-        Type t = obj.GetType();
+        Type t = behaviour.GetType();
 
         // Private fields declared in base classes are not returned here, so they are never bound.
-        FieldInfo[] infos = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
-        foreach (FieldInfo info in infos)
+        FieldInfo[] fields = t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+        foreach (FieldInfo field in fields)
         {
-            object[] objects = info.GetCustomAttributes(typeof(ControlAttribute), true);
-            if (objects.Length == 0) continue;
+            object[] attributes = field.GetCustomAttributes(typeof(ControlAttribute), true);
+            if (attributes.Length == 0) continue;
 
-            ControlAttribute attribute = objects[0] as ControlAttribute;
+            ControlAttribute attribute = attributes[0] as ControlAttribute;
             if (attribute == null) continue;
 
             // Name wins when both are set. A field whose attribute has neither is left untouched,
             // and a failed lookup stores null.
             if (!string.IsNullOrEmpty(attribute.Name))
             {
-                UnityEngine.Object control = GetControl(obj.gameObject, attribute.Name, info.FieldType);
-                info.SetValue(obj, control);
+                UnityEngine.Object control = GetControl(behaviour.gameObject, attribute.Name, field.FieldType);
+                field.SetValue(behaviour, control);
             }
             else if (!string.IsNullOrEmpty(attribute.FullPath))
             {
-                UnityEngine.Object control = GetControlByFullPath(obj.gameObject, attribute.FullPath, info.FieldType);
-                info.SetValue(obj, control);
+                UnityEngine.Object control = GetControlByFullPath(behaviour.gameObject, attribute.FullPath, field.FieldType);
+                field.SetValue(behaviour, control);
             }
         }
     }
@@ -80,14 +80,14 @@ public class ControlAttribute : Attribute
     /// 通过完整路经获取控制器
     /// </summary>
     /// <param name="gameObject"></param>
-    /// <param name="name"></param>
+    /// <param name="path"></param>
     /// <param name="type"></param>
     /// <returns></returns>
-    public static UnityEngine.Object GetControlByFullPath(GameObject gameObject, string name, Type type)
+    public static UnityEngine.Object GetControlByFullPath(GameObject gameObject, string path, Type type)
     {
         // Unity's Transform lookup takes a slash-separated path relative to this transform, such
         // as Panel/OkButton.
-        Transform target = gameObject.transform.FindChild(name);
+        Transform target = gameObject.transform.FindChild(path);
         if (target == null) return null;
 
         if (type == typeof(GameObject)) return target.gameObject;

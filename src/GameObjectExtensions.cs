@@ -159,12 +159,12 @@ public static class GameObjectExtensions
     {
         // Collects the root and every descendant in pre-order before reading any components, and
         // does not depend on active state.
-        List<Transform> transfroms = new List<Transform>();
-        CollectChildren(transfroms, go.transform);
+        List<Transform> transforms = new List<Transform>();
+        CollectChildren(transforms, go.transform);
         List<T> components = new List<T>();
-        for (int i = 0; i < transfroms.Count; i++)
+        for (int i = 0; i < transforms.Count; i++)
         {
-            components.AddRange(transfroms[i].gameObject.GetComponents<T>());
+            components.AddRange(transforms[i].gameObject.GetComponents<T>());
         }
         return components.ToArray();
     }
@@ -183,12 +183,12 @@ public static class GameObjectExtensions
 
     public static GameObject FindChildOfAsset(this GameObject go, string name)
     {
-        List<Transform> transfroms = new List<Transform>();
-        CollectChildren(transfroms, go.transform);
-        for (int i = 0; i < transfroms.Count; i++)
+        List<Transform> transforms = new List<Transform>();
+        CollectChildren(transforms, go.transform);
+        for (int i = 0; i < transforms.Count; i++)
         {
             // Returns the first match in pre-order, which can be go itself.
-            if (transfroms[i].name == name) return transfroms[i].gameObject;
+            if (transforms[i].name == name) return transforms[i].gameObject;
         }
         return null;
     }

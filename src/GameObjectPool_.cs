@@ -33,38 +33,38 @@ public class GameObjectPool_ : MonoBehaviour
     private static Dictionary<string, GameObject> prefabCache = new Dictionary<string, GameObject>();
 
     //Dequeue
-    private static Dictionary<string, Queue<GameObject>> gameObjectCahce = new Dictionary<string, Queue<GameObject>>();
+    private static Dictionary<string, Queue<GameObject>> gameObjectCache = new Dictionary<string, Queue<GameObject>>();
 
     public static void Push(GameObject go)
     {
         GameObjectItem item = go.GetCachedComponent<GameObjectItem>();
         // Only objects tagged by Pull or Peek carry a key whose queue already exists.
-        gameObjectCahce[item.PerfabPath].Enqueue(go);
+        gameObjectCache[item.PerfabPath].Enqueue(go);
         go.transform.parent = instance.gameObject.transform;
     }
 
     public static GameObject Pull(string key)
     {
-        if (!gameObjectCahce.ContainsKey(key) || gameObjectCahce[key].Count == 0)
+        if (!gameObjectCache.ContainsKey(key) || gameObjectCache[key].Count == 0)
         {
             GameObject go = Instantiate(GetPrefab(key)) as GameObject;
             go.AddComponent<GameObjectItem>().PerfabPath = key;
-            gameObjectCahce[key].Enqueue(go);
+            gameObjectCache[key].Enqueue(go);
         }
-        return gameObjectCahce[key].Dequeue();
+        return gameObjectCache[key].Dequeue();
     }
 	
     public static GameObject Peek(string key)
     {
-        if (!gameObjectCahce.ContainsKey(key) || gameObjectCahce[key].Count == 0)
+        if (!gameObjectCache.ContainsKey(key) || gameObjectCache[key].Count == 0)
         {
             GameObject go = Instantiate(GetPrefab(key)) as GameObject;
             go.AddComponent<GameObjectItem>().PerfabPath = key;
-            gameObjectCahce[key].Enqueue(go);
+            gameObjectCache[key].Enqueue(go);
             go.transform.parent = instance.transform;
         }
         // Peek leaves the object in the queue, so the next Pull returns that same object.
-        return gameObjectCahce[key].Peek();
+        return gameObjectCache[key].Peek();
     }
 
     public static GameObject GetPrefab(string key)
@@ -73,7 +73,7 @@ public class GameObjectPool_ : MonoBehaviour
         {
             GameObject go = (GameObject)Resources.Load(key, typeof(GameObject)) as GameObject;
             prefabCache[key] = go;
-            gameObjectCahce[key] = new Queue<GameObject>();
+            gameObjectCache[key] = new Queue<GameObject>();
         }
         return prefabCache[key];
     }

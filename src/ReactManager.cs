@@ -36,8 +36,8 @@ public class ReactManager
 		go.name = "_" + vd.Name;
 
 		vd.GetChildren ().ForEach (e => {
-			var rgo = GenGameObjectTree(e);
-			rgo.transform.parent = go.transform;
+			var childGo = GenGameObjectTree(e);
+			childGo.transform.parent = go.transform;
 		});
 
 		return go;

@@ -20,9 +20,9 @@ public class TestExpressionManager : MonoBehaviour
 		    fuck = false;
 
             var input = "time == 200 || kill == 100";
-            var fun = SimpleLambdaParser.ExpressionParser.Compile<Func<TestExpressionManager, bool>>(input, true, new string[0]);
-            var re = fun(this);
-            _.Log(string.Concat("b:", re));
+            var condition = SimpleLambdaParser.ExpressionParser.Compile<Func<TestExpressionManager, bool>>(input, true, new string[0]);
+            var result = condition(this);
+            _.Log(string.Concat("b:", result));
 		}
 	
 		// Update is called once per frame

@@ -10,13 +10,13 @@ namespace X
     /// </summary>
     public static class EventHelper
     {
-        public static void Raise<T>(EventHandler<T> hander, object sender, T args) where T : EventArgs
+        public static void Raise<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
         {
             // The local copy keeps the delegate from changing between the null check and the call.
-            EventHandler<T> htmp = hander;
-            if (htmp != null)
+            EventHandler<T> handlerCopy = handler;
+            if (handlerCopy != null)
             {
-                htmp(sender, args);
+                handlerCopy(sender, args);
             }
         }
     }
