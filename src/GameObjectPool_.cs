@@ -71,7 +71,7 @@ public class GameObjectPool_ : MonoBehaviour
     {
         if (!prefabCache.ContainsKey(key))
         {
-            GameObject go = (GameObject)Resources.Load(key, typeof(GameObject)) as GameObject;
+            GameObject go = (GameObject)Resources.Load(key, typeof(GameObject));
             prefabCache[key] = go;
             gameObjectCache[key] = new Queue<GameObject>();
         }
