@@ -52,11 +52,11 @@ public class AIContext : MonoBehaviour {
 
 	public int TrashCount;
 
-	int index;
+	int enemyNumber;
 
-	int index2;
+	int trashNumber;
 
-	int index3;
+	int realTrashNumber;
 
 	private List<GenEnemyInfo> genEnemyInfos = new List<GenEnemyInfo>();
 
@@ -152,9 +152,9 @@ public class AIContext : MonoBehaviour {
 			if (e == go) {
 				continue;
 			}
-			var tmpDis = Mathf.Abs((e.transform.position - go.transform.position).magnitude);
-			if (tmpDis < distance) {
-				distance = tmpDis;
+			var enemyDistance = Mathf.Abs((e.transform.position - go.transform.position).magnitude);
+			if (enemyDistance < distance) {
+				distance = enemyDistance;
 				result = e;
 			}
 		}
@@ -172,9 +172,9 @@ public class AIContext : MonoBehaviour {
 			if (e == go) {
 				continue;
 			}
-			var tmpDis = Mathf.Abs((e.transform.position - go.transform.position).magnitude);
-			if (tmpDis < distance) {
-				distance = tmpDis;
+			var enemyDistance = Mathf.Abs((e.transform.position - go.transform.position).magnitude);
+			if (enemyDistance < distance) {
+				distance = enemyDistance;
 				result = e;
 			}
 		}
@@ -272,10 +272,10 @@ public class AIContext : MonoBehaviour {
 		var AllEnemyCount = spawnInfos.Where(e => e.type == SpawnType.Enemy.ToString()).Select(e => e.enemy_count).Sum();
 		var maxPart = spawnInfos.Where(e => e.type == SpawnType.Enemy.ToString()).Select(e => e.part_index).Max();
 
-		List<int> PartCount = new List<int>();
+		List<int> partEnemyCount = new List<int>();
 
 		for (int i = 1; i <= maxPart; i++) {
-			PartCount.Add(spawnInfos.Where(e => e.type == SpawnType.Enemy.ToString()).Where(e => e.part_index == i).Select(e => e.enemy_count).Sum());
+			partEnemyCount.Add(spawnInfos.Where(e => e.type == SpawnType.Enemy.ToString()).Where(e => e.part_index == i).Select(e => e.enemy_count).Sum());
 		}
 
 		List<int> PartTrashCount = new List<int>();
@@ -287,9 +287,9 @@ public class AIContext : MonoBehaviour {
 		}
 		
 		this.AllEnemyCount = AllEnemyCount;
-		this.PartEnemyCount = PartCount;
+		this.PartEnemyCount = partEnemyCount;
 		this.LastEnemyCount = AllEnemyCount;
-		this.PartCount = PartCount.Count;
+		this.PartCount = partEnemyCount.Count;
 		this.PartTrashCount = PartTrashCount;
 		this.MaxPart = maxPart;
 
@@ -350,24 +350,24 @@ public class AIContext : MonoBehaviour {
 	List<int> randNums(int min, int max, int n)
 	{
 		if (max == 0) return new List<int>();
-		List<int> ints = new List<int>();
-		List<int> list = new List<int>();
+		List<int> candidates = new List<int>();
+		List<int> picks = new List<int>();
 		int count;
 		for (count = min; count <= max; count++)
 		{
-			ints.Add(count);
+			candidates.Add(count);
 		}
 	
-		count = ints.Count;
+		count = candidates.Count;
 		while (n-- > 0)
 		{
 			int idx = (int)UnityEngine.Random.Range(0, count);
-			list.Add(ints[idx]);
-			ints[idx] = ints[count - 1];
+			picks.Add(candidates[idx]);
+			candidates[idx] = candidates[count - 1];
 			count--;
 		}
 	
-		return list;
+		return picks;
 	}
 
 	public bool compile(string code)
@@ -409,7 +409,7 @@ public class AIContext : MonoBehaviour {
 				if (isGen && compile(genEnemyInfos.First().SpawnInfo.gen_condition)) {
 					var gei = genEnemyInfos.First();
 					genEnemyInfos.Remove(gei);
-					index++;
+					enemyNumber++;
 					EnemyInfoModel ei = gei.enemyInfo;
 					
 					if (TestEnemy) {
@@ -488,7 +488,7 @@ public class AIContext : MonoBehaviour {
 					enemy.GetCachedComponent<_Health>().Hp = hp;
 					enemy.GetCachedComponent<_Health>().WhiteHp = hp.FindChild("WhiteHp");
 
-					enemy.name = "Enemy_" + index;
+					enemy.name = "Enemy_" + enemyNumber;
 					enemy.GetCachedComponent<EnemyManager>().EnemyInfo = ei;
 					enemy.GetCachedComponent<EnemyManager>().GroupIndex = gei.groupIndex;
 					enemy.GetCachedComponent<EnemyManager>().TPose = animModel;
@@ -496,7 +496,7 @@ public class AIContext : MonoBehaviour {
 					enemy.GetCachedComponent<EnemyManager>().SpawnerPoint = gei.SpawnerPoint.gameObject;
 					
 					if (MissionInfo != null) {
-						if (dropBoxes.Contains (index)) {
+						if (dropBoxes.Contains (enemyNumber)) {
 							var dropManager = enemy.AddComponent<DropManager>();
 							dropManager.dropPointType = DropPointType.BoxPoint;
 							dropManager.itemInfo = StaticDataManager.Instance.ItemInfo.Data.Where(e => e.ID == drop_box).First();
@@ -530,13 +530,13 @@ public class AIContext : MonoBehaviour {
 					item.transform.SetPositionY(0);
 					item.transform.Rotate(Vector3.up, UnityEngine.Random.Range(0, 360));
 					item.FindChild("Magnifier").transform.eulerAngles = new Vector3(90, 180, 0);
-					index2++;
-					item.GetCachedComponent<TrashManager>().Index = index2 - 1;
+					trashNumber++;
+					item.GetCachedComponent<TrashManager>().Index = trashNumber - 1;
 					item.GetCachedComponent<TrashManager>().SpwanInfo = gii.SpawnInfo;
 					item.GetCachedComponent<TrashManager>().ItemInfo = gii.itemInfo;
 					if (gii.SpawnInfo.tag == SpawnTag.Trash_Real.ToString()) {
-						index3++;
-						if (dropCollections.Contains(index3)) {
+						realTrashNumber++;
+						if (dropCollections.Contains(realTrashNumber)) {
 							item.GetCachedComponent<TrashManager>().DPT = DropPointType.CollectionPoint;
 							item.GetCachedComponent<TrashManager>().GenItemInfo = StaticDataManager.Instance.ItemInfo.Data.Where(e1 => e1.ID == MissionInfo.drop_collection).First();
 						}
@@ -575,8 +575,8 @@ public class AIContext : MonoBehaviour {
 					ProtectedItem.GetCachedComponent<_Health>().Hp = hp;
 					ProtectedItem.GetCachedComponent<_Health>().WhiteHp = hp.FindChild("WhiteHp");
 
-					var component2 = ProtectedItem.GetCachedComponent<RobotManager>();
-					component2.Path = gci.SpawnInfo.spawn_id;
+					var robot = ProtectedItem.GetCachedComponent<RobotManager>();
+					robot.Path = gci.SpawnInfo.spawn_id;
 
 					ProtectedItem.GetCachedComponent<BattleAgent>().BaseData.Hp = Hero.GetCachedComponent<BattleAgent>().BaseData.Hp * 1;
 					ProtectedItem.GetCachedComponent<BattleAgent>().BaseData.HpLimit = Hero.GetCachedComponent<BattleAgent>().BaseData.HpLimit * 1;
@@ -639,8 +639,8 @@ public class AIContext : MonoBehaviour {
 			genEnemyInfo.enemyInfo = StaticDataManager.Instance.EnemyInfo.Data.Where (e => e.ID == id).First ();
 			genEnemyInfo.groupIndex = groupIndex;
 			genEnemyInfo.count = count;
-			var tmp = getSpwanId (sim.spawn_id);
-			genEnemyInfo.SpawnerPoint = isMulti ? part.FindChild (tmp).transform : point.transform;
+			var spawnId = getSpwanId (sim.spawn_id);
+			genEnemyInfo.SpawnerPoint = isMulti ? part.FindChild (spawnId).transform : point.transform;
 			genEnemyInfo.MissionInfo = missionInfo;
 			genEnemyInfo.isWander = isWander;
 			genEnemyInfo.SpawnInfo = sim;
@@ -714,11 +714,11 @@ public class AIContext : MonoBehaviour {
 		}
 	}
 
-	public void EnemyDead(GameObject enmey)
+	public void EnemyDead(GameObject enemy)
 	{
-		CurrentBucks += enmey.GetCachedComponent<EnemyManager> ().EnemyInfo.money;
-		CurrentXp += enmey.GetCachedComponent<EnemyManager> ().EnemyInfo.exp;
-		Monsters.Remove (enmey);
+		CurrentBucks += enemy.GetCachedComponent<EnemyManager> ().EnemyInfo.money;
+		CurrentXp += enemy.GetCachedComponent<EnemyManager> ().EnemyInfo.exp;
+		Monsters.Remove (enemy);
 		GameContextModel.Instance.og_enemy_count = Monsters.Count;
 		LastEnemyCount--;
 
@@ -730,10 +730,10 @@ public class AIContext : MonoBehaviour {
 			}
 		}
 
-		_Health component = enmey.GetCachedComponent<_Health> ();
-		var ints = Monsters.Select (x => x.GetCachedComponent<EnemyManager> ().GroupIndex);
-		GameContextModel.Instance.group_n_killed [enmey.GetCachedComponent<EnemyManager> ().GroupIndex - 1]++;
-		if (ints.Where (x => x == currentGroupIndex).Count () == 0) {
+		_Health health = enemy.GetCachedComponent<_Health> ();
+		var aliveGroupIndexes = Monsters.Select (x => x.GetCachedComponent<EnemyManager> ().GroupIndex);
+		GameContextModel.Instance.group_n_killed [enemy.GetCachedComponent<EnemyManager> ().GroupIndex - 1]++;
+		if (aliveGroupIndexes.Where (x => x == currentGroupIndex).Count () == 0) {
 			GameContextModel.Instance.group_n_all_killed [currentGroupIndex - 1] = true;
 			currentGroupIndex++;
 		}
@@ -744,23 +744,23 @@ public class AIContext : MonoBehaviour {
 
 		GameContextModel.Instance.og_enemy_killed++;
 
-		var hpObj2 = component.Hp;
-		var textObj = component.HUDText;
+		var hpBar = health.Hp;
+		var hudText = health.HUDText;
 		
-		if (hpObj2) {
-			_Spawner.Recovery(hpObj2);
+		if (hpBar) {
+			_Spawner.Recovery(hpBar);
 		}
 		
-		if (textObj) {
-			_Spawner.Recovery(textObj);
+		if (hudText) {
+			_Spawner.Recovery(hudText);
 		}
 
-		_Spawner.Recovery (enmey.GetCachedComponent<EnemyManager> ().EnemyRes.gameObject);
-		enmey.GetCachedComponent<ThingIndicator> ().DestroyIndicator ();
-		enmey.GetCachedComponent<EnemyManager> ().TPose.transform.parent = null;
-		DestroyImmediate (enmey.GetComponent (enmey.GetCachedComponent<EnemyManager> ().EnemyInfo.AI));
-		_Spawner.Recovery (enmey.GetCachedComponent<EnemyManager> ().TPose);
-		_Spawner.Recovery (enmey);
+		_Spawner.Recovery (enemy.GetCachedComponent<EnemyManager> ().EnemyRes.gameObject);
+		enemy.GetCachedComponent<ThingIndicator> ().DestroyIndicator ();
+		enemy.GetCachedComponent<EnemyManager> ().TPose.transform.parent = null;
+		DestroyImmediate (enemy.GetComponent (enemy.GetCachedComponent<EnemyManager> ().EnemyInfo.AI));
+		_Spawner.Recovery (enemy.GetCachedComponent<EnemyManager> ().TPose);
+		_Spawner.Recovery (enemy);
 
 		GameContextModel.Instance.st_enemy_killed_total += 1;
 		GameContextModel.Instance.CheckAchievement();
