@@ -149,27 +149,27 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
     {
         if (AIContext.Instance.Bear && AIContext.Instance.ProtectedItem)
         {
-            var d1 = Vector3.Distance(MM.transform.position, AIContext.Instance.Hero.transform.position);
-            var d2 = Vector3.Distance(MM.transform.position, AIContext.Instance.ProtectedItem.transform.position);
-            var d3 = Vector3.Distance(MM.transform.position, AIContext.Instance.Bear.transform.position);
-            if (d1 < d2 && d1 < d3)
+            var heroDistance = Vector3.Distance(MM.transform.position, AIContext.Instance.Hero.transform.position);
+            var itemDistance = Vector3.Distance(MM.transform.position, AIContext.Instance.ProtectedItem.transform.position);
+            var bearDistance = Vector3.Distance(MM.transform.position, AIContext.Instance.Bear.transform.position);
+            if (heroDistance < itemDistance && heroDistance < bearDistance)
             {
                 target = AIContext.Instance.Hero.transform;
             }
-            else if (d2 < d1 && d2 < d3)
+            else if (itemDistance < heroDistance && itemDistance < bearDistance)
             {
                 target = AIContext.Instance.ProtectedItem.transform;
             }
-            else if (d3 < d1 && d3 < d2)
+            else if (bearDistance < heroDistance && bearDistance < itemDistance)
             {
                 target = AIContext.Instance.Bear.transform;
             }
         }
         else if (AIContext.Instance.Bear)
         {
-            var d1 = Vector3.Distance(MM.transform.position, AIContext.Instance.Hero.transform.position);
-            var d2 = Vector3.Distance(MM.transform.position, AIContext.Instance.Bear.transform.position);
-            if (d1 < d2)
+            var heroDistance = Vector3.Distance(MM.transform.position, AIContext.Instance.Hero.transform.position);
+            var bearDistance = Vector3.Distance(MM.transform.position, AIContext.Instance.Bear.transform.position);
+            if (heroDistance < bearDistance)
             {
                 target = AIContext.Instance.Hero.transform;
             }
@@ -219,10 +219,10 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
         for (int i = 0; i < es.Count; i++)
         {
             var e = es[i];
-            var a = e.GetCachedComponent<AIForEnemy2>();
-            if (a)
+            var ai = e.GetCachedComponent<AIForEnemy2>();
+            if (ai)
             {
-                a.IsWander = false;
+                ai.IsWander = false;
             }
         }
         SoundManager.Instance.PlayRandomZombieList();
@@ -326,23 +326,23 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
             AnimationClip attack;
             
             DNMA.Stop();
-            var asdf = gameObject.transform.eulerAngles;
-            asdf.x = 0;
+            var oldEulerAngle = gameObject.transform.eulerAngles;
+            oldEulerAngle.x = 0;
             if (target)
             {
                 gameObject.transform.LookAt(target);
             }
-            var asdf2 = gameObject.transform.eulerAngles;
-            asdf2.x = 0;
-            gameObject.transform.eulerAngles = asdf;
+            var newEulerAngle = gameObject.transform.eulerAngles;
+            newEulerAngle.x = 0;
+            gameObject.transform.eulerAngles = oldEulerAngle;
             var lerp = 0f;
             while (lerp > 1f)
             {
                 lerp += 0.01f;
-                gameObject.transform.eulerAngles = Vector3.Slerp(asdf, asdf2, lerp);
+                gameObject.transform.eulerAngles = Vector3.Slerp(oldEulerAngle, newEulerAngle, lerp);
                 yield return null;
             }
-            gameObject.transform.eulerAngles = asdf2;
+            gameObject.transform.eulerAngles = newEulerAngle;
 
             if (isBombState)
             {
@@ -353,8 +353,8 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
             {
                 attack = MM.MAM.SelectAttackAnim();
                 MM.SetState(EnemyState.Attack);
-                var a = MM.MAM.AnimationComponent;
-                while (a.IsPlaying(attack.name) && a[attack.name].time/ a[attack.name].length < 0.5f)
+                var animation = MM.MAM.AnimationComponent;
+                while (animation.IsPlaying(attack.name) && animation[attack.name].time/ animation[attack.name].length < 0.5f)
                 {
                     yield return null;
                 }
@@ -378,8 +378,8 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
     
     private IEnumerator Wander()
     {
-        float limit =5;
-        float limit2 = 2;
+        float wanderLimit =5;
+        float tooCloseLimit = 2;
         Vector3 targetPosition = Vector3.zero;
         while (true)
         {
@@ -401,27 +401,27 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
                 target = AIContext.Instance.Hero.transform;
             }
 
-            var V = base.transform.position -target.position;
-            if (V.magnitude < AlertRange)
+            var fromTarget = base.transform.position -target.position;
+            if (fromTarget.magnitude < AlertRange)
             {
                 IsWander = false;
                 var es = AIContext.Instance.GetClosedEnemiesByDistnace(gameObject, 5.0f);
                 for (int i = 0; i < es.Count; i++)
                 {
                     var e = es[i];
-                    var a = e.GetCachedComponent<AIForEnemy2>();
-                    if (a)
+                    var ai = e.GetCachedComponent<AIForEnemy2>();
+                    if (ai)
                     {
-                        a.IsWander = false;
+                        ai.IsWander = false;
                     }
                 }
                 yield break;
             }
-            limit -= Time.deltaTime;
-            limit2 -= Time.deltaTime;
-            if (limit < 0)
+            wanderLimit -= Time.deltaTime;
+            tooCloseLimit -= Time.deltaTime;
+            if (wanderLimit < 0)
             {
-                limit = 5;
+                wanderLimit = 5;
                 targetPosition = new Vector3(UnityEngine.Random.Range(-3, 3), 0, UnityEngine.Random.Range(-3, 3)) + MM.SpawnerPoint.transform.position;
                 DNMA.SetDestination(targetPosition);
             }
@@ -430,9 +430,9 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
                 MM.SetState(EnemyState.Stand);
                 DNMA.Stop();
             }
-            else if (IsTooClose() && limit2 < 0 )
+            else if (IsTooClose() && tooCloseLimit < 0 )
             {
-                limit2 = 2;
+                tooCloseLimit = 2;
                 MM.SetState(EnemyState.Stand);
                 DNMA.Stop();
             }
@@ -462,9 +462,9 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
                 return false;
             }
             var pos = this.transform.position;
-            var pos2 = target.position;
+            var targetPos = target.position;
 
-            var distance = Vector3.Distance(pos, pos2);
+            var distance = Vector3.Distance(pos, targetPos);
             return distance < MM.EnemyRes.stopping_distance;
         }
         catch (Exception e)
@@ -480,9 +480,9 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
         if (this.gameObject && target)
         {
             var pos = this.transform.position;
-            var pos2 = target.position;
+            var targetPos = target.position;
             
-            var distance = Vector3.Distance(pos, pos2);
+            var distance = Vector3.Distance(pos, targetPos);
             return distance <8.0f;
         }
         return false;
@@ -495,14 +495,14 @@ public class AIForEnemy2 : SimpleCoBehaviorTree
 
     private bool IsTooClose()
     {
-        var es = AIContext.Instance.GetClosedEnemy(this.gameObject);
-        if (es)
+        var closedEnemy = AIContext.Instance.GetClosedEnemy(this.gameObject);
+        if (closedEnemy)
         {
-            var V = es.transform.position - base.transform.position;
-            if ((MM.State == EnemyState.Walk && es.GetCachedComponent<EnemyManager>().State == EnemyState.Walk) 
-                || (MM.State == EnemyState.Run && es.GetCachedComponent<EnemyManager>().State == EnemyState.Run))
+            var toClosedEnemy = closedEnemy.transform.position - base.transform.position;
+            if ((MM.State == EnemyState.Walk && closedEnemy.GetCachedComponent<EnemyManager>().State == EnemyState.Walk) 
+                || (MM.State == EnemyState.Run && closedEnemy.GetCachedComponent<EnemyManager>().State == EnemyState.Run))
             {
-                if (V.magnitude < 0.1f)
+                if (toClosedEnemy.magnitude < 0.1f)
                 {
                     return true;
                 }
