@@ -101,14 +101,14 @@ public class LoopMap : MonoBehaviour
 
     void genState(bool forceUnselected = false)
     {
-        List<int> maxIndex = null;
+        List<int> missionStars = null;
         if(String.IsNullOrEmpty(GameContextModel.Instance.mission_stars)){
-            maxIndex = new List<int>();
-            maxIndex.Add(0);
+            missionStars = new List<int>();
+            missionStars.Add(0);
         }
         else
         {
-            maxIndex = StringHelper.GetSplitList(GameContextModel.Instance.mission_stars, ",").Select(e => int.Parse(e)).ToList();
+            missionStars = StringHelper.GetSplitList(GameContextModel.Instance.mission_stars, ",").Select(e => int.Parse(e)).ToList();
         }
 
         var missionIDList = Missions.Select(e => e.ID).ToList();
@@ -125,10 +125,10 @@ public class LoopMap : MonoBehaviour
             {
                 isNew = true;
             }
-            if (i < maxIndex.Count)
+            if (i < missionStars.Count)
             {
                 locked = false;
-                star = maxIndex[i];
+                star = missionStars[i];
             }
             else if(newMissionIndex == i)
             {
@@ -229,13 +229,13 @@ public class LoopMap : MonoBehaviour
 
     void handle()
     {
-        var div = Mathf.RoundToInt(-maps.transform.localPosition.x / width);
-        if (div != index)
+        var newIndex = Mathf.RoundToInt(-maps.transform.localPosition.x / width);
+        if (newIndex != index)
         {
             #region if
-            if (div > index)
+            if (newIndex > index)
             {
-                index = div;
+                index = newIndex;
                 var lastMap = mapList.OrderBy(e => e.transform.localPosition.x).First();
                 lastMap.GetCachedComponent<UIAnchor>().enabled = false;
                 lastMap.transform.SetLocalPositionX(width * (index + 1));
@@ -245,7 +245,7 @@ public class LoopMap : MonoBehaviour
             #region else
             else
             {
-                index = div;
+                index = newIndex;
                 var lastMap = mapList.OrderBy(e => e.transform.localPosition.x).Last();
                 lastMap.GetCachedComponent<UIAnchor>().enabled = false;
                 lastMap.transform.SetLocalPositionX(width * (index - 1));
@@ -270,10 +270,10 @@ public class LoopMap : MonoBehaviour
     private void connect()
     {
         mapList.ForEach(e => e.GetCachedComponent<MapManager>().nextIcon = null);
-        var maps = mapList.Where(e => e.transform.localPosition.x >= 0f && e.transform.localPosition.x <= (parts-1) * width).OrderBy(e => e.transform.localPosition.x).ToList();
-        for (int i = 0; i < maps.Count - 1; i++)
+        var shownMaps = mapList.Where(e => e.transform.localPosition.x >= 0f && e.transform.localPosition.x <= (parts-1) * width).OrderBy(e => e.transform.localPosition.x).ToList();
+        for (int i = 0; i < shownMaps.Count - 1; i++)
         {
-            maps[i].GetCachedComponent<MapManager>().nextIcon = maps[i + 1].GetCachedComponent<MapManager>().GetNearestIcon();
+            shownMaps[i].GetCachedComponent<MapManager>().nextIcon = shownMaps[i + 1].GetCachedComponent<MapManager>().GetNearestIcon();
         }
     }
 

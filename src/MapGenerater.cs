@@ -146,35 +146,35 @@ public class MapGenerater : MonoBehaviour {
 			// point becomes the part's parent and is snapped onto the previous exit, turned 180
 			// degrees about Y. Then the part is made the root again, having moved with the point.
 			if (left != null) {
-				GameObject leftGo = right.GetConnectedPoint ();
+				GameObject jointPoint = right.GetConnectedPoint ();
 				GameObject rightGo = right.gameObject;
-				leftGo.transform.parent = null;
-				rightGo.transform.parent = leftGo.transform;
-				leftGo.transform.parent = left.GetConnectPoint ().transform;
-				leftGo.transform.localPosition = Vector3.zero;
-				leftGo.transform.localRotation = Quaternion.identity;
-				leftGo.transform.localRotation *= Quaternion.Euler (0, 180, 0);
+				jointPoint.transform.parent = null;
+				rightGo.transform.parent = jointPoint.transform;
+				jointPoint.transform.parent = left.GetConnectPoint ().transform;
+				jointPoint.transform.localPosition = Vector3.zero;
+				jointPoint.transform.localRotation = Quaternion.identity;
+				jointPoint.transform.localRotation *= Quaternion.Euler (0, 180, 0);
 				rightGo.transform.parent = null;
-				leftGo.transform.parent = rightGo.transform;
+				jointPoint.transform.parent = rightGo.transform;
 			}
 
 			// Every unused point gets a wall, aligned the same way through the wall's own P1.
 			// Walls are added only to MapPartsIncludeWall.
 			right.GetUselessPoints ().ForEach (e => {
-				GameObject goa = getGameObject(groupName, groupName + "_" + "Wall");
+				GameObject wall = getGameObject(groupName, groupName + "_" + "Wall");
 
-				GameObject uselessPoint = goa.FindChild ("P1");
-				uselessPoint.transform.parent = null;
-				goa.transform.parent = uselessPoint.transform;
+				GameObject wallPoint = wall.FindChild ("P1");
+				wallPoint.transform.parent = null;
+				wall.transform.parent = wallPoint.transform;
 
-				uselessPoint.transform.parent = e.transform;
-				uselessPoint.transform.localPosition = Vector3.zero;
-				uselessPoint.transform.localRotation = Quaternion.identity;
-				uselessPoint.transform.localRotation *= Quaternion.Euler (0, 180, 0);
-				goa.transform.parent = null;
-				uselessPoint.transform.parent = goa.transform;
+				wallPoint.transform.parent = e.transform;
+				wallPoint.transform.localPosition = Vector3.zero;
+				wallPoint.transform.localRotation = Quaternion.identity;
+				wallPoint.transform.localRotation *= Quaternion.Euler (0, 180, 0);
+				wall.transform.parent = null;
+				wallPoint.transform.parent = wall.transform;
 		
-				MapPartsIncludeWall.Add(goa);
+				MapPartsIncludeWall.Add(wall);
 			});
 			left = right;
 			right = right.next;
@@ -183,9 +183,9 @@ public class MapGenerater : MonoBehaviour {
 
 	GameObject getGameObject(string groupName, string name) {
 		string path = string.Join ("/", new string[]{ Path, groupName, name });
-		var goa = Resources.Load (path) as GameObject;
-		var go = _Spawner.Spawn(goa, Vector3.zero, Quaternion.identity);
-		go.name = goa.name;
+		var prefab = Resources.Load (path) as GameObject;
+		var go = _Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
+		go.name = prefab.name;
 		return go;
 	}
 

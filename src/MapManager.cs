@@ -12,9 +12,9 @@ public class MapManager : MonoBehaviour
 
     public GameObject nextIcon;
 
-    private int h = 7;
+    private int rows = 7;
 
-    private int w = 12;
+    private int columns = 12;
 
     private int maxIcons = 8;
 
@@ -30,7 +30,7 @@ public class MapManager : MonoBehaviour
 
     private Stack<GameObject> lineCache = new Stack<GameObject>();
 
-    private List<string> ps = new List<string>();
+    private List<string> iconCoords = new List<string>();
 
     public List<MissionInfoModel> Missions = new List<MissionInfoModel>();
 
@@ -66,23 +66,23 @@ public class MapManager : MonoBehaviour
 
                 loopMap.SetMissionName(m, go);
 
-                var bPos = g.transform.parent.parent.parent.transform.localPosition;
-                bPos.x -= g.transform.position.x / g.transform.lossyScale.x;
+                var mapsPos = g.transform.parent.parent.parent.transform.localPosition;
+                mapsPos.x -= g.transform.position.x / g.transform.lossyScale.x;
 
                 loopMap.isDispatchHideMissionDetailInfo = false;
 
                 g.transform.parent.parent.parent.parent.gameObject.GetCachedComponent<UIEventListener>().onDrag(g.transform.parent.parent.parent.gameObject, Vector2.zero);
 
-                if (bPos.x > 0)
+                if (mapsPos.x > 0)
                 {
-                    bPos.x = 0;
+                    mapsPos.x = 0;
                 }
                 
-                loopMap.SetTarget(bPos);
+                loopMap.SetTarget(mapsPos);
 
-                var a = new UFAction("Action_ShowMissionDetailInfo");
+                var action = new UFAction("Action_ShowMissionDetailInfo");
 
-                a.AddProp("currentMission", g.GetCachedComponent<UIProperty>().obj).Dispatch();
+                action.AddProp("currentMission", g.GetCachedComponent<UIProperty>().obj).Dispatch();
             };
 
             var goLine = _Spawner.Spawn(linePrefab, Vector3.zero, Quaternion.identity);
@@ -100,7 +100,7 @@ public class MapManager : MonoBehaviour
 
     private void Update()
     {
-        if (ps.Count <= 0 || showIcons.Count <= 0)
+        if (iconCoords.Count <= 0 || showIcons.Count <= 0)
         {
             return;
         }
@@ -112,87 +112,87 @@ public class MapManager : MonoBehaviour
         if (LoopNum > 0)
         {
             LoopNum--;
-            for (int i = 0; i < ps.Count; i++)
+            for (int i = 0; i < iconCoords.Count; i++)
             {
-                var v2 = getPos(ps[i]);
-                showIcons[ps[i]].transform.localPosition
-                    = new Vector3(initX + Screen.width * scale * 1.0f / w * v2.y,
-                                  initY + Screen.height * scale * 1.0f / h * v2.x, 0);
+                var cell = getPos(iconCoords[i]);
+                showIcons[iconCoords[i]].transform.localPosition
+                    = new Vector3(initX + Screen.width * scale * 1.0f / columns * cell.y,
+                                  initY + Screen.height * scale * 1.0f / rows * cell.x, 0);
             }
-            for (int i = 0; i < ps.Count - 1; i++)
+            for (int i = 0; i < iconCoords.Count - 1; i++)
             {
-                var usf = showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize;
-                usf.x = Vector3.Magnitude(showIcons[ps[i + 1]].transform.localPosition 
-                            - showIcons[ps[i]].transform.localPosition) / Screen.width;
-                showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize = usf;
-                showLines[ps[i]].GetCachedComponent<UIStretch>().enabled = true;
+                var lineSize = showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize;
+                lineSize.x = Vector3.Magnitude(showIcons[iconCoords[i + 1]].transform.localPosition 
+                            - showIcons[iconCoords[i]].transform.localPosition) / Screen.width;
+                showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize = lineSize;
+                showLines[iconCoords[i]].GetCachedComponent<UIStretch>().enabled = true;
 
-                var vs = showIcons[ps[i + 1]].transform.localPosition -
-                    showIcons[ps[i]].transform.localPosition;
+                var lineVector = showIcons[iconCoords[i + 1]].transform.localPosition -
+                    showIcons[iconCoords[i]].transform.localPosition;
 
-                if(vs.x == 0)
+                if(lineVector.x == 0)
                 {
-                    vs.x = 0.0001f;
+                    lineVector.x = 0.0001f;
                 }
-                var angle = Mathf.Atan(vs.y / vs.x) / Mathf.PI * 180;
-                var euler = showLines[ps[i]].transform.localEulerAngles;
+                var angle = Mathf.Atan(lineVector.y / lineVector.x) / Mathf.PI * 180;
+                var euler = showLines[iconCoords[i]].transform.localEulerAngles;
                 euler.z = angle;
-                showLines[ps[i]].transform.localEulerAngles = euler;
+                showLines[iconCoords[i]].transform.localEulerAngles = euler;
 
-                showLines[ps[i]].transform.localPosition = Vector3.zero;
+                showLines[iconCoords[i]].transform.localPosition = Vector3.zero;
             }
         }
 
         if (nextIcon)
         {
-            int i = ps.Count - 1;
+            int i = iconCoords.Count - 1;
 
-            var usf = showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize;
-            usf.x = Vector3.Magnitude(nextIcon.transform.position
-                        - showIcons[ps[i]].transform.position) / Screen.width;
-            usf.x *= 1 / nextIcon.transform.lossyScale.x;
+            var lineSize = showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize;
+            lineSize.x = Vector3.Magnitude(nextIcon.transform.position
+                        - showIcons[iconCoords[i]].transform.position) / Screen.width;
+            lineSize.x *= 1 / nextIcon.transform.lossyScale.x;
 
-            showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize = usf;
-            showLines[ps[i]].GetCachedComponent<UIStretch>().enabled = true;
+            showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize = lineSize;
+            showLines[iconCoords[i]].GetCachedComponent<UIStretch>().enabled = true;
 
-            var vs = nextIcon.transform.position - showIcons[ps[i]].transform.position;
+            var lineVector = nextIcon.transform.position - showIcons[iconCoords[i]].transform.position;
 
-            if (vs.x == 0)
+            if (lineVector.x == 0)
             {
-                vs.x = 0.0001f;
+                lineVector.x = 0.0001f;
             }
-            var angle = Mathf.Atan(vs.y / vs.x) / Mathf.PI * 180;
-            var euler = showLines[ps[i]].transform.localEulerAngles;
+            var angle = Mathf.Atan(lineVector.y / lineVector.x) / Mathf.PI * 180;
+            var euler = showLines[iconCoords[i]].transform.localEulerAngles;
             euler.z = angle;
-            showLines[ps[i]].transform.localEulerAngles = euler;
+            showLines[iconCoords[i]].transform.localEulerAngles = euler;
 
-            showLines[ps[i]].transform.localPosition = Vector3.zero;
+            showLines[iconCoords[i]].transform.localPosition = Vector3.zero;
            
         }
         else
         {
-            int i = ps.Count - 1;
+            int i = iconCoords.Count - 1;
 
-            var usf = showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize;
-            usf.x = 0.0f;
-            showLines[ps[i]].GetCachedComponent<UIStretch>().relativeSize = usf;
-            showLines[ps[i]].GetCachedComponent<UIStretch>().enabled = true;
+            var lineSize = showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize;
+            lineSize.x = 0.0f;
+            showLines[iconCoords[i]].GetCachedComponent<UIStretch>().relativeSize = lineSize;
+            showLines[iconCoords[i]].GetCachedComponent<UIStretch>().enabled = true;
 
         }
     }
 
-    private Vector2 getPos(string str)
+    private Vector2 getPos(string coord)
     {
-        var ss = str.Split('_');
+        var parts = coord.Split('_');
 
-        return new Vector2(8 - (char.Parse(ss[0]) - 65 + 1), float.Parse(ss[1]));
+        return new Vector2(8 - (char.Parse(parts[0]) - 65 + 1), float.Parse(parts[1]));
     }
 
     public GameObject GetNearestIcon()
     {
-        if (showIcons != null && ps != null && ps.Count > 0)
+        if (showIcons != null && iconCoords != null && iconCoords.Count > 0)
         {
-            return showIcons[ps[0]];
+            return showIcons[iconCoords[0]];
         }
         else
         {
@@ -239,19 +239,19 @@ public class MapManager : MonoBehaviour
         showIcons.Clear();
         showLines.Clear();
 
-        ps = Missions.Select(e => e.map_co).ToList();
+        iconCoords = Missions.Select(e => e.map_co).ToList();
 
         for (int i = 0; i < ms.Count; i++)
         {
             var m = Missions[i];
 
-            var tp = states[i];
+            var state = states[i];
 
             showIcons[m.map_co] = iconCache.Pop();
             showIcons[m.map_co].Show();
             showIcons[m.map_co].name = m.map_co;
 
-			if (tp.Item2)
+			if (state.Item2)
 			{
 				loopMap.SetMissionName(m, showIcons [m.map_co]);
 			}
@@ -264,7 +264,7 @@ public class MapManager : MonoBehaviour
                 scaleSize = 0.45f;
             }
 
-            if (tp.Item3)
+            if (state.Item3)
             {
                 var go = showIcons[m.map_co].FindChild("icon");
 
@@ -294,25 +294,25 @@ public class MapManager : MonoBehaviour
 
                 showIcons[m.map_co].FindChild("icon").GetCachedComponent<UIProperty>().obj = m;
 
-                if (tp.Item4 == 1)
+                if (state.Item4 == 1)
                 {
                     showIcons[m.map_co].FindChild("blackstar01").UISprite().spriteName = "star03";
                     showIcons[m.map_co].FindChild("blackstar02").UISprite().spriteName = "star05";
                     showIcons[m.map_co].FindChild("blackstar03").UISprite().spriteName = "star05";
                 }
-                else if (tp.Item4 == 2)
+                else if (state.Item4 == 2)
                 {
                     showIcons[m.map_co].FindChild("blackstar01").UISprite().spriteName = "star03";
                     showIcons[m.map_co].FindChild("blackstar02").UISprite().spriteName = "star03";
                     showIcons[m.map_co].FindChild("blackstar03").UISprite().spriteName = "star05";
                 }
-                else if (tp.Item4 == 3)
+                else if (state.Item4 == 3)
                 {
                     showIcons[m.map_co].FindChild("blackstar01").UISprite().spriteName = "star03";
                     showIcons[m.map_co].FindChild("blackstar02").UISprite().spriteName = "star03";
                     showIcons[m.map_co].FindChild("blackstar03").UISprite().spriteName = "star03";
                 }
-                else if (tp.Item4 == 0)
+                else if (state.Item4 == 0)
                 {
                     showIcons[m.map_co].FindChild("blackstar01").UISprite().spriteName = "star05";
                     showIcons[m.map_co].FindChild("blackstar02").UISprite().spriteName = "star05";
@@ -326,7 +326,7 @@ public class MapManager : MonoBehaviour
             showLines[m.map_co].Show();
             showLines[m.map_co].name = m + "_line";
 
-            if (tp.Item3 || tp.Item5)
+            if (state.Item3 || state.Item5)
             {
                 showLines[m.map_co].UISprite().color = ColorHelper.Instance.mission_line_color_2;
             }
