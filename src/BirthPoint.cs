@@ -9,16 +9,16 @@ using System.Collections.Generic;
 public class BirthPoint : MonoBehaviour
 {
     public string Point;
-    GameObject p;
+    GameObject pointGo;
     IEnumerator Start()
     {
         yield return null;
         yield return null;
 
-        p = MapGenerater.Instance.OnlyMapParts[0].FindChild("_Set").FindChild(Point);
+        pointGo = MapGenerater.Instance.OnlyMapParts[0].FindChild("_Set").FindChild(Point);
 
-        if (p)
-            Camera.mainCamera.transform.position = p.transform.position + Vector3.up * 7 + Vector3.forward * -7;
+        if (pointGo)
+            Camera.mainCamera.transform.position = pointGo.transform.position + Vector3.up * 7 + Vector3.forward * -7;
 
     }
 }

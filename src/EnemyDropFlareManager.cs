@@ -9,8 +9,8 @@ public class EnemyDropFlareManager : MonoBehaviour
 	private Vector2 screenPos2;
 	private void OnSignal()
 	{
-	    int num = UnityEngine.Random.Range(1, 5);
-	    for (int i = 0; i < num; i++)
+	    int flareCount = UnityEngine.Random.Range(1, 5);
+	    for (int i = 0; i < flareCount; i++)
 	    {
 
 		    GameObject flare = _Spawner.Spawn(FlarePrefab, Vector3.zero, Quaternion.identity);

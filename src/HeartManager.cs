@@ -19,7 +19,7 @@ public class HeartManager : MonoBehaviour
     }
 
     private float time;
-    private int d = -1;
+    private int direction = -1;
 
     void Start()
     {
@@ -32,22 +32,22 @@ public class HeartManager : MonoBehaviour
         {
             return;
         }
-        if (d == 1)
+        if (direction == 1)
         {
-            time += Time.deltaTime * d;
+            time += Time.deltaTime * direction;
         }
-        else if (d == -1)
+        else if (direction == -1)
         {
-            time += Time.deltaTime * d * 4.0f;
+            time += Time.deltaTime * direction * 4.0f;
         }
         if (time < 0)
         {
-            d = 1;
+            direction = 1;
             transform.localScale = Vector3.one * Scale;
         }
         else if (time > (1.0f / Frequency))
         {
-            d = -1;
+            direction = -1;
             transform.localScale = Vector3.one * 1f;
         }
     }

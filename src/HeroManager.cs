@@ -24,17 +24,17 @@ public class HeroManager:MonoBehaviour {
 
 			if(BA){
 				int level = GameContextModel.Instance.player_level;
-				LevelupModel levelMode = StaticDataManager.Instance.Levelup.Data.Where( e => e.level == level).First();
-				int hp = (int)(levelMode.hp * (1 + GameContextModel.Instance.skill_hp_limit));
+				LevelupModel levelModel = StaticDataManager.Instance.Levelup.Data.Where( e => e.level == level).First();
+				int hp = (int)(levelModel.hp * (1 + GameContextModel.Instance.skill_hp_limit));
 				BA.BaseData.Hp = BA.BaseData.HpLimit = hp;
 				BA.BaseData.dmg = 0;
 				BA.BaseData.dmg_range = 1;
 			}
 
 			if(HA){
-				GameObject goModel = Resources.Load (CharInfo.model_path, typeof(GameObject)) as GameObject;
-				GameObject modelGo = _Spawner.Spawn(goModel,Vector3.zero,Quaternion.identity);
-				modelGo.name = goModel.name;
+				GameObject modelPrefab = Resources.Load (CharInfo.model_path, typeof(GameObject)) as GameObject;
+				GameObject modelGo = _Spawner.Spawn(modelPrefab,Vector3.zero,Quaternion.identity);
+				modelGo.name = modelPrefab.name;
 				modelGo.transform.parent = this.gameObject.transform;
 				modelGo.transform.localPosition = new Vector3 (0, 0, 0);
 				modelGo.transform.localRotation = Quaternion.identity;

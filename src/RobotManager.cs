@@ -51,15 +51,15 @@ public class RobotManager : MonoBehaviour
         yield return null;
         Path.Split('#').ToList().ForEach(e =>
         {
-            string[] ee = e.Split('_');
-            int r_n = int.Parse(ee[0]);
-            string parent = ee[1];
-            var _set = MapGenerater.Instance.OnlyMapParts[r_n].FindChildFirstLevel("_Set");
-            PathPoints.Add(_set.FindChildFirstLevel(parent));
+            string[] fields = e.Split('_');
+            int partIndex = int.Parse(fields[0]);
+            string pointName = fields[1];
+            var _set = MapGenerater.Instance.OnlyMapParts[partIndex].FindChildFirstLevel("_Set");
+            PathPoints.Add(_set.FindChildFirstLevel(pointName));
         });
 
-        var EP = _Spawner.Spawn(EndPoint, PathPoints.Last().transform.position, Quaternion.identity);
-        EP.transform.SetPositionY(0.1f);
+        var endPointGo = _Spawner.Spawn(EndPoint, PathPoints.Last().transform.position, Quaternion.identity);
+        endPointGo.transform.SetPositionY(0.1f);
         StartCoroutine(MainUpdate());
     }
 
@@ -116,11 +116,11 @@ public class RobotManager : MonoBehaviour
             if (Target)
             {
                 transform.LookAt(Target.transform);
-                Vector3 nt = Target.transform.position;
-                Vector3 t = transform.position;
-                nt.y = 0;
-                t.y = 0;
-                if ((nt - t).magnitude < 1)
+                Vector3 targetPos = Target.transform.position;
+                Vector3 pos = transform.position;
+                targetPos.y = 0;
+                pos.y = 0;
+                if ((targetPos - pos).magnitude < 1)
                 {
                     if (Index + 1 < PathPoints.Count)
                         if (Target.transform.root != PathPoints[Index + 1].transform.root)//进门
@@ -148,14 +148,14 @@ public class RobotManager : MonoBehaviour
 
                             stopFoot = false;
 
-                            float t_1 = 0;
-                            Vector3 pos0 = transform.position;
+                            float progress = 0;
+                            Vector3 startPos = transform.position;
 
 
-                            while (t_1 < 1)
+                            while (progress < 1)
                             {
-                                t_1 += 0.01f;
-                                transform.position = Vector3.Lerp(pos0, PathPoints[Index + 1].transform.position, t_1);
+                                progress += 0.01f;
+                                transform.position = Vector3.Lerp(startPos, PathPoints[Index + 1].transform.position, progress);
                                 yield return null;
                             }
 
@@ -175,10 +175,10 @@ public class RobotManager : MonoBehaviour
                             Index++;
                             if (Index >= PathPoints.Count)
                             {
-                                while (t_1 < 1)
+                                while (progress < 1)
                                 {
-                                    t_1 += 0.01f;
-                                    transform.position = Vector3.Lerp(pos0, PathPoints.Last().transform.position, t_1);
+                                    progress += 0.01f;
+                                    transform.position = Vector3.Lerp(startPos, PathPoints.Last().transform.position, progress);
                                     yield return null;
                                 }
 
@@ -193,12 +193,12 @@ public class RobotManager : MonoBehaviour
                     Index++;
                     if (Index >= PathPoints.Count)
                     {
-                        float t_1 = 0;
-                        Vector3 pos0 = transform.position;
-                        while (t_1 < 1)
+                        float progress = 0;
+                        Vector3 startPos = transform.position;
+                        while (progress < 1)
                         {
-                            t_1 += 0.01f;
-                            transform.position = Vector3.Lerp(pos0, PathPoints.Last().transform.position, t_1);
+                            progress += 0.01f;
+                            transform.position = Vector3.Lerp(startPos, PathPoints.Last().transform.position, progress);
                             yield return null;
                         }
 

@@ -35,10 +35,10 @@ public class Throw : MonoBehaviour
         transform.position = bind_point.position;
         transform.rotation = castorBattleAgent.gameObject.transform.rotation;
 
-        GameObject effectPrefab = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
-        effectPrefab.transform.parent = transform;
-        effectPrefab.transform.localPosition = Vector3.zero;
-        effectPrefab.transform.localEulerAngles = Vector3.zero;
+        GameObject effect = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
+        effect.transform.parent = transform;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localEulerAngles = Vector3.zero;
 
         Speed = skill.skillModel.speed;
         MaxDistance = skill.skillModel.max_distance;
@@ -49,7 +49,7 @@ public class Throw : MonoBehaviour
         EffectLayers = (SkillEffectLayer)Enum.Parse(typeof(SkillEffectLayer), skill.skillModel.target_layer);
 
 
-        Effect = effectPrefab;
+        Effect = effect;
     }
 
     private float t;

@@ -93,10 +93,10 @@ public class TrashManager : MonoBehaviour
             ProgressGo.UISprite().fillAmount = Progress;
         // Dividing pixels by the screen size gives the 0 to 1 offset that UIAnchor uses: a head at
         // 960,540 on a 1920×1080 screen gives 0.5,0.5.
-        Vector3 vt = Camera.main.WorldToScreenPoint(Head.transform.position);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(Head.transform.position);
 
         if(ProgressBgGo)
-            ProgressBgGo.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(vt.x / Screen.width, vt.y / Screen.height);
+            ProgressBgGo.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height);
     }
     void OnSignal()
     {
@@ -106,31 +106,31 @@ public class TrashManager : MonoBehaviour
         }
         var dropItem = Spawn(this.GenItemInfo);
         dropItem.transform.parent = GameObject.Find("UIRoot/MonsterUI").transform;
-        var d = dropItem.AddComponent<DropItem>();
+        var drop = dropItem.AddComponent<DropItem>();
         // Targets the object tagged with the name of DPT, or the BoxPoint-tagged object when none
         // is found.
-        d.end = GameObject.FindGameObjectWithTag(DPT.ToString());
-        if (!d.end)
+        drop.end = GameObject.FindGameObjectWithTag(DPT.ToString());
+        if (!drop.end)
         {
-            d.end = GameObject.FindGameObjectWithTag(DropPointType.BoxPoint.ToString());
+            drop.end = GameObject.FindGameObjectWithTag(DropPointType.BoxPoint.ToString());
         }
-        d.dropPointType = DPT;
-        Vector3 vt = Camera.main.WorldToScreenPoint(transform.position);
-        dropItem.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(vt.x / Screen.width, vt.y / Screen.height);
+        drop.dropPointType = DPT;
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
+        dropItem.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height);
     }
 
     IEnumerator anim(GameObject lid)
     {
         float i = 0.0f;
-        Vector3 fromColor = lid.transform.eulerAngles;
-        Vector3 toColor = lid.transform.eulerAngles;
+        Vector3 fromAngles = lid.transform.eulerAngles;
+        Vector3 toAngles = lid.transform.eulerAngles;
         // Only x moves, toward 20 degrees, at 0.01 per frame, so the swing lasts about 100 frames
         // at any frame rate.
-        toColor.x = 20;
+        toAngles.x = 20;
         while (i <= 1.0f)
         {
             i += 0.01f;
-            lid.transform.eulerAngles = Vector3.Lerp(fromColor, toColor, i);
+            lid.transform.eulerAngles = Vector3.Lerp(fromAngles, toAngles, i);
             yield return null;
         }
     }
