@@ -200,7 +200,7 @@ public class AIContext : MonoBehaviour {
 	public string WeightedRandomBox(List<string> boxes, List<float> rates)
 	{
 		int total = 1;
-		float random = UnityEngine.Random.Range(0f, (float)total);
+		float random = UnityEngine.Random.Range(0f, total);
 		for (int i = 0; i < rates.Count; i++)
 		{
 			if (random < rates[i])
@@ -361,7 +361,7 @@ public class AIContext : MonoBehaviour {
 		count = candidates.Count;
 		while (n-- > 0)
 		{
-			int idx = (int)UnityEngine.Random.Range(0, count);
+			int idx = UnityEngine.Random.Range(0, count);
 			picks.Add(candidates[idx]);
 			candidates[idx] = candidates[count - 1];
 			count--;
@@ -682,8 +682,7 @@ public class AIContext : MonoBehaviour {
 
 		var point = part.FindChild(getSpwanId(sim.spawn_id));
 		var genCharInfo = new GenCharInfo();
-		var id = charInfoID;
-		genCharInfo.CharInfo = StaticDataManager.Instance.CharInfo.Data.Where(e => e.ID == id).First();
+		genCharInfo.CharInfo = StaticDataManager.Instance.CharInfo.Data.Where(e => e.ID == charInfoID).First();
 		genCharInfo.SpawnerPoint = point ? point.transform : null;
 		genCharInfo.MissionInfo = missionInfo;
 		genCharInfo.SpawnInfo = sim;

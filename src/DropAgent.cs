@@ -16,7 +16,7 @@ public class DropAgent : MonoBehaviour
     {
         if (itemInfo == null) return;
         if (string.IsNullOrEmpty(itemInfo.model) || itemInfo.model == "0") return;
-        GameObject go = _Spawner.Spawn(itemInfo.model, gameObject.transform.position,gameObject.transform.rotation);
+        _Spawner.Spawn(itemInfo.model, gameObject.transform.position,gameObject.transform.rotation);
     }
 
     public string WeightedRandom(List<RewardInfoModel> RewardInfos)

@@ -136,7 +136,6 @@ public class TrashManager : MonoBehaviour
     }
     GameObject Spawn(ItemInfoModel itemInfo)
     {
-        var go = _Spawner.Spawn(itemInfo.model, Vector3.zero, Quaternion.identity);
-        return go;
+        return _Spawner.Spawn(itemInfo.model, Vector3.zero, Quaternion.identity);
     }
 }
