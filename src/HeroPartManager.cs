@@ -4,7 +4,7 @@ public class HeroPartManager : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		if ((int)AIContext.Instance.runLevel == 0) {
+		if (AIContext.Instance.runLevel == RunLevel.High) {
 			GameObject goGunlight = _Spawner.Spawn("Item/Gunlight");
 			goGunlight.transform.parent = this.gameObject.FindChild("AtkPoint1").transform;
 			goGunlight.transform.localPosition = new Vector3 (0, 0, -3.4f);
