@@ -29,8 +29,8 @@ public class AIForB2 : SimpleCoBehaviorTree
 		shadow.transform.eulerAngles = Vector3.zero;
 		shadow.Hide();
 
-		Vector2 v2 = Random.insideUnitCircle * MM.EnemyRes.stopping_distance;
-		randomOffset = new Vector3(v2.x, 0, v2.y);
+		Vector2 randomPoint = Random.insideUnitCircle * MM.EnemyRes.stopping_distance;
+		randomOffset = new Vector3(randomPoint.x, 0, randomPoint.y);
 
 		IsWander = MM.IsWander;
 		target = AIContext.Instance.Hero.gameObject.transform;
@@ -112,8 +112,8 @@ public class AIForB2 : SimpleCoBehaviorTree
 		{
 			++i;
             
-			Vector2 v2 = Random.insideUnitCircle * MM.EnemyRes.stopping_distance;
-			randomOffset = new Vector3(v2.x,0,v2.y);
+			Vector2 randomPoint = Random.insideUnitCircle * MM.EnemyRes.stopping_distance;
+			randomOffset = new Vector3(randomPoint.x,0,randomPoint.y);
 			yield return null;
 		}
         

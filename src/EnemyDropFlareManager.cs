@@ -6,7 +6,7 @@ public class EnemyDropFlareManager : MonoBehaviour
 
 	public GameObject FlarePrefab;
 
-	private Vector2 screenPos2;
+	private Vector2 relativeOffset;
 	private void OnSignal()
 	{
 	    int flareCount = UnityEngine.Random.Range(1, 5);
@@ -16,11 +16,11 @@ public class EnemyDropFlareManager : MonoBehaviour
 		    GameObject flare = _Spawner.Spawn(FlarePrefab, Vector3.zero, Quaternion.identity);
 		    flare.transform.parent = GameObject.Find("UIRoot/MonsterUI").transform;
 
-		    Vector3 screenPos3 = Camera.main.WorldToScreenPoint (gameObject.transform.position);
-		    screenPos2 = new Vector2(screenPos3.x / Screen.width, screenPos3.y / Screen.height);
+		    Vector3 screenPoint = Camera.main.WorldToScreenPoint (gameObject.transform.position);
+		    relativeOffset = new Vector2(screenPoint.x / Screen.width, screenPoint.y / Screen.height);
 
 		    EnemyFlare ef = EnemyFlare.Attach(flare);
-		    ef.StartScreenPos = screenPos2;
+		    ef.StartScreenPos = relativeOffset;
 
 		    flare.UISprite().spriteName = UnityEngine.Random.value > 0.5f ? "flyflare01" : "flyflare02";
 	    }
