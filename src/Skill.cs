@@ -42,8 +42,8 @@ public class Skill
             {
                 go = new GameObject();
                 go.name = "Skill_Bullet2";
-                Bullet2 bl2 = go.AddComponent<Bullet2>();
-                bl2.Init(skill, castorBattleAgent);
+                Bullet2 bullet2 = go.AddComponent<Bullet2>();
+                bullet2.Init(skill, castorBattleAgent);
             }
             else
             {
@@ -61,8 +61,8 @@ public class Skill
             {
                 go = new GameObject();
                 go.name = "Skill_Bullet3";
-                Bullet3 bl2 = go.AddComponent<Bullet3>();
-                bl2.Init(skill, castorBattleAgent);
+                Bullet3 bullet3 = go.AddComponent<Bullet3>();
+                bullet3.Init(skill, castorBattleAgent);
             }
             else
             {
@@ -84,8 +84,8 @@ public class Skill
         {
             GameObject go = new GameObject();
             go.name = "Skill_AutoMachineGunTower";
-            AutoMachineGunTower atm = go.AddComponent<AutoMachineGunTower>();
-            atm.Init(skill, castorBattleAgent);
+            AutoMachineGunTower tower = go.AddComponent<AutoMachineGunTower>();
+            tower.Init(skill, castorBattleAgent);
             return go;
         }
         #endregion
@@ -122,8 +122,8 @@ public class Skill
             {
                 go = new GameObject();
                 go.name = "Skill_Gatlinggears";
-                Gatlinggears ca = go.AddComponent<Gatlinggears>();
-                ca.Init(skill, castorBattleAgent);
+                Gatlinggears gatling = go.AddComponent<Gatlinggears>();
+                gatling.Init(skill, castorBattleAgent);
             }
             else
             {
@@ -140,8 +140,8 @@ public class Skill
             {
                 go = new GameObject();
                 go.name = "Skill_Shotgun";
-                Shotgun ca = go.AddComponent<Shotgun>();
-                ca.Init(skill, castorBattleAgent);
+                Shotgun shotgun = go.AddComponent<Shotgun>();
+                shotgun.Init(skill, castorBattleAgent);
             }
             else
             {
@@ -205,8 +205,8 @@ public class Skill
         {
             GameObject go = new GameObject();
             go.name = "Skill_Throw";
-            Throw Bomb = go.AddComponent<Throw>();
-            Bomb.Init(skill, castorBattleAgent);
+            Throw thrower = go.AddComponent<Throw>();
+            thrower.Init(skill, castorBattleAgent);
             return go;
         }
         #endregion
