@@ -19,14 +19,14 @@ public class Gatlinggears : MonoBehaviour
 
         CastorBattleAgent = castorBattleAgent;
 
-        Skill _s = new Skill(skill.skillModel.Child_Skill_ID, skill.weaponModel.ID, SkillCastorType.Weapon);
+        Skill childSkill = new Skill(skill.skillModel.Child_Skill_ID, skill.weaponModel.ID, SkillCastorType.Weapon);
 
         for (int i = -bullets / 2; i < bullets / 2 + 1; i++)
         {
-            Vector3 ea = UnityEngine.Random.insideUnitSphere * 3 + bind_point.eulerAngles;       
-            GameObject _skill_GO = Skill._Emit(_s, castorBattleAgent);
-            _skill_GO.transform.eulerAngles = ea;
-            _skill_GO.transform.position += _skill_GO.transform.forward * UnityEngine.Random.value;
+            Vector3 spreadAngles = UnityEngine.Random.insideUnitSphere * 3 + bind_point.eulerAngles;       
+            GameObject bullet = Skill._Emit(childSkill, castorBattleAgent);
+            bullet.transform.eulerAngles = spreadAngles;
+            bullet.transform.position += bullet.transform.forward * UnityEngine.Random.value;
         }
 
         Skill.Recovery("Gatlinggears", gameObject);

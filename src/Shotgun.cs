@@ -21,16 +21,16 @@ public class Shotgun : MonoBehaviour
 
         SkillModel model = StaticDataManager.Instance.Skill.Data.Where(e => e.ID == skill.skillModel.Child_Skill_ID).First();
 
-        Skill _s = new Skill(skill.skillModel.Child_Skill_ID, skill.weaponModel.ID, SkillCastorType.Weapon);
+        Skill childSkill = new Skill(skill.skillModel.Child_Skill_ID, skill.weaponModel.ID, SkillCastorType.Weapon);
 
        
 
         for (int i = -bullets / 2; i < bullets / 2 + 1; i++)
         {
-            Vector3 ea = UnityEngine.Random.insideUnitSphere * 20 + bind_point.eulerAngles;
-            GameObject _skill_GO = Skill._Emit(_s, castorBattleAgent);  
-            _skill_GO.transform.eulerAngles = ea;
-            _skill_GO.transform.position += UnityEngine.Random.insideUnitSphere * 0.1f;
+            Vector3 spreadAngles = UnityEngine.Random.insideUnitSphere * 20 + bind_point.eulerAngles;
+            GameObject bullet = Skill._Emit(childSkill, castorBattleAgent);  
+            bullet.transform.eulerAngles = spreadAngles;
+            bullet.transform.position += UnityEngine.Random.insideUnitSphere * 0.1f;
         }
 
         Skill.Recovery("Shotgun", gameObject);
