@@ -10,10 +10,10 @@ public class Bullet2 : MonoBehaviour
     public GameObject Effect;//发射物
 
     private float distance;//距离计时器
-    private float testDistance;//测试距离
+    private float castDistance;//测试距离
     private BaseSkillAOE skillAOE;
     private Transform initTransform;//初始点
-    private ImpactModel im;
+    private ImpactModel impactModel;
     private RaycastHit hitInfo;
 
     private bool isFirstFrame = false;
@@ -25,7 +25,7 @@ public class Bullet2 : MonoBehaviour
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
         this.skill = skill;
-        im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+        impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
 
         destroyedNextFrame = false;
         var castorBindPoint = typeof(BattleAgent).GetField(skill.skillModel.castor_bind_point).GetValue(castorBattleAgent) as Transform;
@@ -41,7 +41,7 @@ public class Bullet2 : MonoBehaviour
 
         Speed = 1;
         distance = InfoModelHelper.GetWeaponCurrentLevelDistance(skill.weaponModel);
-        testDistance = distance + 2.5f;
+        castDistance = distance + 2.5f;
         CastorBattleAgent = castorBattleAgent;
         EffectLayers = GameInfo.GetSkillEffectLayer(skill.skillModel.target_layer);
         Effect = effect;
@@ -65,10 +65,10 @@ public class Bullet2 : MonoBehaviour
         return Color.white;
     }
 
-    private void Test()
+    private void CastForHit()
     {
         Physics.CapsuleCast(transform.position - transform.forward, transform.position - transform.forward, 1.1f,
-                transform.forward, out hitInfo, testDistance, (int)EffectLayers);
+                transform.forward, out hitInfo, castDistance, (int)EffectLayers);
         if (hitInfo.transform)
         {
             distance = (transform.position - hitInfo.transform.position).magnitude - 2.5f;
@@ -80,7 +80,7 @@ public class Bullet2 : MonoBehaviour
         if (Time.timeScale == 0) return;
         if (isFirstFrame)
         {
-            Test();
+            CastForHit();
             isFirstFrame = false;
         }
         if (destroyedNextFrame)
@@ -137,10 +137,10 @@ public class Bullet2 : MonoBehaviour
     }
 
     //将卡片buff传递到敌人身上
-    private void findBattleAgents(Transform t)
+    private void findBattleAgents(Transform target)
     {
-        BattleAgent battleAgent = t.GetComponent<BattleAgent>();
-        Impact impact = new Impact(im, skill);
+        BattleAgent battleAgent = target.GetComponent<BattleAgent>();
+        Impact impact = new Impact(impactModel, skill);
         impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
 
 
@@ -149,13 +149,13 @@ public class Bullet2 : MonoBehaviour
     }
 
     //打击特效
-    private void makeEffects(Transform t)
+    private void makeEffects(Transform target)
     {
         if (AIContext.Instance.runLevel == RunLevel.Low) return;
         if (UnityEngine.Random.value < 0.6) return;
 
-        var ai = t.GetComponent<BattleAgent>();
-        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(ai) as Transform;
+        var targetAgent = target.GetComponent<BattleAgent>();
+        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(targetAgent) as Transform;
 
         string effectIDs = skill.skillModel.Target_Effect_ID;
         List<string> ids = StringHelper.GetSplitList(effectIDs, ",");

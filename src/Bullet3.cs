@@ -10,10 +10,10 @@ public class Bullet3 : MonoBehaviour
     public GameObject Effect;//发射物
 
     private float distance;//距离计时器
-    private float testDistance;//测试距离
+    private float castDistance;//测试距离
     private BaseSkillAOE skillAOE;
     private Transform initTransform;//初始点
-    private ImpactModel im;
+    private ImpactModel impactModel;
     private RaycastHit[] hits;
 
     private bool isFirstFrame = false;
@@ -26,7 +26,7 @@ public class Bullet3 : MonoBehaviour
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
         this.skill = skill;
-        im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+        impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
 
         destroyedNextFrame = false;
         var castorBindPoint = typeof(BattleAgent).GetField(skill.skillModel.castor_bind_point).GetValue(castorBattleAgent) as Transform;
@@ -41,18 +41,18 @@ public class Bullet3 : MonoBehaviour
 
         Speed = 1;
         distance = InfoModelHelper.GetWeaponCurrentLevelDistance(skill.weaponModel);
-        testDistance = distance + 2.5f;
+        castDistance = distance + 2.5f;
         CastorBattleAgent = castorBattleAgent;
         EffectLayers = GameInfo.GetSkillEffectLayer(skill.skillModel.target_layer);
         Effect = effect;
         isFirstFrame = true;
     }
 
-    private void Test()
+    private void CastForHit()
     {
         hits = Physics.CapsuleCastAll(transform.position - transform.forward, transform.position - transform.forward, 1.1f,
                 transform.forward,
-                testDistance, (int)EffectLayers);
+                castDistance, (int)EffectLayers);
     }
 
     void Update()
@@ -60,7 +60,7 @@ public class Bullet3 : MonoBehaviour
         if (Time.timeScale == 0) return;
         if (isFirstFrame)
         {
-            Test();
+            CastForHit();
             isFirstFrame = false;
         }
 
@@ -120,10 +120,10 @@ public class Bullet3 : MonoBehaviour
         }
     }
 
-    private void findBattleAgents(Transform t)
+    private void findBattleAgents(Transform target)
     {
-        BattleAgent battleAgent = t.GetComponent<BattleAgent>();
-        Impact impact = new Impact(im, skill);
+        BattleAgent battleAgent = target.GetComponent<BattleAgent>();
+        Impact impact = new Impact(impactModel, skill);
         impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
 
         battleAgent.AttackedForward = AIContext.Instance.Hero.transform.forward;
@@ -133,8 +133,8 @@ public class Bullet3 : MonoBehaviour
         if (AIContext.Instance.runLevel == RunLevel.Low) return;
         if (UnityEngine.Random.value < 0.6) return;
         
-        var ai = t.GetComponent<BattleAgent>();
-        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(ai) as Transform;
+        var targetAgent = target.GetComponent<BattleAgent>();
+        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(targetAgent) as Transform;
 
         string effectIDs = skill.skillModel.Target_Effect_ID;
         List<string> ids = StringHelper.GetSplitList(effectIDs, ",");

@@ -13,10 +13,10 @@ public class Bullet4 : MonoBehaviour
     public BattleAgent CastorBattleAgent;//释放著
     public GameObject Effect;//发射物
 
-    private float testDistance;//测试距离
+    private float castDistance;//测试距离
     private BaseSkillAOE skillAOE;
     private Transform initTransform;
-    private ImpactModel im;
+    private ImpactModel impactModel;
     private RaycastHit hitInfo;
     public Skill skill;
     
@@ -51,7 +51,7 @@ public class Bullet4 : MonoBehaviour
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
         this.skill = skill;
-        im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+        impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
 
         var castorBindPoint = typeof(BattleAgent).GetField(skill.skillModel.castor_bind_point).GetValue(castorBattleAgent) as Transform;
         initTransform = castorBindPoint;
@@ -63,7 +63,7 @@ public class Bullet4 : MonoBehaviour
         effect.transform.localPosition = Vector3.zero;
         effect.transform.localRotation = Quaternion.identity;
 
-        testDistance = InfoModelHelper.GetWeaponCurrentLevelDistance(skill.weaponModel) + 2.5f;
+        castDistance = InfoModelHelper.GetWeaponCurrentLevelDistance(skill.weaponModel) + 2.5f;
         CastorBattleAgent = castorBattleAgent;
         EffectLayers = GameInfo.GetSkillEffectLayer(skill.skillModel.target_layer);
         Effect = effect;
@@ -74,12 +74,12 @@ public class Bullet4 : MonoBehaviour
         transform.parent = initTransform;
     }
 
-    private void Test()
+    private void CastForHit()
     {
         Physics.CapsuleCast(transform.position - transform.forward, transform.position - transform.forward, 1.1f,
                 transform.forward,
                 out hitInfo,
-                testDistance, (int)EffectLayers);
+                castDistance, (int)EffectLayers);
     }
 
     void Update()
@@ -88,7 +88,7 @@ public class Bullet4 : MonoBehaviour
 
         if (scan)
         {
-            Test();
+            CastForHit();
             if (hitInfo.transform)
             {
                 if ((1 << hitInfo.transform.gameObject.layer) == (int)SkillEffectLayer.EnemyLayer)
@@ -127,10 +127,10 @@ public class Bullet4 : MonoBehaviour
         }
     }
     
-    private void findBattleAgents(Transform t)
+    private void findBattleAgents(Transform target)
     {
-        BattleAgent battleAgent = t.GetComponent<BattleAgent>();
-        Impact impact = new Impact(im, skill);
+        BattleAgent battleAgent = target.GetComponent<BattleAgent>();
+        Impact impact = new Impact(impactModel, skill);
         impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
 
         battleAgent.AttackedForward = AIContext.Instance.Hero.transform.forward;
@@ -141,8 +141,8 @@ public class Bullet4 : MonoBehaviour
         if (AIContext.Instance.runLevel == RunLevel.Low) return;
         if (UnityEngine.Random.value < 0.6)return;
         
-        var ai = t.GetComponent<BattleAgent>();
-        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(ai) as Transform;
+        var targetAgent = target.GetComponent<BattleAgent>();
+        var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(targetAgent) as Transform;
 
         string effectIDs = skill.skillModel.Target_Effect_ID;
         List<string> ids = StringHelper.GetSplitList(effectIDs, ",");

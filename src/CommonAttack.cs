@@ -13,7 +13,7 @@ public class CommonAttack : MonoBehaviour
     private SphereSkillAOE skillAOE;
     private Transform initTransform;//初始点
     private Animation anim;
-    private ImpactModel im;
+    private ImpactModel impactModel;
     public float Speed = 1;
 
     private bool started = false;
@@ -21,7 +21,7 @@ public class CommonAttack : MonoBehaviour
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
         this.skill = skill;
-        im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+        impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
 
         var castorBindPoint = typeof(BattleAgent).GetField(skill.skillModel.castor_bind_point).GetValue(castorBattleAgent) as Transform;
         initTransform = castorBindPoint;
@@ -53,7 +53,7 @@ public class CommonAttack : MonoBehaviour
         {
             BattleAgent battleAgent = battleAgents[i];
 
-            Impact impact = new Impact(im, skill);
+            Impact impact = new Impact(impactModel, skill);
             impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
         }
     }

@@ -100,8 +100,8 @@ public class FireGun : MonoBehaviour
                 //激光击中特效 先判断原来的对象上是有已经有了
                 if (AIContext.Instance.runLevel == RunLevel.High)
                 {
-                    var ai = battleAgent.GetComponent<BattleAgent>();
-                    var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(ai) as Transform;
+                    var targetAgent = battleAgent.GetComponent<BattleAgent>();
+                    var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(targetAgent) as Transform;
 
                     if (battleAgent.gameObject.GetCachedComponent<EnemyEffectManager>() && battleAgent.gameObject.GetCachedComponent<EnemyEffectManager>().GetEffectCount() == 0)
                     {
@@ -114,8 +114,8 @@ public class FireGun : MonoBehaviour
                     }
                 }
 
-                var im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
-                Impact impact = new Impact(im, skill);
+                var impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+                Impact impact = new Impact(impactModel, skill);
                 impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
             }
         }

@@ -152,20 +152,20 @@ public class FireGun2 : MonoBehaviour
             {
                 if (AIContext.Instance.runLevel == RunLevel.High)
                 {
-                    var ai = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(battleAgent) as Transform;
+                    var bindPoint = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(battleAgent) as Transform;
                     //判断场景中对象上是否存在当前激光特效
-                    if (ai.gameObject.transform.childCount < 1)
+                    if (bindPoint.gameObject.transform.childCount < 1)
                     {
                         GameObject effect = _Spawner.Spawn(skill.skillModel.Target_Effect_ID, Vector3.zero, Quaternion.identity);
-                        effect.transform.parent = ai;
+                        effect.transform.parent = bindPoint;
                         effect.transform.localPosition = Vector3.zero;
                         effect.transform.localRotation = Quaternion.identity;
                     }
                 }
 
-                var im = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
+                var impactModel = StaticDataManager.Instance.Impact.Data.Where(x => x.ID == skill.skillModel.Impact_ID).First();
 
-                Impact impact = new Impact(im, skill);
+                Impact impact = new Impact(impactModel, skill);
                 impact.Install(battleAgent, CastorBattleAgent.BaseData.Clone());
             }
         }
