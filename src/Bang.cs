@@ -47,11 +47,11 @@ public class Bang : MonoBehaviour
     public const float detonatedTimeLimit = 2f;
     float detonatedTime = detonatedTimeLimit;
     Color initColor = new Color(169f / 255.0f, 169f / 255.0f, 169f / 255.0f);
-    Color color2 = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
+    Color warnColor = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
     // Update is called once per frame
     float t;
-    float tt;
-    int d = 1;
+    float warnBlend;
+    int blendDirection = 1;
     void Update()
     {
         if (destroyedNextFrame)
@@ -66,16 +66,16 @@ public class Bang : MonoBehaviour
             detonate = true;
         }
 
-        if (tt > 1)
+        if (warnBlend > 1)
         {
-            d = -1;
+            blendDirection = -1;
         }
-        else if (tt < 0)
+        else if (warnBlend < 0)
         {
-            d = 1;
+            blendDirection = 1;
         }
-        tt += d * 0.1f;
-        tips.color = Color.Lerp(initColor, color2, tt);
+        warnBlend += blendDirection * 0.1f;
+        tips.color = Color.Lerp(initColor, warnColor, warnBlend);
         if (detonate)
         {
             SoundManager.Instance.PlayOneShot(SoundManager.Instance.fx_explode2);

@@ -53,12 +53,12 @@ public class Bear : MonoBehaviour
     static float detonatedTimeLimit = 2f;
     float detonatedTime = detonatedTimeLimit;
     Color initColor = new Color(169f / 255.0f, 169f / 255.0f, 169f / 255.0f);
-    Color color1 = new Color(51f / 255.0f, 211f / 255.0f, 43f / 255.0f);
-    Color color2 = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
+    Color idleColor = new Color(51f / 255.0f, 211f / 255.0f, 43f / 255.0f);
+    Color warnColor = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
     // Update is called once per frame
-    float t;
-    float tt;
-    int d = 1;
+    float idleBlend;
+    float warnBlend;
+    int blendDirection = 1;
     void Update()
     {
         if (destroyedNextFrame)
@@ -77,34 +77,34 @@ public class Bear : MonoBehaviour
                 this.detonate = true;
             }
 
-            if (tt > 1)
+            if (warnBlend > 1)
             {
-                d = -1;
+                blendDirection = -1;
             }
-            else if (tt < 0)
+            else if (warnBlend < 0)
             {
-                d = 1;
+                blendDirection = 1;
             }
-            tt += d * 0.1f;
-            this.tips.color = Color.Lerp(this.initColor, this.color2, tt);
+            warnBlend += blendDirection * 0.1f;
+            this.tips.color = Color.Lerp(this.initColor, this.warnColor, warnBlend);
         }
         else
         {
             if (AIContext.Instance.GetClosedEnemyDistnace(this.gameObject) < this.MaxDistance)
             {
                 this.isStartDetonate = true;
-                d = 1;
+                blendDirection = 1;
             }
-            if (t > 1)
+            if (idleBlend > 1)
             {
-                d = -1;
+                blendDirection = -1;
             }
-            else if (t < 0)
+            else if (idleBlend < 0)
             {
-                d = 1;
+                blendDirection = 1;
             }
-            t += d * 0.05f;
-            this.tips.color = this.color1;
+            idleBlend += blendDirection * 0.05f;
+            this.tips.color = this.idleColor;
         }
         
         if (this.detonate)

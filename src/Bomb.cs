@@ -16,9 +16,9 @@ public class Bomb : MonoBehaviour
     public Skill skill;
     bool destroyedNextFrame;
     float t;
-    float tt;
+    float warnBlend;
     Color initColor = new Color(169f / 255.0f, 169f / 255.0f, 169f / 255.0f);
-    Color color2 = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
+    Color warnColor = new Color(234f / 255.0f, 5f / 255.0f, 5f / 255.0f);
 
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
@@ -38,7 +38,7 @@ public class Bomb : MonoBehaviour
     }
     public const float detonatedTimeLimit = 0.5f;
     float detonatedTime = detonatedTimeLimit;
-    int d = 1;
+    int blendDirection = 1;
     void Update()
     {
         if (destroyedNextFrame)
@@ -52,19 +52,19 @@ public class Bomb : MonoBehaviour
             detonate = true;
         }
 
-        if (tt > 1)
+        if (warnBlend > 1)
         {
-            d = -1;
+            blendDirection = -1;
         }
-        else if (tt < 0)
+        else if (warnBlend < 0)
         {
-            d = 1;
+            blendDirection = 1;
         }
-        tt += d * 0.25f;
+        warnBlend += blendDirection * 0.25f;
         if(this.CastorBattleAgent)
         {
-            this.CastorBattleAgent.gameObject.GetCachedComponent<ChangeColor>().SetMainColor(Color.Lerp(initColor, color2, tt));
-            this.CastorBattleAgent.gameObject.transform.localScale = new Vector3(tt / 3.0f + 1, 1, tt / 3.0f + 1);
+            this.CastorBattleAgent.gameObject.GetCachedComponent<ChangeColor>().SetMainColor(Color.Lerp(initColor, warnColor, warnBlend));
+            this.CastorBattleAgent.gameObject.transform.localScale = new Vector3(warnBlend / 3.0f + 1, 1, warnBlend / 3.0f + 1);
         }
         if (detonate)
         {

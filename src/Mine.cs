@@ -88,15 +88,15 @@ public class Mine : MonoBehaviour
 
     Color initColor = new Color(0.6627451F, 0.6627451F, 0.6627451F,1.0f);
 
-    Color color1 = new Color(0.2F,0.827451F,0.16862746F,1.0f);
-    Color color2 = new Color(0.91764706F, 0.019607844F, 0.019607844F, 1.0f);
+    Color idleColor = new Color(0.2F,0.827451F,0.16862746F,1.0f);
+    Color warnColor = new Color(0.91764706F, 0.019607844F, 0.019607844F, 1.0f);
 
 
     float detonatedTime = Mine.detonatedTimeLimit;
 
-    int d = 1;
-    float t;
-    float tt;
+    int blendDirection = 1;
+    float idleBlend;
+    float warnBlend;
 
     void Update()
     {
@@ -116,34 +116,34 @@ public class Mine : MonoBehaviour
                 detonate = true;
             }
           
-            if (tt > 1)
-                d = -1;
-            else if (tt < 0)
-                d = 1;
+            if (warnBlend > 1)
+                blendDirection = -1;
+            else if (warnBlend < 0)
+                blendDirection = 1;
 
-            tt += d * 0.1f;
+            warnBlend += blendDirection * 0.1f;
 
-            top.color = Color.Lerp(initColor, color2, tt);
-            tips.color = Color.Lerp(initColor, color2, tt);
+            top.color = Color.Lerp(initColor, warnColor, warnBlend);
+            tips.color = Color.Lerp(initColor, warnColor, warnBlend);
         }
         else
         {
             if (AIContext.Instance.GetClosedEnemyDistnace(gameObject) < MaxDistance)
             {
                 isStartDetonate = true;
-                d = 1;
+                blendDirection = 1;
             }
 
   
-            if (t > 1)
-                d = -1;
-            else if (t < 0)
-                d = 1;
+            if (idleBlend > 1)
+                blendDirection = -1;
+            else if (idleBlend < 0)
+                blendDirection = 1;
 
-            t += d* 0.05f;
+            idleBlend += blendDirection* 0.05f;
 
-            top.color = Color.Lerp(initColor, color1, t);
-            tips.color = color1;
+            top.color = Color.Lerp(initColor, idleColor, idleBlend);
+            tips.color = idleColor;
         }
 
         if (detonate)
