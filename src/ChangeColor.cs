@@ -11,8 +11,8 @@ public class ChangeColor : MonoBehaviour
 	public bool IsShow;
 
 
-	float timeSum1;
-	float timeSum2;
+	float toTargetTimeLeft;
+	float backTimeLeft;
 	public void Start()    //初始化
 	{
 		if(gameObject) //找到人物模型并赋值给 skinnedMeshRender
@@ -22,8 +22,8 @@ public class ChangeColor : MonoBehaviour
 			{
 				smr.material.SetColor("_CoverColor", Color.black);
 				initColor = smr.material.GetColor("_CoverColor");
-				timeSum1 = TimeLimit;
-				timeSum2 = TimeLimit;
+				toTargetTimeLeft = TimeLimit;
+				backTimeLeft = TimeLimit;
 			}		
 		}		
 	}
@@ -41,27 +41,27 @@ public class ChangeColor : MonoBehaviour
 		{
 
 
-			if(timeSum1 > 0)      //先慢慢变为目标颜色
+			if(toTargetTimeLeft > 0)      //先慢慢变为目标颜色
 			{
-				timeSum1 -= Time.deltaTime;
+				toTargetTimeLeft -= Time.deltaTime;
 
 		
 				if(smr && smr.material)
 				{
-					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, 1 - timeSum1/TimeLimit));
+					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, 1 - toTargetTimeLeft/TimeLimit));
 				}
 			}
 			else                 //再慢慢变回初始颜色
 			{
-				timeSum2 -= Time.deltaTime;
+				backTimeLeft -= Time.deltaTime;
 						
 			
 				if(smr && smr.material)
 				{
-					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, timeSum2/TimeLimit));
+					smr.material.SetColor("_CoverColor", Color.Lerp(initColor, TargetColor, backTimeLeft/TimeLimit));
 				}
 
-				if(timeSum2 < 0)
+				if(backTimeLeft < 0)
 				{
 					IsShow = false;
 				}
@@ -69,7 +69,7 @@ public class ChangeColor : MonoBehaviour
 		}
 		else
 		{
-			timeSum1 = timeSum2 = TimeLimit;
+			toTargetTimeLeft = backTimeLeft = TimeLimit;
 		}
 	}
 
