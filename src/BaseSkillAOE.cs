@@ -16,11 +16,9 @@ public class LineSkillAOE : BaseSkillAOE
 {
     public override List<BattleAgent> GetBattleAgents(Transform initTransform)
     {
-        List<BattleAgent> raycastHits = 
+        return
             Physics.CapsuleCastAll(
             transform.position-transform.forward*2 - Vector3.up, transform.position - transform.forward * 2 + Vector3.up,5,transform.forward, RaycastDistance,(int)EffectLayers).Select(e=>e.transform.gameObject.GetCachedComponent<BattleAgent>()).ToList();
-        
-        return raycastHits;
     }
 }
 
@@ -33,7 +31,7 @@ public class PointSkillAOE:BaseSkillAOE
             Physics.RaycastAll(transform.position - transform.forward*2, transform.forward, RaycastDistance, (int)EffectLayers).Select(e=>e.transform.gameObject.GetCachedComponent<BattleAgent>()).ToList();
 
         float min = float.MaxValue;
-        BattleAgent  transform1 = null;
+        BattleAgent  closest = null;
         for (int i = 0; i < raycastHits.Count; i++)
         {
             if(!raycastHits[i])
@@ -42,15 +40,15 @@ public class PointSkillAOE:BaseSkillAOE
             if ((raycastHits[i].transform.position - initTransform.position).magnitude < min)
             {
                 min = (raycastHits[i].transform.position - initTransform.position).magnitude;
-                transform1 = raycastHits[i];
+                closest = raycastHits[i];
             }
         }
 
-        if (transform1)
+        if (closest)
         {
             return new List<BattleAgent>
             {
-                transform1
+                closest
             };
         }
 
@@ -75,22 +73,21 @@ public class SectorSkillAOE : BaseSkillAOE
     public override List<BattleAgent> GetBattleAgents(Transform initTransform)
     {
 
-        var ha = Physics.OverlapSphere(initTransform.position, Radius,(int)EffectLayers);
-        return ha.Where(e =>
+        var colliders = Physics.OverlapSphere(initTransform.position, Radius,(int)EffectLayers);
+        return colliders.Where(e =>
         {
-            Vector3 e1 = e.transform.position - initTransform.position;
-            e1.y = 0;
-            Vector3 fo = initTransform.forward;
-            fo.y = 0;
-            return angle360(e1,fo) < Semiangle;
+            Vector3 toTarget = e.transform.position - initTransform.position;
+            toTarget.y = 0;
+            Vector3 forward = initTransform.forward;
+            forward.y = 0;
+            return angleBetween(toTarget,forward) < Semiangle;
 
         }).Select(e => e.transform.gameObject.GetCachedComponent<BattleAgent>()).ToList();
     }
 
-    float angle360(Vector3 from, Vector3 to)
+    float angleBetween(Vector3 from, Vector3 to)
     {
-        float angle = Vector3.Angle(from, to);
-        return angle;
+        return Vector3.Angle(from, to);
     }
 }
 
@@ -99,7 +96,7 @@ public class SphereSkillAOE : BaseSkillAOE
     public float Radius = 10;
     public override List<BattleAgent> GetBattleAgents(Transform initTransform)
     {
-        var ha = Physics.OverlapSphere(transform.position, Radius,(int)EffectLayers);
-        return ha.Select(e => e.gameObject.GetCachedComponent<BattleAgent>()).ToList();
+        var colliders = Physics.OverlapSphere(transform.position, Radius,(int)EffectLayers);
+        return colliders.Select(e => e.gameObject.GetCachedComponent<BattleAgent>()).ToList();
     }
 }
