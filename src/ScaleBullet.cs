@@ -117,7 +117,7 @@ public class ScaleBullet : MonoBehaviour
         
         if(hit.transform)
         {
-            if ((1 << hit.transform.gameObject.layer) == 512)
+            if ((1 << hit.transform.gameObject.layer) == (int)SkillEffectLayer.EnemyLayer)
             {
                 float scale = hit.distance;
                 if (hit.distance - Speed * deltaTime > 0)
@@ -133,7 +133,7 @@ public class ScaleBullet : MonoBehaviour
                 hitEffect.transform.position = hit.point + new Vector3(UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f));
                 hitEffect.transform.rotation = Quaternion.identity; 
             }
-            else if((1 << hit.transform.gameObject.layer) == 32768)
+            else if((1 << hit.transform.gameObject.layer) == (int)SkillEffectLayer.BarrierLayer)
             {
                 float scale = hit.distance;
                 if (hit.distance - Speed * deltaTime > 0)
@@ -180,7 +180,7 @@ public class ScaleBullet : MonoBehaviour
         transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, distance);
         if (hit.transform)
         {
-            if ((1 << hit.transform.gameObject.layer) == 512)
+            if ((1 << hit.transform.gameObject.layer) == (int)SkillEffectLayer.EnemyLayer)
             {
                 float scale = hit.distance;
                 if (hit.distance - Speed * 0.01f > 0)
@@ -192,7 +192,7 @@ public class ScaleBullet : MonoBehaviour
                 findBattleAgents();
                 destroyedNextFrame = true;
             }
-            else if((1 << hit.transform.gameObject.layer) == 32768)
+            else if((1 << hit.transform.gameObject.layer) == (int)SkillEffectLayer.BarrierLayer)
             {
                 float scale = hit.distance;
                 if (hit.distance - Speed * 0.01f > 0)
