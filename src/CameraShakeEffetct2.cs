@@ -14,8 +14,7 @@ public class CameraShakeEffetct2 : MainCameraHandler
     {
         if (shake > 0)
         {
-            var value = acsa.Evaluate(shake);
-            var pos = Vector3.right * value *shakeAmount;
+            var pos = Vector3.right * acsa.Evaluate(shake) *shakeAmount;
             shake -= Time.deltaTime;
             return pos;
         }

@@ -48,7 +48,7 @@ public class FireTrap : MonoBehaviour
     IEnumerator Start()
     {
         skillAOE = gameObject.AddComponent<SphereSkillAOE>();
-        ((SphereSkillAOE)skillAOE).Radius = MaxDistance;
+        skillAOE.Radius = MaxDistance;
         skillAOE.EffectLayers = EffectLayers;
 
 

@@ -231,7 +231,7 @@ public class ScaleBullet : MonoBehaviour
         {
             Transform bind_point = typeof(BattleAgent).GetField(skill.skillModel.target_bind_point).GetValue(e) as Transform;
 
-            if (((Transform)bind_point).gameObject.transform.childCount < 4)
+            if (bind_point.gameObject.transform.childCount < 4)
             {
                 GameObject eff = _Spawner.Spawn(skill.skillModel.Target_Effect_ID, Vector3.zero, Quaternion.identity);
                 eff.transform.parent = bind_point;
