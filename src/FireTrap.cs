@@ -36,11 +36,11 @@ public class FireTrap : MonoBehaviour
 
         EffectLayers = (SkillEffectLayer)Enum.Parse(typeof(SkillEffectLayer), skill.skillModel.target_layer);
 
-        GameObject effectPrefab = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
-        effectPrefab.transform.parent = transform;
-        effectPrefab.transform.localPosition = Vector3.zero;
-        effectPrefab.transform.localEulerAngles = Vector3.zero;
-        Effect = effectPrefab;      
+        GameObject effect = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
+        effect.transform.parent = transform;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localEulerAngles = Vector3.zero;
+        Effect = effect;      
 
         Autodestruction.Attach(gameObject, skill.weaponModel.duration);
     }

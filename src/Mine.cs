@@ -47,10 +47,10 @@ public class Mine : MonoBehaviour
 
 
 
-        GameObject effectPrefab = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
-        effectPrefab.transform.parent = transform;
-        effectPrefab.transform.localPosition = Vector3.zero;
-        effectPrefab.transform.localEulerAngles = Vector3.zero;
+        GameObject effect = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
+        effect.transform.parent = transform;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localEulerAngles = Vector3.zero;
 
         MaxDistance = skill.skillModel.max_distance;
         
@@ -59,7 +59,7 @@ public class Mine : MonoBehaviour
         EffectLayers = (SkillEffectLayer)Enum.Parse(typeof(SkillEffectLayer), skill.skillModel.target_layer);
      
 
-        Effect = effectPrefab;
+        Effect = effect;
 
 
         ExplosiveTips = _Spawner.Spawn("Item/WarnProjector", Vector3.zero, Quaternion.identity);
@@ -72,7 +72,7 @@ public class Mine : MonoBehaviour
         ExplosiveTips.GetCachedComponent<Projector>().orthoGraphicSize = MaxDistance;
         gameObject.transform.SetPositionY(0);
 
-        top = effectPrefab.FindChild("Landmine_01b").GetCachedComponent<MeshRenderer>().sharedMaterial;
+        top = effect.FindChild("Landmine_01b").GetCachedComponent<MeshRenderer>().sharedMaterial;
 
         
     }

@@ -37,10 +37,10 @@ public class ScaleBullet : MonoBehaviour
         transform.position = bind_point.position;
         transform.rotation = bind_point.rotation;
 
-        GameObject effectPrefab = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
-        effectPrefab.transform.parent = transform;
-        effectPrefab.transform.localPosition = Vector3.zero;
-        effectPrefab.transform.localRotation = Quaternion.identity;
+        GameObject effect = _Spawner.Spawn(skill.skillModel.Castor_Effect_ID, Vector3.zero, Quaternion.identity);
+        effect.transform.parent = transform;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localRotation = Quaternion.identity;
 
         Speed = 100f;
         MaxDistance = skill.skillModel.max_distance;
@@ -50,13 +50,13 @@ public class ScaleBullet : MonoBehaviour
         EffectLayers = (SkillEffectLayer)Enum.Parse(typeof(SkillEffectLayer), skill.skillModel.target_layer);
 
 
-        Effect = effectPrefab;
+        Effect = effect;
 
         this.transform.parent = bind_point;
     }
 
     private static float timeLeft = 1f;
-    private static Vector3 ea = Vector3.zero;
+    private static Vector3 spreadAngles = Vector3.zero;
 
     void Start()
     {
@@ -85,9 +85,9 @@ public class ScaleBullet : MonoBehaviour
         if(timeLeft < 0f) 
         {
             timeLeft = 1f;
-            ea = new Vector3(UnityEngine.Random.Range(-3, 3), UnityEngine.Random.Range(-3, 3), 0);
+            spreadAngles = new Vector3(UnityEngine.Random.Range(-3, 3), UnityEngine.Random.Range(-3, 3), 0);
         }
-        transform.eulerAngles += ea;
+        transform.eulerAngles += spreadAngles;
         transform.localScale = Vector3.one * 0.01f;
          
     }
