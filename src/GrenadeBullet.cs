@@ -47,20 +47,20 @@ public class GrenadeBullet: SimpleBullet
         {
             if (cols[i].rigidbody)
             {
-                Vector3 v3 = cols[i].transform.position - this.transform.position;
+                Vector3 pushDirection = cols[i].transform.position - this.transform.position;
 
-                v3.y = 0;
+                pushDirection.y = 0;
 
-                Vector3 forceV = v3.normalized * bulletForce;
+                Vector3 force = pushDirection.normalized * bulletForce;
 
-                cols[i].rigidbody.AddForceAtPosition(forceV, cols[i].transform.position, ForceMode.Impulse);
+                cols[i].rigidbody.AddForceAtPosition(force, cols[i].transform.position, ForceMode.Impulse);
 
 
             }
 
-            var h = cols[i].gameObject.GetCachedComponent<_Health>();
+            var health = cols[i].gameObject.GetCachedComponent<_Health>();
 
-            if (h)
+            if (health)
             {
 
             }

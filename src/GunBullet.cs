@@ -35,24 +35,24 @@ public class GunBullet: SimpleBullet
 
     void FixedUpdate()
     {
-        var cols = Physics.RaycastAll(tr.position, tr.forward, 10, enemyLayer);
+        var hits = Physics.RaycastAll(tr.position, tr.forward, 10, enemyLayer);
 
-        cols.ToList().ForEach(c =>
+        hits.ToList().ForEach(hit =>
         {
-            if (c.transform && c.distance < 1)
+            if (hit.transform && hit.distance < 1)
             {
-                if (c.rigidbody)
+                if (hit.rigidbody)
                 {
-                    Vector3 v3 = base.transform.forward;
+                    Vector3 pushDirection = base.transform.forward;
 
-                    Vector3 forceV = v3 * bulletForce;
+                    Vector3 force = pushDirection * bulletForce;
 
-                    c.rigidbody.AddForceAtPosition(forceV, c.point, ForceMode.Impulse);
+                    hit.rigidbody.AddForceAtPosition(force, hit.point, ForceMode.Impulse);
                 }
 
-                var h = c.transform.gameObject.GetCachedComponent<_Health>();
+                var health = hit.transform.gameObject.GetCachedComponent<_Health>();
 
-                if (h)
+                if (health)
                 {
 
                 }
