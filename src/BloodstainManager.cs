@@ -25,7 +25,7 @@ public class BloodstainManager : MonoBehaviour
 			GameObject blood = _Spawner.Spawn (Blood, gameObject.transform.position, Quaternion.identity);
 			blood.transform.SetPositionY (0.01f);
 		}
-		GameObject exp = _Spawner.Spawn (Explosion, gameObject.transform.position, Quaternion.identity);
-		exp.transform.SetPositionY (1.5f);
+		GameObject explosion = _Spawner.Spawn (Explosion, gameObject.transform.position, Quaternion.identity);
+		explosion.transform.SetPositionY (1.5f);
 	}
 }

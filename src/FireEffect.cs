@@ -9,7 +9,7 @@ public class FireEffect : MonoBehaviour
 
     public float maxLength = 2f;
 
-    private float d = 1f;
+    private float direction = 1f;
 
     // Use this for initialization
     void Start()
@@ -20,15 +20,15 @@ public class FireEffect : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        t += d * 0.03f;
+        t += direction * 0.03f;
         if (t < 0)
         {
-            d = 1f;
+            direction = 1f;
             enabled = false;
         }
         else if (t > 1)
         {
-            d = -1f;
+            direction = -1f;
         }
         pr.lengthScale = Mathf.Lerp(minLength, maxLength, t);
     }

@@ -9,7 +9,7 @@ public class FireEffect2 : MonoBehaviour
 
     public float maxLength = 3f;
 
-    private float d = 1f;
+    private float direction = 1f;
 
     // Use this for initialization
     void Start()
@@ -21,16 +21,16 @@ public class FireEffect2 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        t += d * 0.1f;
+        t += direction * 0.1f;
         if (t < 0)
         {
-            d = 1f;
+            direction = 1f;
             ps.startSpeed = minLength;
             enabled = false;
         }
         else if (t > 1)
         {
-            d = -1f;
+            direction = -1f;
         }
     }
 }

@@ -8,10 +8,10 @@ public class ScreenBloodManager : MonoBehaviour {
 	}
 
 	void OnAttacked(){
-		UFAction act = new UFAction ("Action_ChangeBloods");
-		act.PriorityHigh().Dispatch ();
+		UFAction changeBloods = new UFAction ("Action_ChangeBloods");
+		changeBloods.PriorityHigh().Dispatch ();
 
-		UFAction act2 = new UFAction ("Action_HeroAttacked");
-		act2.AddProp ("heroBattleAgent", gameObject.GetCachedComponent<BattleAgent>()).PriorityHigh().Dispatch ();
+		UFAction heroAttacked = new UFAction ("Action_HeroAttacked");
+		heroAttacked.AddProp ("heroBattleAgent", gameObject.GetCachedComponent<BattleAgent>()).PriorityHigh().Dispatch ();
 	}
 }
