@@ -7,10 +7,10 @@ public class AutoMachineGunTower : MonoBehaviour
     public Skill skill;
     public GameObject Effect;
     BattleAgent agent;
-    float t;
-    float t2;
+    float elapsed;
+    float fireCooldown;
     float distance;
-    float freq = 1;
+    float fireInterval = 1;
     public void Init(Skill skill, BattleAgent castorBattleAgent)
     {
         this.skill = skill;
@@ -30,7 +30,7 @@ public class AutoMachineGunTower : MonoBehaviour
         agent.AtkPoint2 = this.gameObject.FindChild("AtkPoint2").transform;
         agent.AtkPoint3 = this.transform;
         agent.BaseData = castorBattleAgent.BaseData.Clone();
-        freq = 1f / skill.weaponModel.dmg_list.Cast<float>();
+        fireInterval = 1f / skill.weaponModel.dmg_list.Cast<float>();
         distance = skill.weaponModel.distance_list.Cast<float>();
     }
 
@@ -43,30 +43,30 @@ public class AutoMachineGunTower : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        t += Time.deltaTime;
-        if (t > skill.skillModel.each_duration)
+        elapsed += Time.deltaTime;
+        if (elapsed > skill.skillModel.each_duration)
         {
             _Spawner.Recovery(Effect);
             DestroyImmediate(this.gameObject);
             return;
         }
 
-        GameObject ClosedEnemy = AIContext.Instance.GetClosedEnemy(this.gameObject);
-        if (ClosedEnemy)
+        GameObject closestEnemy = AIContext.Instance.GetClosedEnemy(this.gameObject);
+        if (closestEnemy)
         {
             Transform weapon_01_A = this.gameObject.FindChild("weapon_01_A").transform;
-            weapon_01_A.LookAt(ClosedEnemy.transform);
+            weapon_01_A.LookAt(closestEnemy.transform);
             Vector3 v = weapon_01_A.eulerAngles;
             v.x = 0;
             v.z = 0;
             weapon_01_A.eulerAngles = v;
         }
 
-        t2 -= Time.deltaTime;
+        fireCooldown -= Time.deltaTime;
 
-        if (t2 < 0 && AIContext.Instance.GetClosedEnemyDistnace(this.gameObject) < distance)
+        if (fireCooldown < 0 && AIContext.Instance.GetClosedEnemyDistnace(this.gameObject) < distance)
         {
-            t2 = freq;
+            fireCooldown = fireInterval;
             agent.AddSkill(new Skill(skill.skillModel.Child_Skill_ID, skill.weaponModel.ID, SkillCastorType.Support));
         }
     }
