@@ -38,8 +38,7 @@ public class AchievementHolder : UFUIHolder<AchievementHolder>
     }
 
     UIEventListener.Get (back).onClick = delegate {
-      var action = new UFAction ("Action_ShowWindow");
-      action.AddProp ("currentShow", "UI_main01").Dispatch ();
+      new UFAction ("Action_ShowWindow").AddProp ("currentShow", "UI_main01").Dispatch ();
     };
 
     UFStore<AchievementStore>.Instance.AddChangeListener (OnUpdate);

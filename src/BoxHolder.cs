@@ -77,8 +77,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 						return;
 					}
 					closing = true;
-					var action = new UFAction("Action_ShowWindow");
-					action.AddProp("currentShow", "UI_main01").PriorityHigh().Dispatch();
+					new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_main01").PriorityHigh().Dispatch();
 					if (box3D)
 					{
 						DestroyImmediate(box3D);
@@ -97,8 +96,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 						return;
 					}
 					closing = true;
-					var action = new UFAction("Action_ShowWindow");
-					action.AddProp("currentShow", "UI_main01").PriorityHigh().Dispatch();
+					new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_main01").PriorityHigh().Dispatch();
 					if (box3D)
 					{
 						DestroyImmediate(box3D);
@@ -117,8 +115,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 						return;
 					}
 					closing = true;
-					var action = new UF.UFAction("Action_HistroyBack");
-					action.PriorityHigh().Dispatch();
+					new UF.UFAction("Action_HistroyBack").PriorityHigh().Dispatch();
 					if (box3D)
 					{
 						DestroyImmediate(box3D);
@@ -133,8 +130,7 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 			}
 			else
 			{
-				var action = new UF.UFAction("Action_BoxNextThing");
-				action.PriorityHigh().Dispatch();
+				new UF.UFAction("Action_BoxNextThing").PriorityHigh().Dispatch();
 			}
 		};
 		// 绑定store

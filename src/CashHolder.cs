@@ -34,8 +34,7 @@ public class CashHolder : UFUIHolder<CashHolder>
     cashItems.Add (new CashItem (GetRoot().FindChild ("item06")));
 
     UIEventListener.Get (back).onClick = delegate {
-      var action = new UFAction ("Action_HistroyBack");
-      action.Dispatch ();
+      new UFAction ("Action_HistroyBack").Dispatch ();
     };
 
     UFStore<CashStore>.Instance.AddChangeListener (OnUpdate);

@@ -37,8 +37,7 @@ public class DailyBonusHolder : UFUIHolder<DailyBonusHolder>
     dailyItems.Add (new DailyItem (GetRoot().FindChild ("day07")));
 
     UIEventListener.Get (back).onClick = delegate {
-      var action = new UFAction ("Action_ShowWindow");
-      action.AddProp ("currentShow", "UI_main01").Dispatch ();
+      new UFAction ("Action_ShowWindow").AddProp ("currentShow", "UI_main01").Dispatch ();
     };
 
     txttip.UILabel ().text = GameContextModel.txt_daily_tip;

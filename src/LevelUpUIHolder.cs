@@ -42,8 +42,7 @@ public class LevelUpUIHolder : UFUIHolder<LevelUpUIHolder>
             var currentitem = StaticDataManager.Instance.ItemInfo.Data.Where(e => e.ID == levelup.ItemInfo_ID).First();
             MoneyIconBoxManager.Play(this.root, currentitem.icon, levelup.count);
 
-            var act = new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh();
-            act.Dispatch();
+            new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh().Dispatch();
         };
 
         UFStore<LevelUpStore>.Instance.AddChangeListener(OnUpdate);

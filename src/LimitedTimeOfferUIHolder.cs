@@ -46,52 +46,42 @@ public class LimitedTimeOfferUIHolder:UFUIHolder<LimitedTimeOfferUIHolder>{
 	    this.shopredpoint = GetRoot().FindChild("shopredpoint");
 
 	    UIEventListener.Get(infoicon).onClick = delegate(GameObject go) {
-	        UFAction action = new UFAction("Action_HideLimitedTimeBox");
-	        action.PriorityHigh().Dispatch();
+	        new UFAction("Action_HideLimitedTimeBox").PriorityHigh().Dispatch();
 
-	        UFAction finishGuide = new UFAction("Action_ShowDialogWithAnim");
-	        finishGuide.AddProp("currentShow", "UI_shopinfo01").AddProp("ShopItem", GameContextModel.crate_limit_info).PriorityHigh().NotFilter().Dispatch();
+	        new UFAction("Action_ShowDialogWithAnim").AddProp("currentShow", "UI_shopinfo01").AddProp("ShopItem", GameContextModel.crate_limit_info).PriorityHigh().NotFilter().Dispatch();
 	    };
 
 
         UIEventListener.Get(back).onClick = delegate(GameObject go) {
-            UFAction showCash = new UFAction("Action_ShowWindow");
-            showCash.AddProp("currentShow", "UI_main01").Dispatch();
+            new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_main01").Dispatch();
         };
 
         UIEventListener.Get(buy).onClick = delegate(GameObject go)
         {
-            UFAction action = new UFAction("Action_HideLimitedTimeBox");
-            action.PriorityHigh().Dispatch();
+            new UFAction("Action_HideLimitedTimeBox").PriorityHigh().Dispatch();
 
-            UFAction buy = new UFAction("Action_BuyLimitedOffer");
-            buy.AddProp("ShopItem", item).PriorityHigh().Dispatch();
+            new UFAction("Action_BuyLimitedOffer").AddProp("ShopItem", item).PriorityHigh().Dispatch();
         };
 
         UIEventListener.Get(AddGold).onClick = delegate (GameObject go)
 		{
-            UFAction action = new UFAction("Action_HideLimitedTimeBox");
-            action.PriorityHigh().Dispatch();
+            new UFAction("Action_HideLimitedTimeBox").PriorityHigh().Dispatch();
 
-            UFAction showCash = new UFAction("Action_ShowDialogWithAnim");
-			showCash.AddProp("currentShow","UI_cash01").AddProp("Currency","golds_01").PriorityHigh().Dispatch();
+            new UFAction("Action_ShowDialogWithAnim").AddProp("currentShow","UI_cash01").AddProp("Currency","golds_01").PriorityHigh().Dispatch();
 		
 		};
 
         UIEventListener.Get(AddBuck).onClick = delegate (GameObject go)
         {
-            UFAction action = new UFAction("Action_HideLimitedTimeBox");
-            action.PriorityHigh().Dispatch();
+            new UFAction("Action_HideLimitedTimeBox").PriorityHigh().Dispatch();
 
-            UFAction showCash = new UFAction("Action_ShowDialogWithAnim");
-            showCash.AddProp("currentShow", "UI_cash01").AddProp("Currency", "bucks_01").PriorityHigh().Dispatch();
+            new UFAction("Action_ShowDialogWithAnim").AddProp("currentShow", "UI_cash01").AddProp("Currency", "bucks_01").PriorityHigh().Dispatch();
 
         };
 
         UIEventListener.Get(Shop).onClick = delegate (GameObject go)
         {
-            UFAction action = new UFAction("Action_ShowWindow");
-            action.AddProp("currentShow", "UI_shop01").PriorityHigh().Dispatch();
+            new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_shop01").PriorityHigh().Dispatch();
         };
 
         UFStore<LimitedTimeOfferStore>.Instance.AddChangeListener(OnUpdate);

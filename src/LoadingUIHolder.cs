@@ -89,8 +89,7 @@ public class LoadingUIHolder : UFUIHolder<LoadingUIHolder> {
                 .AddProp("currentShow", showAfterLoading)
                 .PriorityHigh()
                 .Dispatch();
-            var a = new UFAction("Action_StartScene");
-            a.PriorityHigh().Dispatch();
+            new UFAction("Action_StartScene").PriorityHigh().Dispatch();
             txttarget.UILabel().alpha = 0.0f;
             txtmode.UILabel().alpha = 0.0f;
             IsTouch = true;

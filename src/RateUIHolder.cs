@@ -21,14 +21,12 @@ public class RateUIHolder : UFUIHolder<RateUIHolder>
         UIEventListener.Get(rate).onClick = (go) =>
         {
             AndroidJavaManager.Rate();
-            var act = new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh();
-            act.Dispatch();
+            new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh().Dispatch();
         };
 
         UIEventListener.Get(close).onClick = (go) =>
         {
-            var act = new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh();
-            act.Dispatch();
+            new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_failandsuccess01").AddProp("isFlash", false).PriorityHigh().Dispatch();
         };
 
 

@@ -24,17 +24,14 @@ public class ResetSkillHolder:UFUIHolder<ResetSkillHolder>{
 		this.currency = GetRoot().FindChild("currency");
 
 		UIEventListener.Get(back).onClick = delegate(GameObject go) {
-			UFAction showCash = new UFAction("Action_ShowWindow");
-			showCash.AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
+			new UFAction("Action_ShowWindow").AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
 		};
 
 		UIEventListener.Get(reset).onClick = delegate(GameObject go) {
 
-			UFAction action = new UFAction("Action_ResetSkillPoint");
-			action.PriorityHigh().Dispatch();
+			new UFAction("Action_ResetSkillPoint").PriorityHigh().Dispatch();
 
-			UFAction showCash = new UFAction("Action_ShowWindow");
-			showCash.AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
+			new UFAction("Action_ShowWindow").AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
 
 
 		};

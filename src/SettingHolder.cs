@@ -23,28 +23,23 @@ public class SettingHolder : UFUIHolder<SettingHolder>
     credit         = GetRoot().FindChild("credit");
 
     UIEventListener.Get(back).onClick = delegate {
-      var action = new UFAction("Action_ShowWindow");
-      action.AddProp("currentShow", "UI_main01").Dispatch();
+      new UFAction("Action_ShowWindow").AddProp("currentShow", "UI_main01").Dispatch();
     };
 
     UIEventListener.Get(musicoption).onClick = delegate {
-      UFAction action = new UFAction("Action_ChangeMusicOption");
-      action.Dispatch();
+      new UFAction("Action_ChangeMusicOption").Dispatch();
     };
 
     UIEventListener.Get(notificationoption).onClick = delegate {
-      UFAction action = new UFAction("Action_ChangeNotificationOption");
-      action.Dispatch();
+      new UFAction("Action_ChangeNotificationOption").Dispatch();
     };
 
     UIEventListener.Get(soundoption).onClick = delegate {
-      UFAction action = new UFAction("Action_ChangeSoundOption");
-      action.Dispatch();
+      new UFAction("Action_ChangeSoundOption").Dispatch();
     };
 
     UIEventListener.Get(credit).onClick = delegate {
-      UFAction action = new UFAction("Action_ShowDialogWithAnim");
-      action.AddProp("currentShow", "UI_credit").Dispatch();
+      new UFAction("Action_ShowDialogWithAnim").AddProp("currentShow", "UI_credit").Dispatch();
     };
 
     UFStore<SettingStore>.Instance.AddChangeListener (OnUpdate);

@@ -400,32 +400,28 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_ShowDialogWithAnim");
-			a.AddProp ("currentShow", "UI_pause01").Dispatch();
+			new UFAction("Action_ShowDialogWithAnim").AddProp ("currentShow", "UI_pause01").Dispatch();
 		};
 		
 		UIEventListener.Get(changebullets).onClick = delegate(GameObject go) {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_ChangeGun");
-			a.Dispatch();
+			new UFAction("Action_ChangeGun").Dispatch();
 		};
 		
 		UIEventListener.Get(reloadbullets).onClick = delegate(GameObject go) {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_ReloadBullets");
-			a.Dispatch();
+			new UFAction("Action_ReloadBullets").Dispatch();
 		};
 		
 		UIEventListener.Get(touch).onClick = delegate(GameObject go) {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_ChangeGun");
-			a.Dispatch();
+			new UFAction("Action_ChangeGun").Dispatch();
 		};
 		
 		UIEventListener.Get(shootingBt).onTouch += delegate(GameObject go) {
@@ -434,8 +430,7 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 			
 			if (!isColdTime && (Time.time > lastFireTime + 1f / InfoModelHelper.GetWeaponCurrentLevelFrequency(gpToWm[gunID])) ) {
 				shooted = true;
-				UFAction a = new UFAction("Action_Shooting");
-				a.Dispatch();
+				new UFAction("Action_Shooting").Dispatch();
 				
 				AIContext.Instance.Hero.GetCachedComponent<BattleAgent>().AddSkill(new Skill(gpToWm[gunID].Skill_ID, gpToWm[gunID].ID, SkillCastorType.Weapon));
 				lastFireTime = Time.time;
@@ -469,16 +464,14 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_UseSupport01");
-			a.Dispatch();
+			new UFAction("Action_UseSupport01").Dispatch();
 		};
 		
 		UIEventListener.Get(support02).onClick = delegate(GameObject go) {
 			if (AIContext.Instance.FinishGame)
 				return;
 			
-			UFAction a = new UFAction("Action_UseSupport02");
-			a.Dispatch ();
+			new UFAction("Action_UseSupport02").Dispatch ();
 		};
 		
 		token = UFStore<ShootingStore>.Instance.AddChangeListener(OnUpdate);

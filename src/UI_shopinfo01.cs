@@ -49,8 +49,7 @@ public class ShopInfoHolder : UFUIHolder<ShopInfoHolder>
 		// 绑定相应的控件事件
 		UIEventListener.Get(back).onClick = (o) =>
 		{
-			var action = new UF.UFAction("Action_HistroyBack");
-			action.Dispatch();
+			new UF.UFAction("Action_HistroyBack").Dispatch();
 		};	
 
 		// 绑定store
