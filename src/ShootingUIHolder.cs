@@ -158,66 +158,66 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		atkpoint2.transform.localRotation = Quaternion.identity;
 		if(gpToIIM.ContainsKey(gunID)) {
 			if(AIContext.Instance.runLevel == RunLevel.Tutorial) {
-				GameObject go1 = gpToGunFireGo[gunID];
-				if (go1) {
-					go1.transform.parent = atkpoint2.transform;
-					go1.transform.localPosition = Vector3.zero;
-					go1.transform.localRotation = Quaternion.identity;
+				GameObject gunFire = gpToGunFireGo[gunID];
+				if (gunFire) {
+					gunFire.transform.parent = atkpoint2.transform;
+					gunFire.transform.localPosition = Vector3.zero;
+					gunFire.transform.localRotation = Quaternion.identity;
 				}
 				
-				GameObject go2 = gpToSmokeGo[gunID];
-				if (go2) {
-					go2.transform.parent = atkpoint2.transform;
-					go2.transform.localPosition = Vector3.zero;
-					go2.transform.localRotation = Quaternion.identity;
+				GameObject smoke = gpToSmokeGo[gunID];
+				if (smoke) {
+					smoke.transform.parent = atkpoint2.transform;
+					smoke.transform.localPosition = Vector3.zero;
+					smoke.transform.localRotation = Quaternion.identity;
 				}
 				
-				GameObject go3 = gpToFlashGo[gunID];
-				if (go3) {
-					go3.transform.parent = atkpoint2.transform;
-					go3.transform.localPosition = Vector3.zero;
-					go3.transform.localRotation = Quaternion.identity;
+				GameObject flash = gpToFlashGo[gunID];
+				if (flash) {
+					flash.transform.parent = atkpoint2.transform;
+					flash.transform.localPosition = Vector3.zero;
+					flash.transform.localRotation = Quaternion.identity;
 				}
 				
-				GameObject go4 = gpToCoolingGo[gunID];
-				if (go4) {
-					go4.transform.parent = atkpoint2.transform;
-					go4.transform.localPosition = Vector3.zero;
-					go4.transform.localRotation = Quaternion.identity;
+				GameObject cooling = gpToCoolingGo[gunID];
+				if (cooling) {
+					cooling.transform.parent = atkpoint2.transform;
+					cooling.transform.localPosition = Vector3.zero;
+					cooling.transform.localRotation = Quaternion.identity;
 				}
 				
 				gpToGunFireGo.Values.ToList().ForEach(e => {
 					if (e)
 						e.Hide();
 				});
-				if(go1)
-					go1.Show();
+				if(gunFire)
+					gunFire.Show();
 				
 				gpToSmokeGo.Values.ToList().ForEach(e => {
 					if (e)
 						e.Hide();
 				});
-				if(go2)
-					go2.Show();
+				if(smoke)
+					smoke.Show();
 				
 				gpToFlashGo.Values.ToList().ForEach(e => {
 					if (e)
 						e.Hide();
 				});
-				if(go3)
-					go3.Show();
+				if(flash)
+					flash.Show();
 				
 				gpToCoolingGo.Values.ToList().ForEach(e => {
 					if (e)
 						e.Hide();
 				});
-				if(go4)
-					go4.Show();
+				if(cooling)
+					cooling.Show();
 			
 				if (GunLightManager.Instance) {
-					Light l = GunLightManager.Instance.light;
-					l.intensity = ColorHelper.GetIntensityByGunTypeAndSky(gpToIIM[gunID].tag, AIContext.Instance.MissionInfo.sky);
-					l.color = ColorHelper.GetColorByGunTypeAndSky(gpToIIM[gunID].tag, AIContext.Instance.MissionInfo.sky);
+					Light gunLight = GunLightManager.Instance.light;
+					gunLight.intensity = ColorHelper.GetIntensityByGunTypeAndSky(gpToIIM[gunID].tag, AIContext.Instance.MissionInfo.sky);
+					gunLight.color = ColorHelper.GetColorByGunTypeAndSky(gpToIIM[gunID].tag, AIContext.Instance.MissionInfo.sky);
 				}
 			}
 			
@@ -232,21 +232,18 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 	}
 
 	ItemInfoModel getItemInfoModel(string id) {
-		ItemInfoModel iim = StaticDataManager.Instance.ItemInfo.Data.Where(e => e.ID == id).First();
-		return iim;
+		return StaticDataManager.Instance.ItemInfo.Data.Where(e => e.ID == id).First();
 	}
 	
 	WeaponInfoModel getWeaponModel(string id) {
-		WeaponInfoModel wim = (from e in StaticDataManager.Instance.Weapon.Data
-		                       where e.ID == id
-		                       select e).First();
-		return wim;
+		return (from e in StaticDataManager.Instance.Weapon.Data
+		        where e.ID == id
+		        select e).First();
 	}
 
 	GameObject getWeaponGo(string id) {
 		WeaponInfoModel wim = getWeaponModel(id);
-		GameObject weapon_go = _Spawner.Spawn(wim.model, Vector3.zero, Quaternion.identity);
-		return weapon_go;
+		return _Spawner.Spawn(wim.model, Vector3.zero, Quaternion.identity);
 	}
 	
 	GameObject getFlashGo(string id) {
@@ -254,8 +251,7 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		if (string.IsNullOrEmpty(wim.flash)) {
 			return null;
 		}
-		GameObject flash = _Spawner.Spawn(wim.flash, Vector3.zero, Quaternion.identity);
-		return flash;
+		return _Spawner.Spawn(wim.flash, Vector3.zero, Quaternion.identity);
 	}
 	
 	GameObject getGunFire(string id) {
@@ -263,8 +259,7 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		if (string.IsNullOrEmpty(wim.gun_fire)) {
 			return null;
 		}
-		GameObject gun_fire = _Spawner.Spawn(wim.gun_fire, Vector3.zero, Quaternion.identity);
-		return gun_fire;
+		return _Spawner.Spawn(wim.gun_fire, Vector3.zero, Quaternion.identity);
 	}
 	
 	GameObject getSmoke(string id) {
@@ -272,8 +267,7 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		if (string.IsNullOrEmpty(wim.smoke)) {
 			return null;
 		}
-		GameObject smoke = _Spawner.Spawn(wim.smoke, Vector3.zero, Quaternion.identity);
-		return smoke;
+		return _Spawner.Spawn(wim.smoke, Vector3.zero, Quaternion.identity);
 	}
 	
 	GameObject getCooling(string id) {
@@ -281,8 +275,7 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		if (string.IsNullOrEmpty(wim.gun_cooling)) {
 			return null;
 		}
-		GameObject cooling = _Spawner.Spawn(wim.gun_cooling, Vector3.zero, Quaternion.identity);
-		return cooling;
+		return _Spawner.Spawn(wim.gun_cooling, Vector3.zero, Quaternion.identity);
 	}
 
 	void loadgp(string gunID) {
@@ -500,12 +493,11 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		if (AIContext.Instance && AIContext.Instance.FinishGame) {
 			
 			if(heroBattleAgent != null) {
-				BattleAgent ba = heroBattleAgent;
-				p1blood01.UISprite().fillAmount = ba.BaseData.Hp * 1.0f / ba.BaseData.HpLimit;					
-				p1blood03.UISprite().fillAmount = ba.BaseData.Hp * 1.0f / ba.BaseData.HpLimit;
+				p1blood01.UISprite().fillAmount = heroBattleAgent.BaseData.Hp * 1.0f / heroBattleAgent.BaseData.HpLimit;					
+				p1blood03.UISprite().fillAmount = heroBattleAgent.BaseData.Hp * 1.0f / heroBattleAgent.BaseData.HpLimit;
 				
-				int hp = ba.BaseData.Hp <= 0 ? 0 : ba.BaseData.Hp;
-				txthp.UILabel().text = hp + "/" + ba.BaseData.HpLimit;
+				int hp = heroBattleAgent.BaseData.Hp <= 0 ? 0 : heroBattleAgent.BaseData.Hp;
+				txthp.UILabel().text = hp + "/" + heroBattleAgent.BaseData.HpLimit;
 			}
 			yield break;
 		}
@@ -549,22 +541,20 @@ public class ShootingUIHolder : UFUIHolder<ShootingUIHolder> {
 		p1blood01.UISprite().fillAmount = 1;
 		p1blood03.UISprite().fillAmount = 1;
 		if (heroBattleAgent != null) {
-			BattleAgent ba = heroBattleAgent;
-			p1blood01.UISprite().fillAmount = ba.BaseData.Hp * 1.0f / ba.BaseData.HpLimit;		
-			p1blood03.UISprite().fillAmount = ba.BaseData.Hp * 1.0f / ba.BaseData.HpLimit;
+			p1blood01.UISprite().fillAmount = heroBattleAgent.BaseData.Hp * 1.0f / heroBattleAgent.BaseData.HpLimit;		
+			p1blood03.UISprite().fillAmount = heroBattleAgent.BaseData.Hp * 1.0f / heroBattleAgent.BaseData.HpLimit;
 			if(p1blood03.UISprite().fillAmount < 0.5f) {
 				p1blood03.GetCachedComponent<TweenAlpha>().enabled = true;
 			} else {
 				p1blood03.GetCachedComponent<TweenAlpha>().enabled = false;
 				p1blood03.UISprite().alpha = 0;
 			}
-			int hp = ba.BaseData.Hp <= 0 ? 0 : ba.BaseData.Hp;
-			txthp.UILabel().text = hp + "/" + ba.BaseData.HpLimit;
+			int hp = heroBattleAgent.BaseData.Hp <= 0 ? 0 : heroBattleAgent.BaseData.Hp;
+			txthp.UILabel().text = hp + "/" + heroBattleAgent.BaseData.HpLimit;
 		}
 		
 		if(isChangeTime) {
-			MissionInfoModel mim = AIContext.Instance.MissionInfo;
-			int time = mim.time - GameContextModel.Instance.og_time_used;
+			int time = AIContext.Instance.MissionInfo.time - GameContextModel.Instance.og_time_used;
 			if(time < 10) {
 				remainingTime.GetCachedComponent<TweenScale>().enabled = true;
 				remainingTime.UILabel().color = Color.red;
