@@ -310,13 +310,13 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                     yield return new SimpleWaitForSeconds(0.1f);
 
                     t = 0f;
-                    Vector2 s = star01.GetCachedComponent<UIStretch>().relativeSize;
+                    Vector2 starSize = star01.GetCachedComponent<UIStretch>().relativeSize;
                     while (t <= 1f)
                     {
                         t += 0.1f;
                         star01.UISprite().spriteName = "star03";
-                        AnimationCurve ac = star01.GetCachedComponent<UIProperty>().animationCurve;
-                        star01.GetCachedComponent<UIStretch>().relativeSize = new Vector2(ac.Evaluate(t) * s.x, ac.Evaluate(t) * s.y);
+                        AnimationCurve curve = star01.GetCachedComponent<UIProperty>().animationCurve;
+                        star01.GetCachedComponent<UIStretch>().relativeSize = new Vector2(curve.Evaluate(t) * starSize.x, curve.Evaluate(t) * starSize.y);
                         yield return null;
                     }
 
@@ -328,13 +328,13 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                     yield return new SimpleWaitForSeconds(0.1f);
 
                     t = 0f;
-                    Vector2 s = star02.GetCachedComponent<UIStretch>().relativeSize;
+                    Vector2 starSize = star02.GetCachedComponent<UIStretch>().relativeSize;
                     while (t <= 1f)
                     {
                         t += 0.1f;
                         star02.UISprite().spriteName = "star03";
-                        AnimationCurve ac = star02.GetCachedComponent<UIProperty>().animationCurve;
-                        star02.GetCachedComponent<UIStretch>().relativeSize = new Vector2(ac.Evaluate(t) * s.x, ac.Evaluate(t) * s.y);
+                        AnimationCurve curve = star02.GetCachedComponent<UIProperty>().animationCurve;
+                        star02.GetCachedComponent<UIStretch>().relativeSize = new Vector2(curve.Evaluate(t) * starSize.x, curve.Evaluate(t) * starSize.y);
                         yield return null;
                     }
 
@@ -346,13 +346,13 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                     yield return new SimpleWaitForSeconds(0.1f);
 
                     t = 0f;
-                    Vector2 s = star03.GetCachedComponent<UIStretch>().relativeSize;
+                    Vector2 starSize = star03.GetCachedComponent<UIStretch>().relativeSize;
                     while (t <= 1f)
                     {
                         t += 0.1f;
                         star03.UISprite().spriteName = "star03";
-                        AnimationCurve ac = star03.GetCachedComponent<UIProperty>().animationCurve;
-                        star03.GetCachedComponent<UIStretch>().relativeSize = new Vector2(ac.Evaluate(t) * s.x, ac.Evaluate(t) * s.y);
+                        AnimationCurve curve = star03.GetCachedComponent<UIProperty>().animationCurve;
+                        star03.GetCachedComponent<UIStretch>().relativeSize = new Vector2(curve.Evaluate(t) * starSize.x, curve.Evaluate(t) * starSize.y);
                         yield return null;
                     }
 
@@ -364,8 +364,8 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
 
             float xp_num = GameContextModel.Instance.exp_current;
 
-            float cxp = 0f;
-            float v = 0.02f;
+            float shownExp = 0f;
+            float fillStep = 0.02f;
 
             yield return null;
 
@@ -380,25 +380,25 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                 int xp_num_limit = GameContextModel.Instance.exp_current;
                 float limit_rate = GameContextModel.Instance.GetExpRate();
 
-                float offset = (limit_rate - current_rate) / v;
+                float frames = (limit_rate - current_rate) / fillStep;
 
-                float n = exp / offset;
-                if (float.IsNaN(n)) n = 0f;
+                float expStep = exp / frames;
+                if (float.IsNaN(expStep)) expStep = 0f;
 
                 while (true)
                 {
-                    xp_num += n;
-                    cxp += n;
+                    xp_num += expStep;
+                    shownExp += expStep;
 
-                    if (cxp > exp) cxp = exp;
+                    if (shownExp > exp) shownExp = exp;
 
-                    txtexpvalue.UILabel().text = "+ " + cxp.ToString("0");
+                    txtexpvalue.UILabel().text = "+ " + shownExp.ToString("0");
 
                     if (xp_num > xp_num_limit) xp_num = xp_num_limit;
 
-                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += v;
+                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += fillStep;
 
-                    exp01.UISprite().fillAmount += v;
+                    exp01.UISprite().fillAmount += fillStep;
 
                     if (exp01.UISprite().fillAmount >= limit_rate)
                     {
@@ -414,22 +414,22 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                 int xp_num_limit = GameContextModel.Instance.exp_current;
                 float limit_rate = GameContextModel.Instance.GetExpRate();
 
-                float offset = (limit_rate + (1f - current_rate)) / v;
+                float frames = (limit_rate + (1f - current_rate)) / fillStep;
 
-                float n = exp / offset;
-                if (float.IsNaN(n)) n = 0f;
+                float expStep = exp / frames;
+                if (float.IsNaN(expStep)) expStep = 0f;
 
                 while (true)
                 {
-                    xp_num += n;
-                    cxp += n;
+                    xp_num += expStep;
+                    shownExp += expStep;
 
-                    if (cxp > exp) cxp = exp;
+                    if (shownExp > exp) shownExp = exp;
 
-                    txtexpvalue.UILabel().text = "+ " + cxp.ToString("0");
-                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += v;
+                    txtexpvalue.UILabel().text = "+ " + shownExp.ToString("0");
+                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += fillStep;
 
-                    exp01.UISprite().fillAmount += v;
+                    exp01.UISprite().fillAmount += fillStep;
 
                     if (exp01.UISprite().fillAmount >= 1)
                     {
@@ -445,18 +445,18 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
 
                 while (true)
                 {
-                    xp_num += n;
+                    xp_num += expStep;
 
                     if (xp_num > xp_num_limit) xp_num = xp_num_limit;
 
-                    cxp += n;
+                    shownExp += expStep;
 
-                    if (cxp > exp) cxp = exp;
+                    if (shownExp > exp) shownExp = exp;
 
-                    txtexpvalue.UILabel().text = "+ " + cxp.ToString("0");
-                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += v;
+                    txtexpvalue.UILabel().text = "+ " + shownExp.ToString("0");
+                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += fillStep;
 
-                    exp01.UISprite().fillAmount += v;
+                    exp01.UISprite().fillAmount += fillStep;
 
                     if (exp01.UISprite().fillAmount >= limit_rate)
                     {
@@ -473,22 +473,22 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
                 flash.GetCachedComponent<UIAnchor>().relativeOffset.x = 0;
                 int xp_num_limit = GameContextModel.Instance.exp_current;
                 float limit_rate = GameContextModel.Instance.GetExpRate();
-                float offset = (int)(limit_rate / v);
-                float n = exp / offset;
-                if (float.IsNaN(n)) n = 0;
+                float frames = (int)(limit_rate / fillStep);
+                float expStep = exp / frames;
+                if (float.IsNaN(expStep)) expStep = 0;
 
                 while (true)
                 {
-                    xp_num += n;
+                    xp_num += expStep;
 
                     if (xp_num > xp_num_limit) xp_num = xp_num_limit;
-                    cxp += n;
-                    if (cxp > exp) cxp = exp;
+                    shownExp += expStep;
+                    if (shownExp > exp) shownExp = exp;
 
-                    txtexpvalue.UILabel().text = "+ " + cxp.ToString("0");
-                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += v;
+                    txtexpvalue.UILabel().text = "+ " + shownExp.ToString("0");
+                    flash.GetCachedComponent<UIAnchor>().relativeOffset.x += fillStep;
 
-                    exp01.UISprite().fillAmount += v;
+                    exp01.UISprite().fillAmount += fillStep;
 
 
                     if (exp01.UISprite().fillAmount >= limit_rate)
@@ -565,12 +565,12 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
 
         float t = 0f;
 
-        Vector2 s = bagmask.GetCachedComponent<UIStretch>().relativeSize;
+        Vector2 maskSize = bagmask.GetCachedComponent<UIStretch>().relativeSize;
         while (t <= 1f)
         {
             t += 0.1f;
             bagmask.UISprite().alpha = t;
-            bagmask.GetCachedComponent<UIStretch>().relativeSize = new Vector2(Mathf.Lerp(0f, 1f, t) * s.x, Mathf.Lerp(0f, 1f, t) * s.y);
+            bagmask.GetCachedComponent<UIStretch>().relativeSize = new Vector2(Mathf.Lerp(0f, 1f, t) * maskSize.x, Mathf.Lerp(0f, 1f, t) * maskSize.y);
             yield return null;
         }
 
@@ -608,12 +608,12 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
 
         SoundManager.Instance.PlayLoop(SoundManager.Instance.fx_number);
 
-        Vector2 s = cashmask.GetCachedComponent<UIStretch>().relativeSize;
+        Vector2 maskSize = cashmask.GetCachedComponent<UIStretch>().relativeSize;
         while (t <= 1f)
         {
             t += 0.1f;
             cashmask.UISprite().alpha = t;
-            cashmask.GetCachedComponent<UIStretch>().relativeSize = new Vector2(Mathf.Lerp(0f, 1f, t) * s.x, Mathf.Lerp(0f, 1f, t) * s.y);
+            cashmask.GetCachedComponent<UIStretch>().relativeSize = new Vector2(Mathf.Lerp(0f, 1f, t) * maskSize.x, Mathf.Lerp(0f, 1f, t) * maskSize.y);
             yield return null;
         }
 
@@ -631,11 +631,11 @@ public class BalanceUIHolder : UFUIHolder<BalanceUIHolder>
         int cash_num_limit = bucks;
         while (cash_num < cash_num_limit)
         {
-            int n = cash_num_limit / 10;
-            if (n <= 1)
-                n = 1;
+            int step = cash_num_limit / 10;
+            if (step <= 1)
+                step = 1;
 
-            cash_num = cash_num + n;
+            cash_num = cash_num + step;
             if (cash_num > cash_num_limit)
                 cash_num = cash_num_limit;
             txtcashvalue.UILabel().text = "X " + cash_num;
