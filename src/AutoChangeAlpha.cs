@@ -6,14 +6,14 @@ public class AutoChangeAlpha:MonoBehaviour
 
     private Material mat;
 
-    private float timeSum1;
-    private float timeSum2;
+    private float fadeOutTimeLeft;
+    private float fadeInTimeLeft;
     // Use this for initialization
     void Start()
     {
         this.mat = gameObject.GetCachedComponent<MeshRenderer>().sharedMaterial;
 
-        this.timeSum1 = this.timeSum2 = this.TimeLimit;
+        this.fadeOutTimeLeft = this.fadeInTimeLeft = this.TimeLimit;
     }
 
     // Update is called once per frame
@@ -21,25 +21,25 @@ public class AutoChangeAlpha:MonoBehaviour
     {
         Color c = this.mat.color;
 
-        if (this.timeSum1 > 0)
+        if (this.fadeOutTimeLeft > 0)
         {
-            this.timeSum1 -= 0.02f;
+            this.fadeOutTimeLeft -= 0.02f;
 
-            c.a = Mathf.Lerp(1, 0, 1 - this.timeSum1 / this.TimeLimit);
+            c.a = Mathf.Lerp(1, 0, 1 - this.fadeOutTimeLeft / this.TimeLimit);
 
             this.mat.color = c;
         }
         else
         {
-            this.timeSum2 -= 0.02f;
+            this.fadeInTimeLeft -= 0.02f;
 
-            c.a = Mathf.Lerp(1, 0, this.timeSum2 / this.TimeLimit);
+            c.a = Mathf.Lerp(1, 0, this.fadeInTimeLeft / this.TimeLimit);
 
             this.mat.color = c;
 
-            if(this.timeSum2 < 0)
+            if(this.fadeInTimeLeft < 0)
             {
-                this.timeSum1 = this.timeSum2 = this.TimeLimit;
+                this.fadeOutTimeLeft = this.fadeInTimeLeft = this.TimeLimit;
             }
         }
     }

@@ -10,14 +10,14 @@ public class AutoChangeUIAlpha: MonoBehaviour
 
     public float alpha_to = 1;
 
-    private int d;
+    private int direction;
 
     private float t;
 
     // Use this for initialization
     void Start()
     {
-        this.d = 1;
+        this.direction = 1;
 
         this.t = 1;
     }
@@ -30,26 +30,26 @@ public class AutoChangeUIAlpha: MonoBehaviour
             return;
         }
 
-        if(d == 1)
+        if(direction == 1)
         {
-            t += 0.02f * d * scale;
+            t += 0.02f * direction * scale;
 
             
         }
-        else if(d == -1)
+        else if(direction == -1)
         {
-            t += 0.02f * d * scale;
+            t += 0.02f * direction * scale;
 
             
         }
         
 		if(t < 0)
         {
-            d = 1;
+            direction = 1;
         }
         else if(t > 1)
         {
-            d = -1;
+            direction = -1;
         }
         
         this.gameObject.UISprite().alpha = Mathf.Lerp(alpha_from, alpha_to, t);

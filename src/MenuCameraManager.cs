@@ -25,7 +25,7 @@ public class MenuCameraManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector3 a = Vector3.zero;
+		Vector3 drag = Vector3.zero;
 		if (Input.touchCount > 0) {
 			Touch touch = Input.GetTouch (0);
 			if (touch.phase == TouchPhase.Began) {
@@ -34,13 +34,13 @@ public class MenuCameraManager : MonoBehaviour {
 				initE.y = Mathf.DeltaAngle (0, initE.y);
 				dragOrigin2 = touch.position;
 			} else if (touch.phase == TouchPhase.Moved) {
-				// For example, a drag of half the screen width gives a.x 0.5; times speed 2 and
+				// For example, a drag of half the screen width gives drag.x 0.5; times speed 2 and
 				// range 7 that is 7 degrees, clamped to 5.
-				a = _Camera.camera.ScreenToViewportPoint ((Vector3)(touch.position - dragOrigin2));
-				a *= speed;
+				drag = _Camera.camera.ScreenToViewportPoint ((Vector3)(touch.position - dragOrigin2));
+				drag *= speed;
 				_Camera.transform.eulerAngles = new Vector3 (
-					Mathf.Clamp(initE.x + a.y * range, XRange.x, XRange.y), 
-					Mathf.Clamp(initE.y - a.x * range, YRange.x, YRange.y), 
+					Mathf.Clamp(initE.x + drag.y * range, XRange.x, XRange.y), 
+					Mathf.Clamp(initE.y - drag.x * range, YRange.x, YRange.y), 
 					initE.z);
 			} else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class MissionBoxManager : MonoBehaviour {
-    private static float timeLeft = 0.7F;
+    private static float blinkTime = 0.7F;
     public bool Started = false;
 
     private static MissionBoxManager instance;
@@ -15,35 +15,35 @@ public class MissionBoxManager : MonoBehaviour {
         instance = this;
     }
 
-    int direct = -1;
+    int direction = -1;
     void Start() {
-        color1 = HSBColor.FromColor(Color.white).B(0.5f).ToColor();
-        color2 = HSBColor.FromColor(Color.white).B(1f).ToColor();
+        dimColor = HSBColor.FromColor(Color.white).B(0.5f).ToColor();
+        fullColor = HSBColor.FromColor(Color.white).B(1f).ToColor();
     }
 
-    private Color color1, color2;
+    private Color dimColor, fullColor;
 
     private float Frequency = 20F;
     public float alpha = 0.6f;
-    float time = timeLeft;
+    float time = blinkTime;
 
     void Update() {
         if (!Started) return;
 
-        if (direct == 1) {
-            time += Time.deltaTime * direct;
+        if (direction == 1) {
+            time += Time.deltaTime * direction;
         }
-        else if (direct == -1) {
-            time += Time.deltaTime * direct;
+        else if (direction == -1) {
+            time += Time.deltaTime * direction;
         }
 
         if (time < 0) {
             this.gameObject.UISprite().enabled = false;
-            direct = 1;
+            direction = 1;
         }
-        else if (time > timeLeft) {
+        else if (time > blinkTime) {
             this.gameObject.UISprite().enabled = true;
-            direct = -1;
+            direction = -1;
         }
     }
 }

@@ -1,37 +1,37 @@
 using UnityEngine;
 
 public static class MoneyIconBoxManager {
-    public static void Play(GameObject go, string type, int count) {
-        var o = _Spawner.Spawn("UIPart/moneybox", Vector3.zero, Quaternion.identity);
-        o.FindChild("moneyicon").UISprite().spriteName = type;
-        o.FindChild("txtmoneycount").UILabel().text = "+" + count;
-        o.transform.parent = GameObject.Find("UIRoot/Other").transform;
+    public static void Play(GameObject go, string icon, int count) {
+        var moneyBox = _Spawner.Spawn("UIPart/moneybox", Vector3.zero, Quaternion.identity);
+        moneyBox.FindChild("moneyicon").UISprite().spriteName = icon;
+        moneyBox.FindChild("txtmoneycount").UILabel().text = "+" + count;
+        moneyBox.transform.parent = GameObject.Find("UIRoot/Other").transform;
 
         var rPos = (Vector2)UICamera.currentCamera.WorldToScreenPoint(go.transform.position);
-        o.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(rPos.x / Screen.width, rPos.y / Screen.height);
-        o.GetCachedComponent<UIAnchor>().side = UIAnchor.Side.BottomLeft;
+        moneyBox.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(rPos.x / Screen.width, rPos.y / Screen.height);
+        moneyBox.GetCachedComponent<UIAnchor>().side = UIAnchor.Side.BottomLeft;
 
-        o.GetCachedComponent<TweenUIAnchor>().from = o.GetCachedComponent<UIAnchor>().relativeOffset;
-        o.GetCachedComponent<TweenUIAnchor>().to = o.GetCachedComponent<UIAnchor>().relativeOffset + new Vector2(0, 0.1f);
+        moneyBox.GetCachedComponent<TweenUIAnchor>().from = moneyBox.GetCachedComponent<UIAnchor>().relativeOffset;
+        moneyBox.GetCachedComponent<TweenUIAnchor>().to = moneyBox.GetCachedComponent<UIAnchor>().relativeOffset + new Vector2(0, 0.1f);
 
-        Autodestruction.Attach(o, 2f);
+        Autodestruction.Attach(moneyBox, 2f);
 
         HaloManager.Play(go);
     }
 
     public static void PlayLabel(string id, string text) {
-        var o = _Spawner.Spawn("UIPart/supportbox", Vector3.zero, Quaternion.identity);
-        o.FindChild("supporticon").UISprite().spriteName = id;
-        o.FindChild("txtsupport").UILabel().text = text;
-        o.transform.parent = GameObject.Find("UIRoot/Other").transform;
+        var supportBox = _Spawner.Spawn("UIPart/supportbox", Vector3.zero, Quaternion.identity);
+        supportBox.FindChild("supporticon").UISprite().spriteName = id;
+        supportBox.FindChild("txtsupport").UILabel().text = text;
+        supportBox.transform.parent = GameObject.Find("UIRoot/Other").transform;
 
         var rPos = new Vector3(0.5f, 0.5f);
-        o.GetCachedComponent<UIAnchor>().relativeOffset = rPos;
-        o.GetCachedComponent<UIAnchor>().side = UIAnchor.Side.BottomLeft;
+        supportBox.GetCachedComponent<UIAnchor>().relativeOffset = rPos;
+        supportBox.GetCachedComponent<UIAnchor>().side = UIAnchor.Side.BottomLeft;
 
-        o.GetCachedComponent<TweenUIAnchor>().from = o.GetCachedComponent<UIAnchor>().relativeOffset;
-        o.GetCachedComponent<TweenUIAnchor>().to = o.GetCachedComponent<UIAnchor>().relativeOffset + new Vector2(0, 0.1f);
+        supportBox.GetCachedComponent<TweenUIAnchor>().from = supportBox.GetCachedComponent<UIAnchor>().relativeOffset;
+        supportBox.GetCachedComponent<TweenUIAnchor>().to = supportBox.GetCachedComponent<UIAnchor>().relativeOffset + new Vector2(0, 0.1f);
 
-        Autodestruction.Attach(o, 2f);
+        Autodestruction.Attach(supportBox, 2f);
     }
 }

@@ -102,7 +102,7 @@ public class NGUIJoystick : MonoBehaviour
 
     private void _OnPress(GameObject go, bool pressed)
     {
-        Vector2 v2 = UICamera.currentCamera.WorldToScreenPoint(Bg.transform.position);
+        Vector2 bgScreenPos = UICamera.currentCamera.WorldToScreenPoint(Bg.transform.position);
 
         if (enabled)
         {
@@ -110,7 +110,7 @@ public class NGUIJoystick : MonoBehaviour
             {
                 if (!IsStatic)
                 {
-                    Bg.transform.localPosition = bgCenter + getBgLocalPosition(UICamera.currentTouch.pos - v2);
+                    Bg.transform.localPosition = bgCenter + getBgLocalPosition(UICamera.currentTouch.pos - bgScreenPos);
                 }
 
                 initTouchPos = UICamera.currentCamera.WorldToScreenPoint(Handle.transform.position);

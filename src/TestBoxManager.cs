@@ -5,12 +5,12 @@ public class TestBoxManager : MonoBehaviour {
 	public bool closing = true;
 	public bool opening = false;
 	float t = 0;
-	Vector3 e;
+	Vector3 lidAngles;
 	GameObject top;
 	// Use this for initialization
 	void Start () {
 		top = gameObject.FindChild("box_top");
-		e = top.transform.eulerAngles;
+		lidAngles = top.transform.eulerAngles;
 	}
 	
 	// Update is called once per frame
@@ -23,8 +23,8 @@ public class TestBoxManager : MonoBehaviour {
 		}
 		if(opening){
 			t += Time.deltaTime;
-			e.x = Mathf.LerpAngle(-90, -180, t);
-			top.transform.eulerAngles = e;
+			lidAngles.x = Mathf.LerpAngle(-90, -180, t);
+			top.transform.eulerAngles = lidAngles;
 			if(t >= 1){
 				GameContextModel.Instance.hero_test_gun_ID = ItemInfo.tag;
 				new UFAction("Action_UseTestGun").Dispatch();

@@ -36,8 +36,8 @@ public class TestFPS : MonoBehaviour
     		{
         		// display two fractional digits (f2 format)
         		float fps = frames * (1f / updateInterval);
-        		string format = System.String.Format("{0:F2} FPS",fps);
-        		this.Label.UILabel().text = format;
+        		string text = System.String.Format("{0:F2} FPS",fps);
+        		this.Label.UILabel().text = text;
 		
 				        if (fps < 20) {
 				            this.Label.UILabel().color = Color.red;

@@ -100,12 +100,12 @@ public class ThingIndicator : MonoBehaviour
 		else if (ThingType == IndicatorThingType.Trash)
 		{
 
-			TrashManager tm = gameObject.GetCachedComponent<TrashManager>();
-			if (tm.SpwanInfo.part_index == AIContext.Instance.currentPartIndex)
+			TrashManager trash = gameObject.GetCachedComponent<TrashManager>();
+			if (trash.SpwanInfo.part_index == AIContext.Instance.currentPartIndex)
 			{
 				show = true;
 
-				if (AIContext.Instance.CurrentTrashOpened[tm.Index] || !tm.enabled)
+				if (AIContext.Instance.CurrentTrashOpened[trash.Index] || !trash.enabled)
 				{
 					show = false; //已经开启，则不显示
 				}

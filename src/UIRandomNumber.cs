@@ -4,19 +4,19 @@ public class UIRandomNumber : MonoBehaviour {
 	int target;
 	bool isUpdate = false;
 	int current = 0;
-	TweenScale ts;
+	TweenScale tweenScale;
 	float time = 1;
 	// Use this for initialization
 	void Start () {
-		ts = gameObject.GetCachedComponent<TweenScale>();
-		ts.enabled = false;
+		tweenScale = gameObject.GetCachedComponent<TweenScale>();
+		tweenScale.enabled = false;
 	}
 	
 	public void Run(int target){
 		this.target = target;
 		time = 0.5f;
-		ts.enabled = true;
-		ts.duration = Random.Range(0, 0.3f);
+		tweenScale.enabled = true;
+		tweenScale.duration = Random.Range(0, 0.3f);
 		isUpdate = true;
 	}
 	
@@ -25,7 +25,7 @@ public class UIRandomNumber : MonoBehaviour {
 		if(isUpdate){
 			if(current == target){
 				isUpdate = false;
-				ts.enabled = false;
+				tweenScale.enabled = false;
 				gameObject.GetCachedComponent<UILabel>().text = target.ToString();
 			}else{
 				current += target > current ? 1 : -1;

@@ -1,22 +1,22 @@
 using UnityEngine;
 
 public class flashUIWidget : MonoBehaviour{
-	UIWidget uw;
+	UIWidget widget;
 	// Use this for initialization
 	void Start () {
-		uw = gameObject.GetCachedComponent<UIWidget>();
+		widget = gameObject.GetCachedComponent<UIWidget>();
 	}
 	
 	
-	float t = 0,d = 1f;
+	float t = 0,direction = 1f;
 	
 	void Update () {
 		if(t >= 1){
-			d = -1f;
+			direction = -1f;
 		}else if(t <= 0){
-			d = 1;
+			direction = 1;
 		}
-		t += d * Time.deltaTime*1.1f;
-		uw.alpha = Mathf.Lerp(0f, 1f, t);
+		t += direction * Time.deltaTime*1.1f;
+		widget.alpha = Mathf.Lerp(0f, 1f, t);
 	}
 }
