@@ -58,10 +58,10 @@ public class UIDispatcher : MonoBehaviour
 	/// gameObject is set before OnAwake because the views' OnAwake looks up their child buttons
 	/// through it; a repeated url replaces the earlier view.
 	/// </summary>
-	void add(GameObject go, string url, UIView uv){
-		uv.gameObject = go; 
-		uv.OnAwake ();
-		urlToUIView [url] = uv;
+	void add(GameObject go, string url, UIView view){
+		view.gameObject = go; 
+		view.OnAwake ();
+		urlToUIView [url] = view;
 	}
 
 	void Start () {
@@ -150,29 +150,29 @@ public class UIDispatcher : MonoBehaviour
 		}
 	}
 
-	public void Go(UIIntent ua){
-		goUIIntent = ua;
+	public void Go(UIIntent intent){
+		goUIIntent = intent;
 	}
 
-	public void RegisterUICallback(UICallback uc){
-		uiCallback.Add (uc);
+	public void RegisterUICallback(UICallback callback){
+		uiCallback.Add (callback);
 	}
 
-	IEnumerator alphaAnim(UIPanel up){
+	IEnumerator alphaAnim(UIPanel panel){
 		// Box colliders are off during the fade, so the screen's buttons take no clicks until it
 		// is fully visible.
-		up.GetComponentsInChildren<BoxCollider> ().ToList ().ForEach (e => {
+		panel.GetComponentsInChildren<BoxCollider> ().ToList ().ForEach (e => {
 			e.enabled = false;
 		});
-		up.alpha = 0.0f;
+		panel.alpha = 0.0f;
 		// Alpha rises by 0.02 per frame, about 50 frames from 0.02 to 1.0; the assignment after
 		// the loop sets exactly 1 because the float steps need not land on it.
 		for(var t = 0.02f; t <= 1.0f; t += 0.02f){
-			up.alpha = t;
+			panel.alpha = t;
 			yield return null;
 		}
-		up.alpha = 1.0f;
-		up.GetComponentsInChildren<BoxCollider> ().ToList ().ForEach (e => {
+		panel.alpha = 1.0f;
+		panel.GetComponentsInChildren<BoxCollider> ().ToList ().ForEach (e => {
 			e.enabled = true;
 		});
 	}
@@ -191,11 +191,11 @@ public class UIIntent {
 	public string url;
 	public UIViewType uiViewType;
 
-	public static UIIntent Create(string url, UIViewType uvt = UIViewType.Window){
-		var ua = new UIIntent ();
-		ua.url = url;
-		ua.uiViewType = uvt;
-		return ua;
+	public static UIIntent Create(string url, UIViewType viewType = UIViewType.Window){
+		var intent = new UIIntent ();
+		intent.url = url;
+		intent.uiViewType = viewType;
+		return intent;
 	}
 
 	/// <summary>

@@ -177,12 +177,12 @@ public class UIRouter : UFMiddleware
     /// A later call with the same name replaces the holder. A call with no scene names passes an
     /// empty array, not null, so the screen gets an empty scene list and ReInit skips it.
     /// </summary>
-    public void Router(string name, UFUIHolder holder, params string[] scs)
+    public void Router(string name, UFUIHolder holder, params string[] sceneNames)
     {
         holders[name] = holder;
-        if (scs != null)
+        if (sceneNames != null)
         {
-            scenes[name] = scs.ToList();
+            scenes[name] = sceneNames.ToList();
         }
     }
 
@@ -260,24 +260,24 @@ public class UIRouter : UFMiddleware
         }
         // A Stack enumerates top first, so after Reverse index 0 is the bottom window and the last
         // index is the frontmost dialog.
-        var uis = uiStack.Reverse().ToList();
+        var layers = uiStack.Reverse().ToList();
         // Hides every registered screen that has a root but is not on the stack.
-        holders.Where(e => e.Value.GetRoot() != null && !uis.Contains(e.Key)).ToList().ForEach(e => {
+        holders.Where(e => e.Value.GetRoot() != null && !layers.Contains(e.Key)).ToList().ForEach(e => {
             e.Value.Hide();
         });
 
         Debug.Log("showTop ------------ begin");
         for (var i = uiStack.Count - 1; i >= 0; i--)
         {
-            if (GetUIHolder(uis[i]) != null) {
-                _.Log(i, "@", GetUIHolder(uis[i]).GetRoot().name);
+            if (GetUIHolder(layers[i]) != null) {
+                _.Log(i, "@", GetUIHolder(layers[i]).GetRoot().name);
             }
-            ShowByName(uis[i]);
-            if (GetUIHolder(uis[i]) != null) {
+            ShowByName(layers[i]);
+            if (GetUIHolder(layers[i]) != null) {
                 // Depth grows with stack position: the bottom gets 0 and each layer above gets 500
                 // more. With main plus one dialog, main gets 0 and the dialog 500, so the dialog
                 // draws in front.
-                GetUIHolder(uis[i]).GetRoot().UIPanel().depth = i * 500;
+                GetUIHolder(layers[i]).GetRoot().UIPanel().depth = i * 500;
             }
         }
         Debug.Log("showTop ------------ end");
@@ -307,17 +307,17 @@ public class UIRouter : UFMiddleware
     {
         if (isRecordHistroy)
         {
-            var a = new Tuple<string, UIType>(currentShow, currentUIType);
-            if (uiHistory.Select(e => e.Item1).Contains(a.Item1) && uiHistory.Count() > 0)
+            var entry = new Tuple<string, UIType>(currentShow, currentUIType);
+            if (uiHistory.Select(e => e.Item1).Contains(entry.Item1) && uiHistory.Count() > 0)
             {
-                while (uiHistory.Peek().Item1 != a.Item1)
+                while (uiHistory.Peek().Item1 != entry.Item1)
                 {
                     uiHistory.Pop();
                 }
             }
             else
             {
-                uiHistory.Push(a);
+                uiHistory.Push(entry);
             }
             var i = 0;
             _.Log("recordHistroy ------------ begin");
