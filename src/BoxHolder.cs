@@ -235,11 +235,11 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 				flymoney.Show();
 				flymoney.UISprite().spriteName = boxState[index].Item2.icon;
 				float i = 0f;
-				var op = flymoney.transform.position;
+				var startPosition = flymoney.transform.position;
 				while (i < 1f) {
 					i += 0.05f;
 					flymoney.transform.localScale = Vector3.Lerp(Vector3.one * 0.01f, Vector3.one, i);
-					flymoney.transform.position = Vector3.Lerp(op, moneyicon.transform.position, i);
+					flymoney.transform.position = Vector3.Lerp(startPosition, moneyicon.transform.position, i);
 					yield return null;
 				}
 				flymoney.Hide();
@@ -265,11 +265,11 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 				flygun.UISprite().spriteName = boxState[index].Item2.icon;
 				gun.UISprite().spriteName = boxState[index].Item2.icon;
 				float i = 0f;
-				var op = flygun.transform.position;
+				var startPosition = flygun.transform.position;
 				while (i < 1f) {
 					i += 0.05f;
 					flygun.transform.localScale = Vector3.Lerp(Vector3.one * 0.01f, Vector3.one, i);
-					flygun.transform.position = Vector3.Lerp(op, gun.transform.position, i);
+					flygun.transform.position = Vector3.Lerp(startPosition, gun.transform.position, i);
 					yield return null;
 				}
 				flygun.Hide();
@@ -315,14 +315,14 @@ public class BoxHolder : UFUIHolder<BoxHolder>
 	IEnumerator handleProgress()
 	{
 		var parts = InfoModelHelper.GetWeaponCurrentLevelUpPartCount(boxState[index].Item2);
-		var s = boxState[index].Item4 * 1f / parts;
-		var e = InfoModelHelper.GetWeaponCount(boxState[index].Item2) * 1f / parts;
+		var startFill = boxState[index].Item4 * 1f / parts;
+		var endFill = InfoModelHelper.GetWeaponCount(boxState[index].Item2) * 1f / parts;
 		float i = 0f;
 		while (i < 1f)
 		{
 			i += 0.05f;
 			txtpartinfo.UILabel().text = (boxState[index].Item4 + (int)((InfoModelHelper.GetWeaponCount(boxState[index].Item2) - boxState[index].Item4) * i)) + "/" + (parts != 0 ? parts.ToString() : "MAX");
-			progress.UISprite().fillAmount = Mathf.Lerp(s, e, i);
+			progress.UISprite().fillAmount = Mathf.Lerp(startFill, endFill, i);
 			yield return null;
 		}
 		if (parts == 0)

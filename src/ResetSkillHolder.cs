@@ -44,8 +44,8 @@ public class ResetSkillHolder:UFUIHolder<ResetSkillHolder>{
 
 
 		ItemInfoModel resetItem =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID=="reset_01").First();
-		ItemInfoModel Currency =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID==resetItem.buy_price_type).First();
-		currency.UISprite().spriteName=Currency.icon;
+		ItemInfoModel currencyItem =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID==resetItem.buy_price_type).First();
+		currency.UISprite().spriteName=currencyItem.icon;
 		txtmoney.UILabel().text=resetItem.buy_price.ToString();
 		yield return 0;
 		

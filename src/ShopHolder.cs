@@ -16,7 +16,7 @@ public class ShopHolder:UFUIHolder<ShopHolder>
 
 	//Crate
 	private GameObject crates;
-	private List<ShopCrateItem> shopCreateItems = new List<ShopCrateItem>();
+	private List<ShopCrateItem> shopCrateItems = new List<ShopCrateItem>();
 	private GameObject crateIndicator;
 	private GameObject crateRedpoint;
 	private GameObject crateInfo;
@@ -83,10 +83,10 @@ public class ShopHolder:UFUIHolder<ShopHolder>
 		weaponInfo=weaponbtn	.FindChild("txtweaponcount");
 		txtweaponslabel=GetRoot ().FindChild("txtweaponslabel");
 
-		shopCreateItems.Clear();
-		shopCreateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate1")));
-		shopCreateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate2")));
-		shopCreateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate3")));
+		shopCrateItems.Clear();
+		shopCrateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate1")));
+		shopCrateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate2")));
+		shopCrateItems.Add( new ShopCrateItem(GetRoot().FindChild("crate3")));
 		shopWeaponItems.Clear();
 		shopWeaponItems.Add(new ShopWeaponItem(GetRoot().FindChild("weapon1")));
 		shopWeaponItems.Add(new ShopWeaponItem(GetRoot().FindChild("weapon2")));
@@ -165,7 +165,7 @@ public class ShopHolder:UFUIHolder<ShopHolder>
 			crateIndicator.Show();
 			weaponIndicator.Hide ();
 			for (int i=0; i<items.Count; i++) {
-				yield return UFDispatcher.RunCoroutine(shopCreateItems [i].Render (items [i], showBoxes, crateStates [i], GameContextModel.Instance.crate_is_unlocking, i,crateFinishTime));
+				yield return UFDispatcher.RunCoroutine(shopCrateItems [i].Render (items [i], showBoxes, crateStates [i], GameContextModel.Instance.crate_is_unlocking, i,crateFinishTime));
 
 			}
 

@@ -875,26 +875,26 @@ public class WeaponUIHolder : UFUIHolder<WeaponUIHolder> {
                 }
                 else if (selectedWeapon.ID == "sentry_01")
                 {
-                    float temp_float = (1 + GameContextModel.Instance.skill_weapon_dmg_increase) * int.Parse(this.selectedWeapon.dmg_list);
-                    dmg = temp_float.ToString("0");
+                    float damage = (1 + GameContextModel.Instance.skill_weapon_dmg_increase) * int.Parse(this.selectedWeapon.dmg_list);
+                    dmg = damage.ToString("0");
                 }
                 else if (selectedWeapon.ID == "firetrap_01")
                 {
-                    float temp_float = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 3
+                    float damage = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 3
                         * (1 + GameContextModel.Instance.skill_item_dmg_increase);
-                    dmg = temp_float.ToString("0");
+                    dmg = damage.ToString("0");
                 }
                 else if (selectedWeapon.ID == "bear_01")
                 {
-                    float temp_float = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 5
+                    float damage = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 5
                          * (1 + GameContextModel.Instance.skill_item_dmg_increase);
-                    dmg = temp_float.ToString("0");
+                    dmg = damage.ToString("0");
                 }
                 else if (selectedWeapon.ID == "mine_01")
                 {
-                    float temp_float = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 2.2f
+                    float damage = (GameContextModel.Instance.total_power * this.selectedWeapon.dmg_range) * 2.2f
                          * (1 + GameContextModel.Instance.skill_item_dmg_increase);
-                    dmg = temp_float.ToString("0");
+                    dmg = damage.ToString("0");
                 }
                 this.txt_damage_support.UILabel().text = dmg;
                 this.txt_range_support.UILabel().text = this.selectedWeapon.distance_list;
