@@ -19,7 +19,7 @@ public class FluxShooting : MonoBehaviour {
 		UFStore<RateStore>.Instance.Registered();
 		UFStore<BloodsStore>.Instance.Registered ();
 
-		if ((int)AIContext.Instance.runLevel == 0) {
+		if (AIContext.Instance.runLevel == RunLevel.Tutorial) {
 			UFDispatcher.ApplyMiddleware (router,new TutManager());
 		} else {
 			UFDispatcher.ApplyMiddleware (router);
