@@ -26,8 +26,8 @@ public class Menu3DManager : MonoBehaviour {
 	bool IsMoving;
 	public GoToPoint Main;
 
-	Vector3 initV;
-	Quaternion initQ;
+	Vector3 initPosition;
+	Quaternion initRotation;
 
 	[Binding]
 	Stack<string> uiStack = new Stack<string> ();
@@ -51,8 +51,8 @@ public class Menu3DManager : MonoBehaviour {
 	}
 
 	void Start() {
-		initV = CurrentCamera.transform.position;
-		initQ = CurrentCamera.transform.rotation;
+		initPosition = CurrentCamera.transform.position;
+		initRotation = CurrentCamera.transform.rotation;
 
 		Maps.ForEach (e => {
 			// NGUI clicks need a collider, and Close/OpenMenuCameraManager toggle it.
@@ -209,8 +209,8 @@ public class Menu3DManager : MonoBehaviour {
 	/// </summary>
 	public IEnumerator ToPoint(GoToPoint gtp, bool gotoUI = true) {
 		Moving = true;
-		var _initV = CurrentCamera.transform.position;
-		var _initQ = CurrentCamera.transform.rotation;
+		var startPosition = CurrentCamera.transform.position;
+		var startRotation = CurrentCamera.transform.rotation;
 		if (gtp.Intent.url == "UI_survive") {
 			while (gtp.Go.transform.eulerAngles.y < 90) {
 				gtp.Go.transform.eulerAngles = new Vector3(0, gtp.Go.transform.eulerAngles.y + 5, 0);
@@ -223,8 +223,8 @@ public class Menu3DManager : MonoBehaviour {
 			if (t > 1.0f) {
 				break;
 			}
-			CurrentCamera.transform.position = Vector3.Lerp(_initV, gtp.Point.transform.position, t);
-			CurrentCamera.transform.rotation = Quaternion.Slerp (_initQ, gtp.Point.transform.rotation, t);
+			CurrentCamera.transform.position = Vector3.Lerp(startPosition, gtp.Point.transform.position, t);
+			CurrentCamera.transform.rotation = Quaternion.Slerp (startRotation, gtp.Point.transform.rotation, t);
 			yield return null;
 		}
 		if (gtp.Intent != null && !string.IsNullOrEmpty (gtp.Intent.url)) {
