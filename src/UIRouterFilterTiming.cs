@@ -31,7 +31,7 @@ public class UIRouterFilterTiming : MonoBehaviour
 		TimeLeft = 0.1f;
 	}
 
-	public void AddTime2 ()
+	public void AddLongTime ()
 	{
 		TimeLeft = 5f;
 	}
