@@ -24,17 +24,14 @@ public class ResetSkillHolder:UFUIHolder<ResetSkillHolder>{
 		this.currency = GetRoot().FindChild("currency");
 
 		UIEventListener.Get(back).onClick = delegate(GameObject go) {
-			UFAction showCash = new UFAction("Action_ShowWindow");
-			showCash.AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
+			new UFAction("Action_ShowWindow").AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
 		};
 
 		UIEventListener.Get(reset).onClick = delegate(GameObject go) {
 
-			UFAction action = new UFAction("Action_ResetSkillPoint");
-			action.PriorityHigh().Dispatch();
+			new UFAction("Action_ResetSkillPoint").PriorityHigh().Dispatch();
 
-			UFAction showCash = new UFAction("Action_ShowWindow");
-			showCash.AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
+			new UFAction("Action_ShowWindow").AddProp("currentShow","UI_skill01").PriorityHigh().Dispatch();
 
 
 		};
@@ -47,8 +44,8 @@ public class ResetSkillHolder:UFUIHolder<ResetSkillHolder>{
 
 
 		ItemInfoModel resetItem =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID=="reset_01").First();
-		ItemInfoModel Currency =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID==resetItem.buy_price_type).First();
-		currency.UISprite().spriteName=Currency.icon;
+		ItemInfoModel currencyItem =  StaticDataManager.Instance.ItemInfo.Data.Where(e=>e.ID==resetItem.buy_price_type).First();
+		currency.UISprite().spriteName=currencyItem.icon;
 		txtmoney.UILabel().text=resetItem.buy_price.ToString();
 		yield return 0;
 		
