@@ -105,7 +105,6 @@ public class AchievementStore : UFStore<AchievementStore>
 
   public override Dictionary<string, object> GetInitState ()
   {
-    var state = new Dictionary<string, object> ();
-    return state;
+    return new Dictionary<string, object> ();
   }
 }

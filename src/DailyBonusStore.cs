@@ -107,7 +107,6 @@ public class DailyBonusStore : UFStore<DailyBonusStore>
 
   public override Dictionary<string, object> GetInitState ()
   {
-    var state = new Dictionary<string, object> ();
-    return state;
+    return new Dictionary<string, object> ();
   }
 }

@@ -120,8 +120,7 @@ public class GameLevel : MonoBehaviour
         try
         {
             string[] temp = androidVersionStr.Split(' ');
-            int apiLevel = int.Parse(temp[temp.Length-2].Split('-')[1]);
-            return apiLevel;
+            return int.Parse(temp[temp.Length-2].Split('-')[1]);
         }
         catch
         {

@@ -9,8 +9,7 @@ public static class InfoModelHelper {
             list_own_guns = GameContextModel.Instance.list_own_guns;
         }
 
-        var index = list_own_guns_list.IndexOf(item.ID);
-        return index;
+        return list_own_guns_list.IndexOf(item.ID);
     }
 
     public static int GetWeaponLevel(this ItemInfoModel item) {

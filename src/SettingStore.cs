@@ -37,7 +37,6 @@ public class SettingStore :UFStore<SettingStore>
 
   public override Dictionary<string, object> GetInitState ()
   {
-    var state = new Dictionary<string, object> ();
-    return state;
+    return new Dictionary<string, object> ();
   }
 }

@@ -233,15 +233,13 @@ public class ShootingStore : UFStore<ShootingStore> {
    }
 
 		WeaponInfoModel getWeaponModel(string id){
-			WeaponInfoModel wm = StaticDataManager.Instance.Weapon.Data
+			return StaticDataManager.Instance.Weapon.Data
 				.Where(e=>e.ID==id).First();
-			return wm;
 		}
 
 		ItemInfoModel getItemInfoModel(string id){
-			ItemInfoModel iim = StaticDataManager.Instance.ItemInfo.Data
+			return StaticDataManager.Instance.ItemInfo.Data
 				.Where(e=>e.ID==id).First();
-			return iim;
 		}
 
 		public static bool IsStartScene = false;

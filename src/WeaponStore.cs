@@ -638,7 +638,6 @@ public class WeaponStore : UFStore<WeaponStore>
 
     public override Dictionary<string, object> GetInitState()
     {
-        Dictionary<string, object> dictionary = new Dictionary<string, object>();
-        return dictionary;
+        return new Dictionary<string, object>();
     }
 }
