@@ -319,12 +319,12 @@ public class ShootingStore : UFStore<ShootingStore> {
 
 			}
 
-			MissionInfoModel mim = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
+			MissionInfoModel mission = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
 			if (!MapGenerater.Instance.UseCurrent) {
-				MapGenerater.Instance.MapStart = mim.map_start;
-				MapGenerater.Instance.MapDoors = mim.map_gates;
-				MapGenerater.Instance.MapPartRefs = mim.map_refs;
-				MapGenerater.Instance.InitAngle = mim.init_angle;
+				MapGenerater.Instance.MapStart = mission.map_start;
+				MapGenerater.Instance.MapDoors = mission.map_gates;
+				MapGenerater.Instance.MapPartRefs = mission.map_refs;
+				MapGenerater.Instance.InitAngle = mission.init_angle;
 			}
 
 
@@ -345,13 +345,13 @@ public class ShootingStore : UFStore<ShootingStore> {
 			UFUIHolder<BloodsUIHolder>.Instance.ReInit ();
 
 			if ((int)AIContext.Instance.runLevel == 0) {
-				if (mim.sky == "dusk") {
+				if (mission.sky == "dusk") {
 					SkyColorManager.Instance.light.color = ColorHelper.Instance.dusk_color;
 					SkyColorManager.Instance.light.intensity = ColorHelper.Instance.dusk_light_intensity;
-				} else if (mim.sky == "night") {
+				} else if (mission.sky == "night") {
 					SkyColorManager.Instance.light.color = ColorHelper.Instance.night_color;
 					SkyColorManager.Instance.light.intensity = ColorHelper.Instance.night_light_intensity;
-				} else if (mim.sky == "day") {
+				} else if (mission.sky == "day") {
 					SkyColorManager.Instance.light.color = ColorHelper.Instance.day_color;
 					SkyColorManager.Instance.light.intensity = ColorHelper.Instance.day_light_intensity;
 				}
@@ -371,13 +371,13 @@ public class ShootingStore : UFStore<ShootingStore> {
 
 			hero = GameObject.FindGameObjectWithTag ("Hero");
 			if (MapGenerater.Instance.UseCurrent) {
-				string BStartName = MapGenerater.Instance.MapStart.Split ('#') [1];
-				hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (BStartName).transform.position;
+				string startPointName = MapGenerater.Instance.MapStart.Split ('#') [1];
+				hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (startPointName).transform.position;
 				hero.transform.SetPositionY(0);
 			} else {
-				MissionInfoModel mim1 = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
-				string BStartName = mim1.map_start.Split ('#') [1];
-				hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (BStartName).transform.position;
+				MissionInfoModel missionInfo = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
+				string startPointName = missionInfo.map_start.Split ('#') [1];
+				hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (startPointName).transform.position;
 				hero.transform.SetPositionY(0);
 			}
 
@@ -592,13 +592,13 @@ public class ShootingStore : UFStore<ShootingStore> {
 
 				var hero = GameObject.FindGameObjectWithTag ("Hero");
 				if (MapGenerater.Instance.UseCurrent) {
-					string BStartName = MapGenerater.Instance.MapStart.Split ('#') [1];
-					hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (BStartName).transform.position;
+					string startPointName = MapGenerater.Instance.MapStart.Split ('#') [1];
+					hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (startPointName).transform.position;
 					hero.transform.SetPositionY(0);
 				} else {
-					MissionInfoModel mim = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
-					string BStartName = mim.map_start.Split ('#') [1];
-					hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (BStartName).transform.position;
+					MissionInfoModel mission = StaticDataManager.Instance.MissionInfo.Data.Where (e => e.ID == AIContext.Instance.MissionID).First ();
+					string startPointName = mission.map_start.Split ('#') [1];
+					hero.transform.position = MapGenerater.Instance.StartPart.gameObject.FindChild (startPointName).transform.position;
 					hero.transform.SetPositionY(0);
 				}
 				currentCart = InfoModelHelper.GetWeaponCurrentLevelCart(gpToWm[gunID]);
