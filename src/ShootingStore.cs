@@ -344,7 +344,7 @@ public class ShootingStore : UFStore<ShootingStore> {
 			AIContext.Instance.BeginUpdate = true;
 			UFUIHolder<BloodsUIHolder>.Instance.ReInit ();
 
-			if ((int)AIContext.Instance.runLevel == 0) {
+			if (AIContext.Instance.runLevel == RunLevel.Normal) {
 				if (mission.sky == "dusk") {
 					SkyColorManager.Instance.light.color = ColorHelper.Instance.dusk_color;
 					SkyColorManager.Instance.light.intensity = ColorHelper.Instance.dusk_light_intensity;
