@@ -23,9 +23,9 @@ public class BoxStore : UFStore<BoxStore>
 	}
 
 
-	private void genBoxState (ItemInfoModel iim)
+	private void genBoxState (ItemInfoModel crate)
 	{
-		List<RewardInfoModel> rewards = StaticDataManager.Instance.RewardInfo.Data.Where (e => e.key == iim.ID).ToList ();
+		List<RewardInfoModel> rewards = StaticDataManager.Instance.RewardInfo.Data.Where (e => e.key == crate.ID).ToList ();
 		boxState.Clear ();
 		bucks.Clear ();
 		golds.Clear ();
@@ -45,65 +45,65 @@ public class BoxStore : UFStore<BoxStore>
 	private void randomBox (List<RewardInfoModel> rewards)
 	{
 		thingNum = Mathf.Abs (rewards.First ().sample);
-		bool back = rewards.First ().sample > 0;
+		bool withReplacement = rewards.First ().sample > 0;
 		int type = 0;
-		List<RewardInfoModel> thing = !back ? NotBackRandom (rewards, thingNum) : BackRandom (rewards, thingNum);
-		foreach (RewardInfoModel rim in thing) {
-			if (rim.type == "package") {
+		List<RewardInfoModel> picked = !withReplacement ? DrawWithoutReplacement (rewards, thingNum) : DrawWithReplacement (rewards, thingNum);
+		foreach (RewardInfoModel reward in picked) {
+			if (reward.type == "package") {
 				type = 0;
-				randomBox (StaticDataManager.Instance.RewardInfo.Data.Where (e => e.key == rim.value).ToList ());
-			} else if (rim.type == "bucks") {
+				randomBox (StaticDataManager.Instance.RewardInfo.Data.Where (e => e.key == reward.value).ToList ());
+			} else if (reward.type == "bucks") {
 				type = 1;
-				ItemInfoModel iim = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == rim.ItemInfo_ID).First ();
-				int num = UnityEngine.Random.Range (rim.min, rim.max + 1);
+				ItemInfoModel rewardItem = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == reward.ItemInfo_ID).First ();
+				int count = UnityEngine.Random.Range (reward.min, reward.max + 1);
 
-				bucks.Add (new Tuple<int, ItemInfoModel, int, int> (type, iim, num, 0));
+				bucks.Add (new Tuple<int, ItemInfoModel, int, int> (type, rewardItem, count, 0));
 
 				if (UIRouter.Instance.GetPrevShow()=="UI_shop01") {
-					FlurryLogger.Instance.Bucks_Out(FlurryType.Shop_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Bucks_Out(FlurryType.Shop_Open_Box.ToString(), count);
 				} 
 				else if (UIRouter.Instance.GetPrevShow()=="UI_limitedtimeoffer01") {
-					FlurryLogger.Instance.Bucks_Out(FlurryType.Limited_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Bucks_Out(FlurryType.Limited_Open_Box.ToString(), count);
 				}
 				else if (UIRouter.Instance.GetPrevShow()=="UI_daliy01") {
-					FlurryLogger.Instance.Bucks_Out(FlurryType.Daily.ToString(), num);
+					FlurryLogger.Instance.Bucks_Out(FlurryType.Daily.ToString(), count);
 				}
 				else if (UIRouter.Instance.GetPrevShow()=="UI_mission01") {
-					FlurryLogger.Instance.Bucks_Out(FlurryType.Mission_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Bucks_Out(FlurryType.Mission_Open_Box.ToString(), count);
 				}
 
-			} else if (rim.type == "golds") {
+			} else if (reward.type == "golds") {
 				type = 2;
-				ItemInfoModel iim = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == rim.ItemInfo_ID).First ();
-				int num = UnityEngine.Random.Range (rim.min, rim.max + 1);
+				ItemInfoModel rewardItem = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == reward.ItemInfo_ID).First ();
+				int count = UnityEngine.Random.Range (reward.min, reward.max + 1);
 
 
-				golds.Add (new Tuple<int, ItemInfoModel, int, int> (type, iim, num, 0));
+				golds.Add (new Tuple<int, ItemInfoModel, int, int> (type, rewardItem, count, 0));
 
 				if (UIRouter.Instance.GetPrevShow()=="UI_shop01") {
-					FlurryLogger.Instance.Golds_Out(FlurryType.Shop_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Golds_Out(FlurryType.Shop_Open_Box.ToString(), count);
 				} 
 				else if (UIRouter.Instance.GetPrevShow()=="UI_limitedtimeoffer01") {
-					FlurryLogger.Instance.Golds_Out(FlurryType.Limited_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Golds_Out(FlurryType.Limited_Open_Box.ToString(), count);
 				}
 				else if (UIRouter.Instance.GetPrevShow()=="UI_daliy01") {
-					FlurryLogger.Instance.Golds_Out(FlurryType.Daily.ToString(), num);
+					FlurryLogger.Instance.Golds_Out(FlurryType.Daily.ToString(), count);
 				}
 				else if (UIRouter.Instance.GetPrevShow()=="UI_mission01") {
-					FlurryLogger.Instance.Golds_Out(FlurryType.Mission_Open_Box.ToString(), num);
+					FlurryLogger.Instance.Golds_Out(FlurryType.Mission_Open_Box.ToString(), count);
 				}
 
-			} else if (rim.type == "weapon") {
-				Debug.Log ("%%%" + rim.ItemInfo_ID);
+			} else if (reward.type == "weapon") {
+				Debug.Log ("%%%" + reward.ItemInfo_ID);
 				type = 3;
-				ItemInfoModel iim = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == rim.ItemInfo_ID).First ();
-				int num = UnityEngine.Random.Range (rim.min, rim.max + 1);
-				if (iim.rank == 1) {
-					weapons1.Add (new Tuple<int, ItemInfoModel, int, int> (type, iim, num, InfoModelHelper.GetWeaponCount (iim)));
-				} else if (iim.rank == 2) {
-					weapons2.Add (new Tuple<int, ItemInfoModel, int, int> (type, iim, num, InfoModelHelper.GetWeaponCount (iim)));
-				} else if (iim.rank == 3) {
-					weapons3.Add (new Tuple<int, ItemInfoModel, int, int> (type, iim, num, InfoModelHelper.GetWeaponCount (iim)));
+				ItemInfoModel rewardItem = StaticDataManager.Instance.ItemInfo.Data.Where (e => e.ID == reward.ItemInfo_ID).First ();
+				int count = UnityEngine.Random.Range (reward.min, reward.max + 1);
+				if (rewardItem.rank == 1) {
+					weapons1.Add (new Tuple<int, ItemInfoModel, int, int> (type, rewardItem, count, InfoModelHelper.GetWeaponCount (rewardItem)));
+				} else if (rewardItem.rank == 2) {
+					weapons2.Add (new Tuple<int, ItemInfoModel, int, int> (type, rewardItem, count, InfoModelHelper.GetWeaponCount (rewardItem)));
+				} else if (rewardItem.rank == 3) {
+					weapons3.Add (new Tuple<int, ItemInfoModel, int, int> (type, rewardItem, count, InfoModelHelper.GetWeaponCount (rewardItem)));
 				}
 			}
 		}
@@ -132,23 +132,23 @@ public class BoxStore : UFStore<BoxStore>
 				List<string> newGuns = StringHelper.GetSplitList (GameContextModel.Instance.list_new_guns, ",");
 				List<string> gunCounts = StringHelper.GetSplitList (GameContextModel.Instance.list_own_guns_count, ",");
 				for (int i = 0; i < boxState.Count; i++) {
-					Tuple<int, ItemInfoModel, int, int> bs = boxState [i];
-					if (bs.Item1 == 3) {
-						if (guns.Contains (bs.Item2.ID)) {
-							int count =int.Parse(gunCounts [InfoModelHelper.GetWeaponIndex (bs.Item2)]) ;
-							gunCounts [InfoModelHelper.GetWeaponIndex (bs.Item2)] = (count + bs.Item3).ToString();
+					Tuple<int, ItemInfoModel, int, int> thing = boxState [i];
+					if (thing.Item1 == 3) {
+						if (guns.Contains (thing.Item2.ID)) {
+							int count =int.Parse(gunCounts [InfoModelHelper.GetWeaponIndex (thing.Item2)]) ;
+							gunCounts [InfoModelHelper.GetWeaponIndex (thing.Item2)] = (count + thing.Item3).ToString();
 
 						} else {
-							guns.Add (bs.Item2.ID);
+							guns.Add (thing.Item2.ID);
 							newGuns.Add ((guns.Count - 1).ToString());
-							gunLevels.Add (bs.Item2.level.ToString());
-							gunCounts.Add (bs.Item3.ToString());
+							gunLevels.Add (thing.Item2.level.ToString());
+							gunCounts.Add (thing.Item3.ToString());
 						}
 
-					} else if (bs.Item1 == 1) {
-						GameContextModel.Instance.AddBucksWithoutSkillEffect (bs.Item3);
-					} else if (bs.Item1 == 2) {
-						GameContextModel.Instance.AddGolds (bs.Item3);
+					} else if (thing.Item1 == 1) {
+						GameContextModel.Instance.AddBucksWithoutSkillEffect (thing.Item3);
+					} else if (thing.Item1 == 2) {
+						GameContextModel.Instance.AddGolds (thing.Item3);
 					}
 				}
 				GameContextModel.Instance.list_own_guns = StringHelper.JoinList<string> (guns, ",");
@@ -200,11 +200,11 @@ public class BoxStore : UFStore<BoxStore>
 
 	}
 
-	public List<RewardInfoModel> NotBackRandom (List<RewardInfoModel> RewardInfos, int num)
+	public List<RewardInfoModel> DrawWithoutReplacement (List<RewardInfoModel> rewards, int count)
 	{
 		List<RewardInfoModel> results = new List<RewardInfoModel> ();
-		for (int i = 0; i < num; ) {
-			List<RewardInfoModel> items = RewardInfos.Where (e => !results.Contains (e)).ToList ();
+		for (int i = 0; i < count; ) {
+			List<RewardInfoModel> items = rewards.Where (e => !results.Contains (e)).ToList ();
 			int weightSum = items.Select (e => e.weight).Sum ();
 			float point = UnityEngine.Random.Range (0f, weightSum);
 			for (int j = 0; j < items.Count; j++) {
@@ -221,12 +221,11 @@ public class BoxStore : UFStore<BoxStore>
 	}
 
 
-	public List<RewardInfoModel> BackRandom (List<RewardInfoModel> RewardInfos, int num)
+	public List<RewardInfoModel> DrawWithReplacement (List<RewardInfoModel> rewards, int count)
 	{
 		List<RewardInfoModel> results = new List<RewardInfoModel> ();
-		List<RewardInfoModel> rewards = RewardInfos;
 		int weightSum = rewards.Select (e => e.weight).Sum ();
-		for (int i = 0; i < num; i++) {
+		for (int i = 0; i < count; i++) {
 			float point = UnityEngine.Random.Range (0f, weightSum);
 			for (int j = 0; j < rewards.Count; j++) {
 				if (point < rewards [j].weight) {
