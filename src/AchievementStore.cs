@@ -45,7 +45,7 @@ public class AchievementStore : UFStore<AchievementStore>
 
   public int GetCanGet()
   {
-    int num = 0;
+    int count = 0;
     completes = StringHelper.GetSplitList (GameContextModel.Instance.list_ach_completes, ",");
     var groupids = StaticDataManager.Instance.Achievement.Data.Select (e => e.group_id)
       .Distinct ().ToList ();
@@ -55,11 +55,11 @@ public class AchievementStore : UFStore<AchievementStore>
       for (int i = 0; i < ach_data.Count; i++) {
         var value = GameContextModel.Instance.GetPropertyValueByName<int> (ach_data [i].gc_key);
         if (value >= ach_data [i].gc_value && !completes.Contains (ach_data [i].id)) {
-          num++;
+          count++;
         }
       }
     }
-    return num;
+    return count;
   }
 
   void update()
@@ -67,9 +67,9 @@ public class AchievementStore : UFStore<AchievementStore>
     completes = GameContextModel.Instance.list_ach_completes.Split (',').ToList ();
     showlist.Clear ();
     groupState.Clear ();
-    var datas0 = new List<AchievementModel> ();
-    var datas1 = new List<AchievementModel> ();
-    var datas2 = new List<AchievementModel> ();
+    var claimable = new List<AchievementModel> ();
+    var inProgress = new List<AchievementModel> ();
+    var allClaimed = new List<AchievementModel> ();
 
     var groupids = StaticDataManager.Instance.Achievement.Data.Select (e => e.group_id)
       .Distinct ().ToList ();
@@ -80,16 +80,16 @@ public class AchievementStore : UFStore<AchievementStore>
         var value = GameContextModel.Instance.GetPropertyValueByName<int> (ach_data [i].gc_key);
         if (value >= ach_data [i].gc_value && !completes.Contains (ach_data [i].id)) {
           groupState [groupid] = new System.Tuple<int, int, int>(i + 1, ach_data.Count, value);
-          datas0.Add (ach_data [i]);
+          claimable.Add (ach_data [i]);
           break;
         } else if (value < ach_data [i].gc_value) {
           groupState [groupid] = new System.Tuple<int, int, int>(i + 1, ach_data.Count, value);
-          datas1.Add (ach_data [i]);
+          inProgress.Add (ach_data [i]);
           break;
         }else if(i == ach_data.Count-1)
         {
           groupState [groupid] = new System.Tuple<int, int, int>(i + 1, ach_data.Count, value);
-          datas2.Add (ach_data [i]);
+          allClaimed.Add (ach_data [i]);
           break;
         }
       }
@@ -97,9 +97,9 @@ public class AchievementStore : UFStore<AchievementStore>
     }
       
     showlist.Clear ();
-    showlist.AddRange (datas0);
-    showlist.AddRange (datas1);
-    showlist.AddRange (datas2);
+    showlist.AddRange (claimable);
+    showlist.AddRange (inProgress);
+    showlist.AddRange (allClaimed);
 
   }
 

@@ -229,17 +229,17 @@ public class BalanceStore : UFStore<BalanceStore>
                         var boxes =
                             StaticDataManager.Instance.ItemInfo.Data.Where(e => e.type == "crate").Select(e => e.ID)
                           .ToList();
-                        var stores =
+                        var storageCounts =
                             StringHelper.GetSplitList(GameContextModel.Instance.crates_storage_count, ",").Select(
                                 e => int.Parse(e)).ToList();
 
                         for (int i = 0; i < ogbox.Count; i++)
                         {
-                            var index1 = boxes.IndexOf(ogbox[i]);
-                            stores[index1]++;
+                            var crateIndex = boxes.IndexOf(ogbox[i]);
+                            storageCounts[crateIndex]++;
                         }
-                        GameContextModel.Instance.crates_storage_count = StringHelper.JoinList(stores, ",");
-                        PlayerPrefs.SetInt("crate_storage_all_count", stores.Sum());
+                        GameContextModel.Instance.crates_storage_count = StringHelper.JoinList(storageCounts, ",");
+                        PlayerPrefs.SetInt("crate_storage_all_count", storageCounts.Sum());
 
                         Debug.Log("######crate_storage_all_count:" + PlayerPrefs.GetInt("crate_storage_all_count", -1));
 
