@@ -80,10 +80,10 @@ public class ShopStore: UFStore<ShopStore> {
 		gunStates.Clear();
 		for (int i = 0; i < weapons.Count; i++) {
 			WeaponInfoModel wim = weapons [i];
-			ItemInfoModel tmp1 = weaponItems [i];
-			int current_gun_level = InfoModelHelper.GetWeaponLevel (tmp1);
-			int gun_count = InfoModelHelper.GetWeaponCount (tmp1);
-			int part = InfoModelHelper.GetWeaponCurrentLevelUpPartCount (tmp1);
+			ItemInfoModel weaponItem = weaponItems [i];
+			int current_gun_level = InfoModelHelper.GetWeaponLevel (weaponItem);
+			int gun_count = InfoModelHelper.GetWeaponCount (weaponItem);
+			int part = InfoModelHelper.GetWeaponCurrentLevelUpPartCount (weaponItem);
 			Tuple<int,int> state = new Tuple<int, int> (gun_count, part);
 			gunStates.Add (state);
 		}
@@ -121,17 +121,17 @@ public class ShopStore: UFStore<ShopStore> {
 				.Where (e => e.type == "crate" && e.ID == "Crate_Tutorial").First ();
 		}
 
-		List<int> tmp = GameContextModel.Instance.crates_storage_count
+		List<int> storageCounts = GameContextModel.Instance.crates_storage_count
 			.GetSplitList (",")
 				.Select (e => int.Parse (e))
 					.ToList();
 
-		List<bool> tmpUnlockings = GameContextModel.Instance.crates_is_unlocking
+		List<bool> unlockings = GameContextModel.Instance.crates_is_unlocking
 			.GetSplitList (",")
 				.Select (e => bool.Parse (e))
 					.ToList ();
 
-		List<bool> tmpIsOpen = GameContextModel.Instance.crates_is_open
+		List<bool> isOpen = GameContextModel.Instance.crates_is_open
 			.GetSplitList (",")
 				.Select (e => bool.Parse (e))
 					.ToList ();
@@ -140,12 +140,12 @@ public class ShopStore: UFStore<ShopStore> {
 			DateTime.Now : TimeHelper.ParseSaved(GameContextModel.Instance.crate_finish_time);
 		for (int i = 0; i < 3; i++) {
 			ShopCrateState state = ShopCrateState.CanBuy;
-			if (tmpIsOpen [i]) {
+			if (isOpen [i]) {
 				state = ShopCrateState.Open;
-			} else if (tmpUnlockings [i]) {
+			} else if (unlockings [i]) {
 				state = ShopCrateState.Unlocking;
 			} else {
-				if (tmp [i] > 0) {
+				if (storageCounts [i] > 0) {
 					state = ShopCrateState.Locked;
 				} else {
 					state = ShopCrateState.CanBuy;
@@ -153,7 +153,7 @@ public class ShopStore: UFStore<ShopStore> {
 			}
 			Debug.Log ("#####:" + i + ":" + state);
 			Tuple<ItemInfoModel,ShopCrateState,int> c = 
-				new Tuple<ItemInfoModel, ShopCrateState, int> (items [i], state, tmp [i]);
+				new Tuple<ItemInfoModel, ShopCrateState, int> (items [i], state, storageCounts [i]);
 			crateStates.Add (c);
 		}
 	}

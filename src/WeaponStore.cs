@@ -155,7 +155,7 @@ public class WeaponStore : UFStore<WeaponStore>
 
         supports = StaticDataManager.Instance.ItemInfo.Data.Where(e => e.type == "support").ToList();
 
-        List<int> nums = GameContextModel.Instance.list_own_supports_num.Split(new char[]{ ','}, StringSplitOptions.RemoveEmptyEntries).Select(e => int.Parse(e)).ToList<int>();
+        List<int> supportCounts = GameContextModel.Instance.list_own_supports_num.Split(new char[]{ ','}, StringSplitOptions.RemoveEmptyEntries).Select(e => int.Parse(e)).ToList<int>();
         for (int i = 0; i < supports.Count; i ++)
         {
             bool isEquiped = false;
@@ -167,7 +167,7 @@ public class WeaponStore : UFStore<WeaponStore>
             {
                 isEquiped = true;
             }
-            supportState.Add(new Tuple<bool, int, int>(isEquiped, i, nums[i]));
+            supportState.Add(new Tuple<bool, int, int>(isEquiped, i, supportCounts[i]));
         }
     }
 
@@ -456,11 +456,11 @@ public class WeaponStore : UFStore<WeaponStore>
                 {
                     GameObject otherGunBox01 = GameObject.FindGameObjectWithTag("OtherGunBox1");
                     GameObject handGunBox = GameObject.FindGameObjectWithTag("HandgunBox");
-                    float mag1 = (otherGunBox01.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
-                    float mag2 = (handGunBox.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
-                    if (mag1 < 0.5f && mag2 < 0.5f)
+                    float otherGunBoxDistance = (otherGunBox01.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
+                    float handGunBoxDistance = (handGunBox.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
+                    if (otherGunBoxDistance < 0.5f && handGunBoxDistance < 0.5f)
                     {
-                        if (mag1 < mag2)
+                        if (otherGunBoxDistance < handGunBoxDistance)
                         {
                             equipedOtherGunItem01 = dragedItem;
                             equipedOtherGunItemIndex01 = dragedItemIndex;
@@ -477,7 +477,7 @@ public class WeaponStore : UFStore<WeaponStore>
                             GameContextModel.Instance.current_gun = string.Empty;
                         }
                     }
-                    else if (mag1 < 0.5f)
+                    else if (otherGunBoxDistance < 0.5f)
                     {
                         equipedOtherGunItem01 = dragedItem;
                         equipedOtherGunItemIndex01 = dragedItemIndex;
@@ -485,7 +485,7 @@ public class WeaponStore : UFStore<WeaponStore>
                         selectedItemIsUnequiped = false;
                         GameContextModel.Instance.current_gun = string.Empty;
                     }
-                    else if (mag2 < 0.5f)
+                    else if (handGunBoxDistance < 0.5f)
                     {
                         equipedHandgunItem = dragedItem;
                         equipedHandgunItemIndex = dragedItemIndex;
@@ -528,11 +528,11 @@ public class WeaponStore : UFStore<WeaponStore>
                         
                         GameObject supportBox1 = GameObject.FindGameObjectWithTag("SupportBox1");
                         GameObject supportBox2 = GameObject.FindGameObjectWithTag("SupportBox2");
-                        float mag1 = (supportBox1.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
-                        float mag2 = (supportBox2.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
-                        if (mag1 < 0.5f && mag2 < 0.5f)
+                        float supportBox1Distance = (supportBox1.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
+                        float supportBox2Distance = (supportBox2.transform.position - UIDragDropRoot.DragingItem.transform.position).magnitude;
+                        if (supportBox1Distance < 0.5f && supportBox2Distance < 0.5f)
                         {
-                            if (mag1 < mag2)
+                            if (supportBox1Distance < supportBox2Distance)
                             {
                                 equipedSupportItem01 = dragedItem;
                                 equipedSupportItemIndex01 = dragedItemIndex;
@@ -547,14 +547,14 @@ public class WeaponStore : UFStore<WeaponStore>
                                 selectedItemIsUnequiped = false;
                             }
                         }
-                        else if (mag1 < 0.5f)
+                        else if (supportBox1Distance < 0.5f)
                         {
                             equipedSupportItem01 = dragedItem;
                             equipedSupportItemIndex01 = dragedItemIndex;
                             GameContextModel.Instance.hero_support1_ID = equipedSupportItem01.ID;
                             selectedItemIsUnequiped = false;
                         }
-                        else if (mag2 < 0.5f)
+                        else if (supportBox2Distance < 0.5f)
                         {
                             equipedSupportItem02 = dragedItem;
                             equipedSupportItemIndex02 = dragedItemIndex;
@@ -574,10 +574,10 @@ public class WeaponStore : UFStore<WeaponStore>
             case "Action_BuySupport":
                 if (action.Props.ContainsKey("BuySupport_Num"))
                 {
-                    int num = (int)action.Props["BuySupport_Num"];
-                    List<string> nums = StringHelper.GetSplitList(GameContextModel.Instance.list_own_supports_num);
-                    nums[selectedItemIndex] = (int.Parse(nums[selectedItemIndex]) + num).ToString();
-                    GameContextModel.Instance.list_own_supports_num = StringHelper.JoinList<string>(nums);
+                    int boughtCount = (int)action.Props["BuySupport_Num"];
+                    List<string> supportCounts = StringHelper.GetSplitList(GameContextModel.Instance.list_own_supports_num);
+                    supportCounts[selectedItemIndex] = (int.Parse(supportCounts[selectedItemIndex]) + boughtCount).ToString();
+                    GameContextModel.Instance.list_own_supports_num = StringHelper.JoinList<string>(supportCounts);
                     UpdateSupports();
                     yield return EmitChange();
                 }
