@@ -86,11 +86,11 @@ public class GameLevel : MonoBehaviour
                 try
                 {
                     platform = platform.Split(' ')[2];
-                    string[] temp = platform.Split('.');
-                    string str0 = temp[0];
-                    string str1 = temp[1];
-                    topVersionNum = int.Parse(str0);
-                    secondVersionNum = int.Parse(str1);
+                    string[] versionParts = platform.Split('.');
+                    string majorVersion = versionParts[0];
+                    string minorVersion = versionParts[1];
+                    topVersionNum = int.Parse(majorVersion);
+                    secondVersionNum = int.Parse(minorVersion);
                     @_.Log("######topVersionNum:" + topVersionNum);
                     @_.Log("######secondVersionNum:" + secondVersionNum);
 
@@ -103,7 +103,7 @@ public class GameLevel : MonoBehaviour
                 {
                     apiLevel = getAndroidApiLevel(SystemInfo.operatingSystem.ToLower());
                     @_.Log("######apiLevel:" + apiLevel);
-                    if (isHigh2())
+                    if (isHighByApiLevel())
                     {
                         gameLevelType = GameLevelType.High;
                     }
@@ -119,8 +119,8 @@ public class GameLevel : MonoBehaviour
     {
         try
         {
-            string[] temp = androidVersionStr.Split(' ');
-            return int.Parse(temp[temp.Length-2].Split('-')[1]);
+            string[] words = androidVersionStr.Split(' ');
+            return int.Parse(words[words.Length-2].Split('-')[1]);
         }
         catch
         {
@@ -142,7 +142,7 @@ public class GameLevel : MonoBehaviour
         return false;
     }
 
-    private bool isHigh2()
+    private bool isHighByApiLevel()
     {
         return (apiLevel > 8) && (Screen.width * Screen.height >= 640 * 600) && ((dpi * 10000) / (Screen.width * Screen.height) >= 1);
     }
