@@ -142,28 +142,28 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 	
-	public void PlayLoop(AudioClip ac){
+	public void PlayLoop(AudioClip clip){
 		if(Unload){return;}
 		if(!GameContextModel.Instance.sound_option){return;}
 		for(int i=0;i<AS.Length;i++){
-			if(ASUsed[AS[i]] && AS[i].clip == ac){
+			if(ASUsed[AS[i]] && AS[i].clip == clip){
 				if(AS[i].isPlaying) break;
 				AS[i].Play();
 				break;
 			}else if(!ASUsed[AS[i]]){
 				ASUsed[AS[i]] = true;
 				AS[i].loop = true;
-				AS[i].clip = ac;
+				AS[i].clip = clip;
 				AS[i].Play();
 				break;
 			}
 		}
 	}
 		
-	public void StopLoop(AudioClip ac){
+	public void StopLoop(AudioClip clip){
 		if(Unload){return;}
 		for(int i=0;i<AS.Length;i++){
-			if(AS[i].clip == ac) {
+			if(AS[i].clip == clip) {
 				AS[i].Stop();
 				AS[i].clip = null;
 				ASUsed[AS[i]] = false;
@@ -172,32 +172,32 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 	
-	public void PauseLoop(AudioClip ac){
+	public void PauseLoop(AudioClip clip){
 		if(Unload){return;}
 		for(int i=0;i<AS.Length;i++){
-			if(AS[i].clip == ac) {
+			if(AS[i].clip == clip) {
 				AS[i].Pause();
 				break;
 			}
 		}
 	}
 
-	public void PlayOneShot(string ac_name){
+	public void PlayOneShot(string clipName){
 		if(Unload){return;}
 		if(!GameContextModel.Instance.sound_option){return;}
-		FieldInfo info = GetType().GetField(ac_name ,BindingFlags.Public | BindingFlags.Instance);
-		AudioClip ac = info.GetValue(this) as AudioClip;
-		PlayOneShot(ac);
+		FieldInfo info = GetType().GetField(clipName ,BindingFlags.Public | BindingFlags.Instance);
+		AudioClip clip = info.GetValue(this) as AudioClip;
+		PlayOneShot(clip);
 	}
 
-	public void PlayOneShot(AudioClip ac){
+	public void PlayOneShot(AudioClip clip){
 		if(Unload){return;}
 		if(!GameContextModel.Instance.sound_option){return;}
 		for(int i=0;i<AS.Length;i++){
 			if(!ASUsed[AS[i]]){
 				ASUsed[AS[i]] = true;
 				AS[i].loop = false;
-				AS[i].clip = ac;
+				AS[i].clip = clip;
 				AS[i].Play();
 				break;
 			}
