@@ -25,9 +25,9 @@ public class AchManager : MonoBehaviour {
 	/// <summary>
 	/// Calls made before any AchManager has woken are dropped.
 	/// </summary>
-	public static void Add(AchievementModel am) {
+	public static void Add(AchievementModel achievement) {
 		if (instance != null) {
-			instance.achs.Add (am);
+			instance.achs.Add (achievement);
 		}
 	}
 
@@ -39,12 +39,12 @@ public class AchManager : MonoBehaviour {
 				go.transform.localScale = Vector3.one;
 				go.FindChild("txtname").UILabel().text = achs[0].name;
 				go.FindChild("icon").UISprite().spriteName = achs[0].group_id;
-				var tua = go.GetCachedComponent<TweenUIAnchor>();
-				tua.ResetToBeginning();
-				tua.PlayForward();
+				var anchorTween = go.GetCachedComponent<TweenUIAnchor>();
+				anchorTween.ResetToBeginning();
+				anchorTween.PlayForward();
 				yield return new SimpleWaitForSeconds(2);
-				tua.ResetToEnding();
-				tua.PlayReverse();
+				anchorTween.ResetToEnding();
+				anchorTween.PlayReverse();
 				yield return new SimpleWaitForSeconds(2);
 				_Spawner.Recovery(go);
 				achs.RemoveAt(0);

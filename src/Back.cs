@@ -88,8 +88,8 @@ public class Back : MonoBehaviour
                         backAction.AddProp ("currentShow", "UI_main01").Dispatch ();
                     } else if (UIRouter.Instance.currentShow == "UI_shop01") {
                         {
-                            UFAction UFI_FlashMissionMaps = new UFAction ("Action_FlashMissionMaps");
-                            UFI_FlashMissionMaps.PriorityHigh ().Dispatch ();
+                            UFAction flashMapsAction = new UFAction ("Action_FlashMissionMaps");
+                            flashMapsAction.PriorityHigh ().Dispatch ();
                         }
                         UFAction backAction = new UFAction ("Action_HistroyBack");
                         backAction.PriorityHigh ().Dispatch ();

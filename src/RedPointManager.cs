@@ -32,8 +32,8 @@ public class RedPointManager : MonoBehaviour {
 
             if (!GameContextModel.Instance.is_moregame_clicked) {
                 moregameRedPoint.Show();
-                var rPos = Camera.mainCamera.WorldToScreenPoint(moregame.transform.position);
-                moregameRedPoint.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(rPos.x / Screen.width, rPos.y / Screen.height) + moregameOffset;
+                var screenPos = Camera.mainCamera.WorldToScreenPoint(moregame.transform.position);
+                moregameRedPoint.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height) + moregameOffset;
             }
             else {
                 moregameRedPoint.Hide();
@@ -41,8 +41,8 @@ public class RedPointManager : MonoBehaviour {
 
             if (UFStore<SkillStore>.Instance != null && UFStore<SkillStore>.Instance.GetLeftPoint() != 0) {
                 skillRedPoint.Show();
-                var rPos = (Vector2)Camera.mainCamera.WorldToScreenPoint(skill.transform.position);
-                skillRedPoint.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(rPos.x / Screen.width, rPos.y / Screen.height) + skillOffset;
+                var screenPos = (Vector2)Camera.mainCamera.WorldToScreenPoint(skill.transform.position);
+                skillRedPoint.GetCachedComponent<UIAnchor>().relativeOffset = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height) + skillOffset;
             }
             else {
                 skillRedPoint.Hide();

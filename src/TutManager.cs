@@ -101,8 +101,8 @@ public class TutManager : UFMiddleware {
 							Camera.main.gameObject.FindChild("TutCamera").Hide();
 							UFAction action=new UFAction("Action_BeforeLoading");
 							action.PriorityHigh().Dispatch();
-							UFAction action1=new UFAction("Action_Loading");
-							action1.AddProp("showAfterLoading","UI_shooting01").AddProp("sceneName","Main").AddProp("useTap",true).AddProp("isInGame",true).PriorityHigh().Dispatch();
+							UFAction loadingAction=new UFAction("Action_Loading");
+							loadingAction.AddProp("showAfterLoading","UI_shooting01").AddProp("sceneName","Main").AddProp("useTap",true).AddProp("isInGame",true).PriorityHigh().Dispatch();
 						};
 					}else if(!GameContextModel.Instance.tut_start_shop_is_finish){
 						//第一次去商店
@@ -521,8 +521,8 @@ public class TutManager : UFMiddleware {
 						UIEventListener.Get(getGoShop()).onClick=delegate {
 							UFAction action=new UFAction("Action_BeforeLoading");
 							action.PriorityHigh().Dispatch();
-							UFAction action1=new UFAction("Action_Loading");
-							action1.AddProp("showAfterLoading","UI_main01").AddProp("sceneName","Menu").AddProp("useTap",false).AddProp("isInGame",false).PriorityHigh().Dispatch();
+							UFAction loadingAction=new UFAction("Action_Loading");
+							loadingAction.AddProp("showAfterLoading","UI_main01").AddProp("sceneName","Menu").AddProp("useTap",false).AddProp("isInGame",false).PriorityHigh().Dispatch();
 						};
 
 						GameContextModel.Instance.tut_main_is_finish=true;
